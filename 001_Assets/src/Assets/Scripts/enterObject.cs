@@ -1,0 +1,77 @@
+using UnityEngine;
+
+public partial class Enterobject : MonoBehaviour
+{
+    public bool direction;
+    public bool clicked;
+    public float startPos;
+    public float timer;
+    public AudioClip upSound;
+    public AudioClip downSound;
+    
+    public virtual void Start()
+    {
+        startPos = ((Vector3)(((Component)(this)).transform.position)).y;
+    }
+    
+    public virtual void Update()
+    {
+        if (direction)
+        {
+            if (!((Component)(this)).renderer.enabled)
+            {
+                ((Component)(this)).renderer.enabled = true;
+            }
+            if (!(timer > 1))
+            {
+                timer += Time.deltaTime * 3;
+                if (audio.clip != upSound)
+                {
+                    audio.clip = upSound;
+                    audio.Play();
+                }
+            }
+            else if (!((BoxCollider)((Component)(this)).collider as BoxCollider).enabled)
+            {
+                ((BoxCollider)((Component)(this)).collider as BoxCollider).enabled = true;
+            }
+        }
+        else
+        {
+            if (((BoxCollider)((Component)(this)).collider as BoxCollider).enabled)
+            {
+                ((BoxCollider)((Component)(this)).collider as BoxCollider).enabled = false;
+            }
+            if (!(timer < 0))
+            {
+                timer -= Time.deltaTime * 3;
+                if (audio.clip != downSound)
+                {
+                    audio.clip = downSound;
+                    audio.Play();
+                }
+            }
+            else
+            {
+                ((Component)(this)).renderer.enabled = false;
+            }
+        }
+        if (!(timer < 0) && !(timer > 1))
+        {
+            sizeBounce();
+        }
+        if (!(timer < 1) && !clicked && !container.menuOpen)
+        {
+            if (Input.GetKeyUp(KeyCode.Mouse0))
+            {
+                var hit = ((RaycastHit)(new RaycastHit()));
+                var r = (Camera.main.ScreenPointToRay(Input.mousePosition));
+                if (Physics.Raycast(r, out hit) && ((Component)hit.transform).gameObject == ((Component)(this)).gameObject)
+                {
+                    clicked = true;
+                    direction = false;
+                }
+            }
+        }
+    }
+}

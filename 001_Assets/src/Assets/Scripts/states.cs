@@ -1,0 +1,10 @@
+[System.Serializable]
+public enum CharStates {
+  IDLE,
+  WALKING,
+  CROUCHING,
+  ASCENDING,
+  DESCENDING,
+  LANDING,
+  HANGING
+}

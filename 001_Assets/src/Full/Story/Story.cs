@@ -1,0 +1,329 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityScript.Lang;
+
+[Serializable]
+public partial class Story : MonoBehaviour
+{
+	public GameObject sizeBGFab;
+	public GameObject amountBGFab;
+	public GameObject equalBGFab;
+	public GameObject currentBGleft;
+	public GameObject currentBGright;
+	public Vector3[] positions;
+	public int games;
+	public int currentGame;
+	public int gameLimit;
+	public bool currentGameRule;
+	public string prevRule;
+	public GameObject[] tallFabs;
+	public GameObject[] smallFabs;
+	public GameObject[] itemFabs;
+	public float itemScale;
+	public float timer;
+	public float waitTime;
+	public AudioClip[] audioItems;
+	public GameObject correctFab;
+	public GameObject wrongFab;
+	public string state;
+	public GameObject tutorialSlides;
+	public string masterstring;
+	public GameObject masterObject;
+	public GameObject fadeObj;
+	public GameObject stopwatch;
+	public int audioIndex;
+	public float totalTime;
+	public int totalWrongClicks;
+	public GameObject aniObject;
+	public GameObject starObjectFab;
+	public GameObject starObject;
+	public virtual IEnumerator Start()
+	{
+		GameObject audioObj = null;
+		fadeObj = GameObject.Find("FTBObj");
+		masterObject = GameObject.Find("Master");
+		((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
+		if (masterObject != null) {
+			audioObj = GameObject.Find("helpAudio");
+			if (audioObj != null) {
+				audioObj.audio.clip = Masterfunctions.getAudio(audioIndex);
+				if (audioObj.audio.clip != null && container.firstEntrance[audioIndex] == false) {
+					container.firstEntrance[audioIndex] = true;
+					audioObj.audio.Play(44100);
+				}
+			}
+			masterstring = ((container) masterObject.GetComponent(typeof(container))).masterString;
+		}
+		((Menumaster) GameObject.Find("Home").GetComponent(typeof(Menumaster))).tutorialSlideFab = tutorialSlides;
+		stopwatch = GameObject.Find("Stopwatch");
+		stopwatch.SendMessage("setTargetVal", container.timeCriteria);
+		if (audioObj != null && audioObj.audio.isPlaying) {
+			yield return new WaitForSeconds(audioObj.audio.clip.length + 1);
+		}
+		initData();
+		createScene();
+	}
+	public virtual void Update()
+	{
+		if (!container.menuOpen) {
+			string currentState = state;
+			if (currentState == "waiting") {
+				if (Input.GetKeyDown(KeyCode.Mouse0)) {
+					onClick();
+				}
+				totalTime += Time.deltaTime;
+				stopwatch.SendMessage("setFraction", totalTime);
+			} else if (currentState == "evaluating") {
+				evaluateScene();
+			} else if (currentState == "ending") {
+				endGame();
+			} else if (currentState == "changing") {
+				changeScene();
+			} else {
+				state = "waiting";
+			}
+		}
+	}
+	public virtual void initData()
+	{
+		games = UnityBuiltins.parseInt(masterstring.Split(new char[]{("%")[0]})[0]);
+		gameLimit = UnityBuiltins.parseInt(masterstring.Split(new char[]{("%")[0]})[1]);
+	}
+	public virtual string createBoxes()
+	{
+		string result;
+		result = prevRule;
+		if (gameLimit == 1) {
+			result = "size";
+		} else {
+			while (result == prevRule) {
+				float val = UnityEngine.Random.value;
+				if (gameLimit == 2) {
+					result = val >= 0.5f ? "size" : "amount";
+				} else {
+					result = val >= 0.33f ? val >= 0.66f ? "equal" : "size" : "amount";
+				}
+			}
+		}
+		prevRule = result;
+		string ruleSwitch = result;
+		if (ruleSwitch == "amount") {
+			currentBGleft = (GameObject) UnityEngine.Object.Instantiate(amountBGFab, positions[0], Quaternion.identity);
+			currentBGright = (GameObject) UnityEngine.Object.Instantiate(amountBGFab, positions[1], Quaternion.identity);
+		} else if (ruleSwitch == "size") {
+			currentBGleft = (GameObject) UnityEngine.Object.Instantiate(sizeBGFab, positions[0], Quaternion.identity);
+			currentBGright = (GameObject) UnityEngine.Object.Instantiate(sizeBGFab, positions[1], Quaternion.identity);
+		} else if (ruleSwitch == "equal") {
+			currentBGleft = (GameObject) UnityEngine.Object.Instantiate(equalBGFab, positions[0], Quaternion.identity);
+			currentBGright = (GameObject) UnityEngine.Object.Instantiate(equalBGFab, positions[1], Quaternion.identity);
+		}
+		return result;
+	}
+	public virtual void createScene()
+	{
+		if (audio.isPlaying) {
+			audio.Stop();
+		}
+		currentGameRule = UnityEngine.Random.value > 0.5f;
+		int val;
+		val = default(int);
+		if (currentGameRule == false) {
+			val = 0;
+		} else {
+			val = 1;
+		}
+		string rule = createBoxes();
+		if (rule == "amount") {
+			fillItemBoxes();
+			val += 2;
+		} else if (rule == "size") {
+			fillSizeBoxes();
+		} else if (rule == "equal") {
+			fillEqualBoxes();
+			val = 4;
+		}
+		if (val == 4) {
+			currentGameRule = true;
+			if (((System.Array) audioItems).Length >= val + 1) {
+				audio.clip = audioItems[val];
+				audio.Play();
+			}
+		} else if (((System.Array) audioItems).Length >= val + 1) {
+			audio.clip = audioItems[val];
+			audio.Play();
+		}
+		currentGame++;
+		state = "waiting";
+	}
+	public virtual void destroyScene()
+	{
+		UnityEngine.Object.Destroy(currentBGleft);
+		UnityEngine.Object.Destroy(currentBGright);
+		currentBGleft = null;
+		currentBGright = null;
+	}
+	public virtual void fillItemBoxes()
+	{
+		int randItem = UnityEngine.Random.Range(0, ((System.Array) itemFabs).Length - 1);
+		int upperLim = UnityEngine.Random.Range(4, 15);
+		int count = UnityEngine.Random.Range(1, upperLim - 1);
+		bool side = UnityEngine.Random.value > 0.5f;
+		UnityScript.Lang.Array current = new UnityScript.Lang.Array();
+		GameObject holderObj = (GameObject) null;
+		for (int i = 0; i < count; i++) {
+			if (side) {
+				holderObj = (GameObject) UnityEngine.Object.Instantiate(itemFabs[randItem], ((Index) currentBGleft.GetComponent(typeof(Index))).varTransforms[i].position, Quaternion.identity);
+				holderObj.transform.localScale = holderObj.transform.localScale * 0.3f;
+				current.Add(holderObj);
+			} else {
+				holderObj = (GameObject) UnityEngine.Object.Instantiate(itemFabs[randItem], ((Index) currentBGright.GetComponent(typeof(Index))).varTransforms[i].position, Quaternion.identity);
+				holderObj.transform.localScale = holderObj.transform.localScale * 0.3f;
+				current.Add(holderObj);
+			}
+		}
+		if (side) {
+			((Index) currentBGleft.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) current.ToBuiltin(typeof(GameObject));
+			((Index) currentBGleft.GetComponent(typeof(Index))).varBool = false;
+		} else {
+			((Index) currentBGright.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) current.ToBuiltin(typeof(GameObject));
+			((Index) currentBGright.GetComponent(typeof(Index))).varBool = false;
+		}
+		current.Clear();
+		for (int j = 0; j < upperLim; j++) {
+			if (!side) {
+				holderObj = (GameObject) UnityEngine.Object.Instantiate(itemFabs[randItem], ((Index) currentBGleft.GetComponent(typeof(Index))).varTransforms[j].position, Quaternion.identity);
+				holderObj.transform.localScale = holderObj.transform.localScale * 0.3f;
+				current.Add(holderObj);
+			} else {
+				holderObj = (GameObject) UnityEngine.Object.Instantiate(itemFabs[randItem], ((Index) currentBGright.GetComponent(typeof(Index))).varTransforms[j].position, Quaternion.identity);
+				holderObj.transform.localScale = holderObj.transform.localScale * 0.3f;
+				current.Add(holderObj);
+			}
+		}
+		if (!side) {
+			((Index) currentBGleft.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) current.ToBuiltin(typeof(GameObject));
+			((Index) currentBGleft.GetComponent(typeof(Index))).varBool = true;
+		} else {
+			((Index) currentBGright.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) current.ToBuiltin(typeof(GameObject));
+			((Index) currentBGright.GetComponent(typeof(Index))).varBool = true;
+		}
+	}
+	public virtual void fillEqualBoxes()
+	{
+		int quarterTr = ((System.Array) ((Index) currentBGleft.GetComponent(typeof(Index))).varTransforms).Length / 2;
+		bool side = UnityEngine.Random.value > 0.5f;
+		GameObject current = null;
+		GameObject opoCurrent = null;
+		int randomType;
+		randomType = default(int);
+		int equalInt;
+		equalInt = default(int);
+		int oppositeEqualInt;
+		oppositeEqualInt = default(int);
+		int randomFab;
+		randomFab = default(int);
+		UnityScript.Lang.Array currArray = new UnityScript.Lang.Array();
+		GameObject holderObj = null;
+		current = !side ? currentBGleft : currentBGright;
+		opoCurrent = !side ? currentBGright : currentBGleft;
+		randomFab = UnityEngine.Random.Range(0, ((System.Array) smallFabs).Length - 1);
+		randomType = UnityEngine.Random.Range(1, quarterTr - 1);
+		equalInt = randomType;
+		oppositeEqualInt = randomType;
+		while (equalInt == randomType) {
+			equalInt = UnityEngine.Random.Range(1, quarterTr - 1);
+		}
+		while (oppositeEqualInt == randomType || oppositeEqualInt == equalInt) {
+			oppositeEqualInt = UnityEngine.Random.Range(1, quarterTr - 1);
+		}
+		for (int i = 0; i < randomType; i++) {
+			holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) current.GetComponent(typeof(Index))).varTransforms[i].position, Quaternion.identity);
+			holderObj.transform.localScale = holderObj.transform.localScale * 0.27f;
+			currArray.Add(holderObj);
+			holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) current.GetComponent(typeof(Index))).varTransforms[i + quarterTr].position, Quaternion.identity);
+			holderObj.transform.localScale = holderObj.transform.localScale * 0.27f;
+			currArray.Add(holderObj);
+		}
+		((Index) current.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) currArray.ToBuiltin(typeof(GameObject));
+		currArray.Clear();
+		for (int i = 0; i < quarterTr; i++) {
+			if (i <= equalInt) {
+				holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) opoCurrent.GetComponent(typeof(Index))).varTransforms[i].position, Quaternion.identity);
+				holderObj.transform.localScale = holderObj.transform.localScale * 0.27f;
+				currArray.Add(holderObj);
+			}
+			if (i <= oppositeEqualInt) {
+				holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) opoCurrent.GetComponent(typeof(Index))).varTransforms[i + quarterTr].position, Quaternion.identity);
+				holderObj.transform.localScale = holderObj.transform.localScale * 0.27f;
+				currArray.Add(holderObj);
+			}
+		}
+		((Index) opoCurrent.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) currArray.ToBuiltin(typeof(GameObject));
+		((Index) current.GetComponent(typeof(Index))).varBool = true;
+	}
+	public virtual void onClick()
+	{
+		RaycastHit hit;
+		hit = default(RaycastHit);
+		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+		if (Physics.Raycast(ray, out hit) && hit.transform.tag == "field") {
+			GameObject checkr = null;
+			if (((Index) hit.transform.gameObject.GetComponent(typeof(Index))).varBool == currentGameRule) {
+				checkr = (GameObject) UnityEngine.Object.Instantiate(correctFab, ray.origin, Quaternion.identity);
+				Vector3 checkPos = checkr.transform.position;
+				checkPos.z = -1;
+				checkr.transform.position = checkPos;
+				state = "evaluating";
+				if (currentGame == games) {
+					QualedexAni.setAnimationFlag(aniObject, 0);
+				} else {
+					QualedexAni.setAnimationFlag(aniObject, 1);
+				}
+			} else {
+				checkr = (GameObject) UnityEngine.Object.Instantiate(wrongFab, ray.origin, Quaternion.identity);
+				Vector3 checkPos = checkr.transform.position;
+				checkPos.z = -1;
+				checkr.transform.position = checkPos;
+				totalWrongClicks++;
+				QualedexAni.setAnimationFlag(aniObject, 2);
+			}
+		}
+	}
+	public virtual void evaluateScene()
+	{
+		if (currentGame == games) {
+			state = "ending";
+		} else {
+			timer += Time.deltaTime;
+			if (timer >= waitTime) {
+				timer = 0;
+				state = "changing";
+			}
+		}
+	}
+	public virtual void changeScene()
+	{
+		destroyScene();
+		createScene();
+	}
+	public virtual void endGame()
+	{
+		if (((QualedexAni) aniObject.GetComponent(typeof(QualedexAni))).canChange) {
+			if (starObject == null) {
+				starObject = (GameObject) UnityEngine.Object.Instantiate(starObjectFab, new Vector3((float) 0, 4.7f, (float) - 2), Quaternion.identity);
+				((Stars) starObject.GetComponent(typeof(Stars))).numberOfStars = ((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setStars(totalTime, totalWrongClicks);
+			} else if (((Stars) starObject.GetComponent(typeof(Stars))).canEnd && ((Fadetoblack) fadeObj.GetComponent(typeof(Fadetoblack))).show == false) {
+				((Stars) starObject.GetComponent(typeof(Stars))).canEnd = false;
+				fadeObj.renderer.enabled = true;
+				((Fadetoblack) fadeObj.GetComponent(typeof(Fadetoblack))).show = true;
+			} else if (fadeObj.renderer.material.color.a >= 1) {
+				if (container.fromMap) {
+					Masterfunctions.enterMap();
+				} else {
+					Masterfunctions.enterLevel();
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+
+public class DestructibleAudio : MonoBehaviour
+{
+    public virtual void Update()
+    {
+        if (audio.clip != null && audio.isPlaying == false)
+        {
+            Destroy(this.gameObject);
+        }
+
+    }
+
+    public virtual void playSelectedAudio(AudioClip ad, int delay)
+    {
+        audio.clip = ad;
+        audio.Play((UInt32) delay);
+    }
+
+    public virtual void Main()
+    {
+    }
+}

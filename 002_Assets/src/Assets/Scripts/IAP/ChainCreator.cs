@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ChainCreator : MonoBehaviour
+	{
+	public ChainCreator()
+		{
+		
+		}
+	
+	public void OpenLock()
+		{
+		Destroy(this.gameObject);
+		}
+	
+	}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class RestoreAppstorePurchases : MonoBehaviour 
+	{
+	public RestoreAppstorePurchases()
+		{
+		
+		}
+	}
