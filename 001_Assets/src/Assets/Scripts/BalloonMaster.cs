@@ -337,4 +337,47 @@ public partial class BalloonMaster : MonoBehaviour
 		}
 
 	}
+
+	/* Baut die naechste Runde: currentGame = (int[])games[game] -
+	   [0] Anzahl Ballons, [1] Anzahl zu platzen, [2] Zielfarbe (0 = egal), [3] Zielzahl (0 = keine),
+	   [4] Farbe der anderen Ballons (0 = zufaellig), [5] hoechste Zahl, [6] 1 = Zahlen als Addition */
+	public void createScene()
+	{
+		currentGame = (int[])games[game];
+		game++;
+		score = 0;
+		
+		/* Regel anzeigen */
+		Destroy(ruleColor);
+		Destroy(ruleNumber);
+		ruleColor = (GameObject)Instantiate(ruleGuide, ruleGuide.transform.position, ruleGuide.transform.rotation);
+		if(currentGame[2] != 0)
+			ruleColor.renderer.material.color = colors[currentGame[2]-1];
+		if(currentGame[3] != 0)
+		{
+			Vector3 rulePos = ruleColor.transform.position;
+			ruleNumber = (GameObject)Instantiate(numberFabs[currentGame[3]],new Vector3(rulePos.x,rulePos.y + 0.25f,rulePos.z-0.1f),numberFabs[currentGame[3]].transform.rotation);
+			ruleNumber.renderer.material.color = new Color(1.0f,0.9f,0.9f);
+		}
+		
+		/* Ballons auf zufaellige Positionen; die ersten currentGame[1] sind die richtigen */
+		balloons = new GameObject[currentGame[0]];
+		for(int i=0; i<currentGame[0]; i++)
+		{
+			int slot = Random.Range(i, positions.Length);
+			Transform holder = positions[i];
+			positions[i] = positions[slot];
+			positions[slot] = holder;
+			
+			balloons[i] = (GameObject)Instantiate(balloonFab, positions[i].position, balloonFab.transform.rotation);
+			if(i < currentGame[1])
+				balloons[i].GetComponent<Index>().index = currentGame[3] > 0 ? currentGame[3] : -1;
+			else
+				balloons[i].GetComponent<Index>().index = 0;
+			assignColor(balloons[i]);
+			assignNumber(balloons[i]);
+		}
+		
+		state = "waiting";
+	}
 }

@@ -251,4 +251,19 @@ public partial class Findstuff : MonoBehaviour
 			}
 		}
 	}
+
+	public virtual void nextItem()
+	{
+		Object.Destroy(currentItem);
+		int rule = currentRule;
+		if (rule == 0)
+		{
+			currentItem = (Object.Instantiate(gameOneItemFabs[score],gameOneItemFabs[score].transform.position,Quaternion.identity) as GameObject);
+		}
+		else if (rule == 1)
+		{
+			currentItem = (Object.Instantiate(gameTwoItemFabs[score],gameTwoItemFabs[score].transform.position,Quaternion.identity) as GameObject);
+		}
+		state = "waiting";
+	}
 }

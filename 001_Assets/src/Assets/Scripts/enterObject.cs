@@ -74,4 +74,14 @@ public partial class Enterobject : MonoBehaviour
             }
         }
     }
+    
+    public virtual void sizeBounce()
+    {
+        // 0 -> about 1.13 (timer 0.55) -> 1, flat at timer 1: the sign overshoots and settles; its lower edge stays put below startPos
+        var size = timer * (5 - 7 * timer + 3 * timer * timer);
+        ((Component)(this)).transform.localScale = Vector3.one * size;
+        var pos = ((Component)(this)).transform.position;
+        pos.y = startPos + (size - 1) * 0.5f;
+        ((Component)(this)).transform.position = pos;
+    }
 }

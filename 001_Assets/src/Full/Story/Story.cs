@@ -326,4 +326,19 @@ public partial class Story : MonoBehaviour
 			}
 		}
 	}
+	public virtual void fillSizeBoxes()
+	{
+		int randItem = UnityEngine.Random.Range(0, ((System.Array) tallFabs).Length);
+		bool side = UnityEngine.Random.value > 0.5f;
+		GameObject tallBox = side ? currentBGleft : currentBGright;
+		GameObject smallBox = side ? currentBGright : currentBGleft;
+		GameObject holderObj = (GameObject) UnityEngine.Object.Instantiate(tallFabs[randItem], tallBox.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+		holderObj.transform.localScale = holderObj.transform.localScale * itemScale;
+		((Index) tallBox.GetComponent(typeof(Index))).varObject = holderObj;
+		((Index) tallBox.GetComponent(typeof(Index))).varBool = true;
+		holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randItem], smallBox.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+		holderObj.transform.localScale = holderObj.transform.localScale * itemScale;
+		((Index) smallBox.GetComponent(typeof(Index))).varObject = holderObj;
+		((Index) smallBox.GetComponent(typeof(Index))).varBool = false;
+	}
 }

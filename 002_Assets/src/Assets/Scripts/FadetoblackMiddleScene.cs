@@ -10,8 +10,8 @@ public class FadetoblackMiddleScene : MonoBehaviour
     public bool inOnly;
     public GameObject loadObject;
     public GameObject loadFab;
-    private bool useImage = false;
-    private Texture2D imageTex;
+    public bool useImage = false;
+    public Texture2D imageTex;
     public GameObject imageFrame;
 
     // Use this for initialization

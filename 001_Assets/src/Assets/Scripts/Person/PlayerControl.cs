@@ -185,13 +185,13 @@ public class PlayerControl : MonoBehaviour
         {
             if (!helpingPlatform)
             {
-                if (transform.position.x < (Camera.main.GetComponent<Parallax>().camPosMinX - 
+                if (transform.position.x < (Camera.main.GetComponent<TransitionParallax>().camPosMinX - 
                 (Camera.main.orthographicSize * Camera.main.aspect - transform.localScale.x*0.5f)))
                 {
                     if (rigidbody.velocity.x < 0)
                     {
                         var clampedPosition = transform.position;
-                        clampedPosition.x = Camera.main.GetComponent<Parallax>().camPosMinX - 
+                        clampedPosition.x = Camera.main.GetComponent<TransitionParallax>().camPosMinX - 
                         (Camera.main.orthographicSize * Camera.main.aspect - transform.localScale.x*0.5f);
                         transform.position = clampedPosition;
                         var stoppedVelocity = rigidbody.velocity;
@@ -199,14 +199,14 @@ public class PlayerControl : MonoBehaviour
                         rigidbody.velocity = stoppedVelocity;
                     }
                 }
-                if (transform.position.x > (Camera.main.GetComponent<Parallax>().camPosMaxX + 
+                if (transform.position.x > (Camera.main.GetComponent<TransitionParallax>().camPosMaxX + 
                 (Camera.main.orthographicSize * Camera.main.aspect - transform.localScale.x*0.5f)))
                 {
                     if (rigidbody.velocity.x > 0)
                     {
                         print(rigidbody.velocity.x);
                         var clampedPosition = transform.position;
-                        clampedPosition.x = Camera.main.GetComponent<Parallax>().camPosMaxX + 
+                        clampedPosition.x = Camera.main.GetComponent<TransitionParallax>().camPosMaxX + 
                         (Camera.main.orthographicSize * Camera.main.aspect - transform.localScale.x*0.5f);
                         transform.position = clampedPosition;
                         var stoppedVelocity = rigidbody.velocity;

@@ -302,4 +302,100 @@ public partial class Mapcontrol : MonoBehaviour {
 	{
 		levelsOpen = val;
 	}
+	
+	public virtual void Start()
+	{
+		masterObject = GameObject.Find("Master");
+		fadeObj = GameObject.Find("FTBObj");
+		state = "waiting";
+		//initMap may switch to "lightstar"
+		initMap();
+	}
+	
+	public virtual void onClick()
+	{
+		RaycastHit hit;
+		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+		bool hitObject = Physics.Raycast(ray, out hit);
+		if (activeMap == null) {
+			//overview: zoom into the clicked world (blacked out worlds have no collider, see SubmapContainer.disableLevelCollider)
+			for (int i = 0; hitObject && i < maps.Length; ++ i) {
+				if (hit.transform.gameObject == maps[i]) {
+					if (i > levelsOpen)
+						//world not bought yet (IAP locks)
+						GameObject.Find("VoiceManager").SendMessage("AskAnAdult");
+					else {
+						activeMap = maps[i];
+						originalPosition = activeMap.transform.position;
+						originalRotation = activeMap.transform.rotation;
+						originalScale = activeMap.transform.localScale;
+						((SubmapContainer)activeMap.GetComponent(typeof(SubmapContainer))).activateObjects();
+						enterObject.renderer.enabled = true;
+						exitObject.renderer.enabled = true;
+						audioTweenOut.audio.Play();
+						GameObject.Find("VoiceManager").SendMessage("MapOpenVoice");
+						timer = 0;
+						state = "tweenout";
+					}
+				}
+			}
+		}
+		else {
+			//zoomed in: only the entrances of this world count
+			EntranceFromMap entrance = null;
+			if (hitObject && hit.transform.parent == activeMap.transform)
+				entrance = (EntranceFromMap)hit.transform.GetComponent(typeof(EntranceFromMap));
+			if (entrance != null && !entrance.canClick)
+				//not played yet: it has to be played in the world first
+				Instantiate(PlayPreviousError);
+			else if (entrance != null || (hitObject && hit.transform.gameObject == enterObject)) {
+				if (entrance != null) {
+					//replay the entrance's game straight from the map
+					entrance.setRules();
+					levelToEnter = entrance.gameType;
+				}
+				else {
+					//into the world's platform level
+					for (int i = 0; i < maps.Length; ++ i)
+						if (maps[i] == activeMap)
+							((container)masterObject.GetComponent(typeof(container))).currentLevel = i;
+					container.fromMap = false;
+					levelToEnter = ((Masterfunctions)masterObject.GetComponent(typeof(Masterfunctions))).levelScenes[((container)masterObject.GetComponent(typeof(container))).currentLevel];
+				}
+				Instantiate(clickFlashFab, hit.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+				audioEnter.audio.Play();
+				timer = 0;
+				state = "entering";
+			}
+			else if (!hitObject || (hit.transform != activeMap.transform && hit.transform.parent != activeMap.transform)) {
+				//clicked beside the world: zoom back out
+				enterObject.renderer.enabled = false;
+				exitObject.renderer.enabled = false;
+				audioTweenIn.audio.Play();
+				timer = 0;
+				state = "tweenin";
+			}
+		}
+	}
+	
+	public virtual void tweenMap(Vector3 fromPos, Vector3 toPos, Quaternion fromRot, Quaternion toRot, Vector3 fromScale, Vector3 toScale)
+	{
+		timer += Time.deltaTime * aniSpeed;
+		activeMap.transform.position = Vector3.Lerp(fromPos, toPos, timer);
+		activeMap.transform.rotation = Quaternion.Lerp(fromRot, toRot, timer);
+		activeMap.transform.localScale = Vector3.Lerp(fromScale, toScale, timer);
+		if (timer >= 1) {
+			if (state == "tweenout")
+				state = "waiting";
+			else {
+				if (state == "tweenin") {
+					((SubmapContainer)activeMap.GetComponent(typeof(SubmapContainer))).deactivateObjects();
+					fadeObj.renderer.enabled = false;
+					state = "waiting";
+				}
+				//"entering": timer runs on from 1 to 2 in enterLevel() (fade to black, load)
+				activeMap = null;
+			}
+		}
+	}
 }

@@ -1,0 +1,2 @@
+// Stand-in for SpriteManager 2's PackedSprite: a SpriteRoot, draws nothing.
+public class PackedSprite : SpriteRoot { }
