@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public static string DataPath;
+        public static string DataPath = NewDataPath();
         public static readonly List<string> Levels = new List<string>();
         public static readonly List<string> Played = new List<string>();
         public static readonly List<string> Errors = new List<string>();
@@ -18,11 +18,9 @@ namespace UnityEngine
         public static bool Quit;
         public static int Breaks;
 
-        static Host() { Reset(); }
-
         public static void Reset()
         {
-            foreach (GameObject g in Engine.objects.ToArray()) g.destroyed = true;
+            foreach (GameObject g in Engine.objects.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             Engine.Reset(); Physics.Reset(); Application.Reset();
             Input.keys.Clear(); Input.mouse = Vector3.zero;
             PlayerPrefs.DeleteAll();
@@ -30,9 +28,15 @@ namespace UnityEngine
             SceneBuilder = null; Quit = false; Breaks = 0;
             Time.time = 0f; Time.deltaTime = 0f;
             SetScreen(1024, 768);
-            DataPath = Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(DataPath);
+            DataPath = NewDataPath();
             GUI.color = Color.white;
+        }
+
+        static string NewDataPath()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path;
         }
 
         public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }

@@ -46,8 +46,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; internal set; }
-        public static int height { get; internal set; }
+        public static int width { get; internal set; } = 1024;
+        public static int height { get; internal set; } = 768;
         public static bool showCursor;
     }
 

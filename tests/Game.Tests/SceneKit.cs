@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -8,13 +9,22 @@ using Xunit;
 // Builds scene objects as the game's scenes hold them, by the names the code finds them by, with blank placeholder art.
 public static class SceneKit
 {
+    static List<KeyValuePair<FieldInfo, object>> statics;
+
     // A fresh engine, and every game class's statics back to their start values.
     public static void Reset()
     {
         Host.Reset();
         AndroidPurchases.Reset();
-        foreach (Type t in typeof(container).Assembly.GetTypes())
-            if (t.TypeInitializer != null && !t.ContainsGenericParameters) t.TypeInitializer.Invoke(null, null);
+        if (statics == null)
+        {
+            statics = new List<KeyValuePair<FieldInfo, object>>();
+            foreach (Type t in typeof(container).Assembly.GetTypes())
+                if (!t.ContainsGenericParameters)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) statics.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+        }
+        foreach (var s in statics) s.Key.SetValue(null, s.Value is Array ? ((Array)s.Value).Clone() : s.Value);
     }
 
     public static GameObject Obj(string name, params Type[] types)
