@@ -186,6 +186,7 @@ public class Frame : MonoBehaviour
             .GetComponent(typeof(QualedexAni))).canChange)
         {
                 deleteScene();
+                enabled = false;
                 ((Threeinonemaster) mObject.GetComponent(typeof(Threeinonemaster))).gameEnd = true;
             }
 

@@ -147,7 +147,7 @@ public class Sequence : MonoBehaviour {
 		GameObject a = null;
 		Array b = new Array();
 		
-		for(int z = 0;z < currentFields.Length;z++){
+		for(int z = 0;z < currentGame.Length;z++){
 			if(!currentRules[z]){
 				a = (GameObject)Instantiate(fields[1],randomPosition(),fields[1].transform.rotation);
 				a.GetComponent<Index>().varObject = (GameObject)Instantiate(candyFabs[currentGame[z]],new Vector3(a.transform.position.x,a.transform.position.y + 0.05f,a.transform.position.z - 0.01f),Quaternion.identity);

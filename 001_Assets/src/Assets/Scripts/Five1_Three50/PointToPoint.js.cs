@@ -303,6 +303,7 @@ public class PointToPoint : MonoBehaviour {
                 if(newObj!=null){
                     Destroy(newObj);
                 }
+                enabled = false;
                 ((Threeinonemaster)mObject.GetComponent(typeof(Threeinonemaster))).gameEnd = true;
         }
         
