@@ -99,7 +99,7 @@ public class CategoryModule : MonoBehaviour {
 			targetAngle = Mathf.Floor(currentAngle/60)*60 + 60;
 			speed = 60/(targetAngle - currentAngle);
 		}else{
-			targetAngle = Mathf.Ceil(currentAngle/60)*60 - 60;
+			targetAngle = Mathf.Floor(currentAngle/60)*60;
 			speed = 60/(currentAngle - targetAngle);
 		}
 		timer = 0;
