@@ -5,20 +5,12 @@ using UnityEngine;
 using Xunit;
 
 // Sequence, Sorting, 3-in-1 and Coins, each played through the stand-in's input to its end.
-public class MinigamesThreeTests : IDisposable
+public class MinigamesThreeTests
 {
     public MinigamesThreeTests()
     {
         SceneKit.Reset();
-        Dispose();
         UnityEngine.Random.seed = 7;
-    }
-
-    // container's kept Master has no initializer, so SceneKit.Reset leaves the last test's one (told the lead)
-    public void Dispose()
-    {
-        typeof(container).GetField("kept", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        container.fromMap = false;
     }
 
     static void Scene(string masterString, int world = 0)
