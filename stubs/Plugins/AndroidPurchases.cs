@@ -13,8 +13,13 @@ public static class AndroidPurchases
     public static bool HasPurchased(string id) { return id != null && purchased.Contains(id); }
     // The billing stand-in answers unpaid: the purchase never completes.
     public static void PurchaseItem(string id) { }
-    // Restores nothing beyond what RecordPurchaseForTest recorded (HasPurchased already reports those).
-    public static void RestoreTransactions() { }
+    // Restores what the store holds (only what RecordPurchaseForTest recorded): as the Java side does by UnitySendMessage,
+    // each product bought is reported to the game's receiver of "AndroidProductRecieved".
+    public static void RestoreTransactions()
+    {
+        foreach (string id in new List<string>(purchased))
+            foreach (UnityEngine.GameObject g in UnityEngine.Engine.objects.ToArray()) UnityEngine.Engine.Send(g, "AndroidProductRecieved", id, true);
+    }
 
     // For a test's own code only: records a purchase as if the store had confirmed it.
     public static void RecordPurchaseForTest(string id) { purchased.Add(id); }

@@ -50,12 +50,12 @@ public class MapVoiceManager : MonoBehaviour {
 		if(container.levelReached == 4 && GameObject.Find("Master").GetComponent<container>().stars[4][0] == 0)
 		{
 			playQueue.Add(KlarTilAtHjaelpe);
-			playQueue.Add(LevelsOpen[0]);
+			playQueue.Add(LevelsOpen[3]);
 		}
 		if(container.levelReached == 7 && GameObject.Find("Master").GetComponent<container>().stars[7][0] == 0)
 		{
 			playQueue.Add(KlarTilAtHjaelpe);
-			playQueue.Add(LevelsOpen[0]);
+			playQueue.Add(LevelsOpen[6]);
 		}
 	}
 	
