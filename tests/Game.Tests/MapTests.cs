@@ -1,22 +1,11 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class MapTests : System.IDisposable
+public class MapTests
 {
-    public MapTests() { Fresh(); }
-    public void Dispose() { Clear(); }
-
-    // SceneKit.Reset's re-run of static initialisers leaves statics as they were: container's are set back here, before and after
-    static void Fresh() { SceneKit.Reset(); Clear(); }
-    static void Clear()
-    {
-        container.menuOpen = container.lightStar = container.fromMap = container.tens = false;
-        container.levelReached = 0;
-        typeof(container).GetField("kept", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-    }
+    public MapTests() { SceneKit.Reset(); }
 
     static GameObject Child(GameObject parent, GameObject child, float x, float y, float z)
     {
@@ -291,7 +280,7 @@ public class MapTests : System.IDisposable
         SceneKit.ClickOn(m.maps[1]);
         Assert.Equal(m.maps[1], m.activeMap);
 
-        Fresh();
+        SceneKit.Reset();
         PlayerPrefs.SetInt("IAP:LevelsUnlocked", 3);
         m = Map(1, "3%3");
         shop = Shop();
