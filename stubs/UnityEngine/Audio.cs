@@ -17,7 +17,7 @@ namespace UnityEngine
         public float volume = 1f;
         float start = float.NegativeInfinity, end = float.NegativeInfinity, oneShotEnd = float.NegativeInfinity;
         public float time { get { return isPlaying ? Time.time - start : 0f; } set { start = Time.time - value; } }
-        public bool isPlaying { get { return (Time.time >= start && Time.time < end) || Time.time < oneShotEnd; } }
+        public bool isPlaying { get { return Time.time < end || Time.time < oneShotEnd; } }   // true from Play(delay) on, as Unity's
         public void Play() { Play(0UL); }
         public void Play(ulong delay)
         {

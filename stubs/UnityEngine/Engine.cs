@@ -281,12 +281,17 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour mb in toWake.ToArray()) Wake(mb);
                 toWake.Clear();
-                foreach (MonoBehaviour mb in Live())
+                // objects made by a Start are started in the same pass, before any Update (as Unity's delayed start calls)
+                for (bool begun = true; begun; )
                 {
-                    if (mb.started) continue;
-                    mb.started = true;
-                    object r;
-                    if (Call(mb, "Start", null, out r) && r is IEnumerator) StartCoroutine(mb, (IEnumerator)r);
+                    begun = false;
+                    foreach (MonoBehaviour mb in Live())
+                    {
+                        if (mb.started) continue;
+                        mb.started = begun = true;
+                        object r;
+                        if (Call(mb, "Start", null, out r) && r is IEnumerator) StartCoroutine(mb, (IEnumerator)r);
+                    }
                 }
                 while (fixedTime + Physics.fixedStep <= Time.time + 1e-5f)
                 {
