@@ -7,7 +7,7 @@ using Xunit;
 public class MinigamesFourTests
 {
     // Reset's re-run of type initializers leaves statics as they were on .NET 10: the help is heard anew in every test.
-    public MinigamesFourTests() { SceneKit.Reset(); container.firstEntrance = new bool[32]; }
+    public MinigamesFourTests() { SceneKit.Reset(); }
 
     // The minigame scene in world 1 (its level is "Level2"), with Master's number keyboard: keys 0..10 on a Numberboard.
     static void Scene(string masterString)

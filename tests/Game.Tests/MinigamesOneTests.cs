@@ -6,13 +6,7 @@ using Xunit;
 // Balloons, Count items, Make ten and Dice: each played to its end through the stand-in's input.
 public class MinigamesOneTests
 {
-    public MinigamesOneTests()
-    {
-        SceneKit.Reset();
-        // (Reset cannot rerun type initializers under .NET) the statics these games read, as a session starts them
-        container.menuOpen = container.fromMap = container.tens = false;
-        container.firstEntrance = new bool[32];
-    }
+    public MinigamesOneTests() { SceneKit.Reset(); }
 
     static Texture2D Tex(string name = "tex") => new Texture2D(64, 64, TextureFormat.ARGB32, false) { name = name };
     static int Children(GameObject go) => go.transform.Cast<Transform>().Count();
