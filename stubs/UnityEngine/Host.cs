@@ -28,6 +28,7 @@ namespace UnityEngine
             SceneBuilder = null; Quit = false; Breaks = 0;
             Time.time = 0f; Time.deltaTime = 0f;
             SetScreen(1024, 768);
+            if (Directory.Exists(DataPath)) Directory.Delete(DataPath, true);
             DataPath = NewDataPath();
             GUI.color = Color.white;
         }
