@@ -148,7 +148,13 @@ namespace UnityEngine
                         if (side == 0) side = 1;
                         normal[axis] = side;
                         if (d[axis] > 0) mover.transform.position += normal * d[axis];
-                        if (mover.body.velocity[axis] * side < 0) { Vector3 v = mover.body.velocity; v[axis] = 0f; mover.body.velocity = v; }
+                        if (mover.body.velocity[axis] * side < 0)
+                        {
+                            // the stopped speed into the surface; friction (the default material's 0.6) takes up to 0.6 of it off the sliding speed
+                            Vector3 v = mover.body.velocity; float stopped = Math.Abs(v[axis]); v[axis] = 0f;
+                            float slide = v.magnitude;
+                            mover.body.velocity = slide > 0f ? v * (Math.Max(0f, slide - 0.6f * stopped) / slide) : v;
+                        }
                         if (mover != a) normal = -normal;
                     }
                     now[(a, b)] = normal;

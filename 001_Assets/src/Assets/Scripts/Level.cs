@@ -12,6 +12,7 @@ public class Level : MonoBehaviour
     public GameObject[] coins;          // the level's coins, by Coincollection.index
     public int[] collectedCoins;        // 1 = collected
     public float enterDistance = 1;     // how near the player must be for a door's enter sign
+    public GameObject[] starFabs;       // a door's stars shown on its enter sign, by number of stars (0-3)
     public Entrance enteringEntrance;
 
     public virtual void Start()
@@ -61,6 +62,8 @@ public class Level : MonoBehaviour
                 {
                     entrance.enterObj = (GameObject)Instantiate(entrance.enterObjFab, entrance.transform.position + entrance.enterObjFab.transform.position, Quaternion.identity);
                     entrance.enterObj.GetComponent<Enterobject>().direction = true;
+                    entrance.starObject = (GameObject)Instantiate(starFabs[currentStars[entrance.levelIndex]], entrance.enterObj.transform.position + entrance.starObjectPos, Quaternion.identity);
+                    entrance.starObject.transform.parent = entrance.enterObj.transform;
                 }
             }
             else if (entrance.enterObj.GetComponent<Enterobject>().clicked)
