@@ -22,7 +22,7 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject g in Engine.objects.ToArray()) g.destroyed = true;
+            foreach (GameObject g in Engine.objects.ToArray()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             Engine.Reset(); Physics.Reset(); Application.Reset();
             Input.keys.Clear(); Input.mouse = Vector3.zero;
             PlayerPrefs.DeleteAll();

@@ -39,7 +39,7 @@ public class MiddleSceneManager : MonoBehaviour {
 		
 		if(endingScene && FaderObject.GetComponent<FadetoblackMiddleScene>().tmpColor.a >= 1) // end the middlescene
 		{
-			DontDestroyOnLoad(GameObject.Find("FTBObj").GetComponent<Fadetoblack>().loadObject);
+			DontDestroyOnLoad(GameObject.Find("FTBObj").GetComponent<FadetoblackMiddleScene>().loadObject);
 			
 			container.levelTransition = "Map";
 			Application.LoadLevel("Unloader");

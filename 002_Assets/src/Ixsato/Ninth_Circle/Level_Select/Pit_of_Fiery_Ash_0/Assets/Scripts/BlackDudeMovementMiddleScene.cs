@@ -327,8 +327,8 @@ public class BlackDudeMovementMiddleScene : MonoBehaviour {
         float yoffset = 0f;
         if (OffsetValues.Contains(","))
         {
-            xoffset = float.Parse(OffsetValues.Substring(0, OffsetValues.IndexOf(",")));
-            yoffset = float.Parse(OffsetValues.Substring(OffsetValues.IndexOf(",")+1, OffsetValues.Length - OffsetValues.IndexOf(",")-1));
+            xoffset = float.Parse(OffsetValues.Substring(0, OffsetValues.IndexOf(",")), System.Globalization.CultureInfo.InvariantCulture);
+            yoffset = float.Parse(OffsetValues.Substring(OffsetValues.IndexOf(",")+1, OffsetValues.Length - OffsetValues.IndexOf(",")-1), System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {
