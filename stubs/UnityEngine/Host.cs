@@ -55,6 +55,9 @@ namespace UnityEngine
         public static void KeyDown(string name) { Input.Set(name, true); }
         public static void KeyUp(string name) { Input.Set(name, false); }
 
+        // The application gains or loses focus: OnApplicationFocus to every active object.
+        public static void Focus(bool focus) { foreach (GameObject g in Engine.objects.ToArray()) Engine.Send(g, "OnApplicationFocus", focus, false); }
+
         // Where a world point shows on the main camera's screen.
         public static Vector3 ScreenOf(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
         public static Vector3 ScreenOf(GameObject go) { return ScreenOf(go.transform.position); }
