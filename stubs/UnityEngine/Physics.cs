@@ -161,8 +161,8 @@ namespace UnityEngine
                 }
             foreach (var p in now)
                 Report(p.Key.Item1, p.Key.Item2, p.Value, touching.ContainsKey(p.Key) ? "Stay" : "Enter");
-            foreach (var p in touching)
-                if (!now.ContainsKey(p.Key)) Report(p.Key.Item1, p.Key.Item2, p.Value, "Exit");
+            foreach (var p in touching)   // a collider disabled, deactivated or destroyed leaves without an exit message, as in Unity 4
+                if (!now.ContainsKey(p.Key) && p.Key.Item1.live && p.Key.Item2.live) Report(p.Key.Item1, p.Key.Item2, p.Value, "Exit");
             touching = now;
         }
 

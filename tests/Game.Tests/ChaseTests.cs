@@ -34,7 +34,7 @@ public class ChaseTests
         return s;
     }
 
-    class Chase { public GameObject qualedex, player, black; public SimplePlayerMovement move; public BlackDudeMovementMiddleScene run; }
+    class Chase { public GameObject qualedex, player, black; public SimplePlayerMovement move; public PlayerControl control; public BlackDudeMovementMiddleScene run; }
 
     // The chase scene as MiddleSceneManager, the two dudes, the camera and the fader hold it.
     static Chase Scene(int levelReached)
@@ -61,8 +61,8 @@ public class ChaseTests
         ambience.GetComponent<AmbientSoundPlayer>().WorldOneSounds = SceneKit.Clips("birds", 7);
         ambience.GetComponent<AmbientSoundPlayer>().WorldTwoSounds = SceneKit.Clips("wind", 3);
 
-        // Qualedex: the walker with its rigidbody and tackle animation, the sprite as its child.
-        c.player = SceneKit.Obj("QualedexParent", typeof(Rigidbody), typeof(BoxCollider), typeof(Animation), typeof(SimplePlayerMovement), typeof(QualedexAnimationEventHandlerMiddleScene)).At(0, 0.3f);
+        // Qualedex: the walker with its rigidbody and tackle animation, the sprite as its child; PlayerControl is off until the level 10 ending.
+        c.player = SceneKit.Obj("QualedexParent", typeof(Rigidbody), typeof(BoxCollider), typeof(Animation), typeof(AudioSource), typeof(SimplePlayerMovement), typeof(PlayerControl), typeof(QualedexAnimationEventHandlerMiddleScene)).At(0, 0.3f);
         c.player.tag = "qualedex";
         c.qualedex = Child(c.player, "Qualedex", typeof(MeshRenderer), typeof(AudioSource));
         Sprite(c.qualedex, false);
@@ -74,6 +74,8 @@ public class ChaseTests
         c.move.ArrowObject = SceneKit.Obj("JumpArrow", typeof(MeshRenderer));
         Child(c.move.ArrowObject, "Bar", typeof(MeshRenderer));
         c.player.GetComponent<QualedexAnimationEventHandlerMiddleScene>().enabled = false;
+        c.control = c.player.GetComponent<PlayerControl>();
+        c.control.transitionScene = true; c.control.enabled = false;
 
         // Black: runs, throws rocks, tackles and frees the star; the ground collider runs with him.
         c.black = SceneKit.Obj("BlackDudeParent", typeof(AudioSource), typeof(Animation), typeof(BlackDudeMovementMiddleScene), typeof(BlackDudeAnimationEventHandlerMiddleScene)).At(6, 0);
@@ -97,12 +99,14 @@ public class ChaseTests
         c.run.GroundParent = SceneKit.Obj("Ground");
         c.run.GroundCollider = SceneKit.Obj("GroundCollider", typeof(BoxCollider)).At(0, -1).Sized(80, 1);
         c.run.GroundCollider.tag = "platform";
-        c.run.Stars = new[] { SceneKit.Art("star1"), SceneKit.Art("star2") };
+        c.run.Stars = new GameObject[10];
+        for (int i = 0; i < 10; i++) c.run.Stars[i] = SceneKit.Art("star" + (i + 1));
         c.run.StarParticles = SceneKit.Art("starParticles");
         c.run.enabled = false;
         c.black.GetComponent<BlackDudeAnimationEventHandlerMiddleScene>().enabled = false;
 
         var follow = SceneKit.Add<MiddleSceneCameraMovement>(cam.gameObject);
+        SceneKit.Add<TransitionParallax>(cam.gameObject).enabled = false;   // only PlayerControl's bounds
         follow.BlackDude = blackSprite; follow.Qualedex = c.qualedex;
         follow.MiddleGrounds = new GameObject[6];
         for (int i = 0; i < 6; i++) follow.MiddleGrounds[i] = SceneKit.Obj("middleground" + i, typeof(MeshRenderer)).At(i % 2 * 20, 2);
@@ -166,6 +170,34 @@ public class ChaseTests
             Assert.Equal(32, photo.transform.Find("Picture").renderer.material.mainTexture.width);
         }
         finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
+    public void LevelTenEndsWithQualedexWalkingOffToTheRightOnHisOwn()
+    {
+        Chase c = Scene(10);
+        Host.MouseDown(Right);
+        GameObject rock = null;
+        System.Func<bool> tackled = () => c.black.animation.IsPlaying("blackTackleJump1");
+        System.Func<bool> blocked = () => (rock = c.move.ThrownObjects.Find(r => r != null && r.rigidbody.isKinematic
+            && r.transform.position.x > c.player.transform.position.x)) != null && rock.transform.position.x - c.player.transform.position.x < 1.2f;
+        while (SceneKit.RunUntil(() => tackled() || blocked(), 20) && !tackled())   // jumps each rock in his way until Black tackles him
+        {
+            Jump(c.qualedex);
+            Assert.True(SceneKit.RunUntil(() => c.move.STATE == SimplePlayerMovement.CharStates.IDLE, 3));
+        }
+        Assert.True(tackled());
+        Host.MouseUp(Right);
+        Assert.False(c.control.enabled);
+        float caughtAt = c.player.transform.position.x;
+
+        Assert.True(SceneKit.RunUntil(() => c.control.currentState == CharStates.WALKING, 2));   // the tackle over, PlayerControl walks him on fed input
+        Assert.False(c.move.enabled);
+        Host.Run(1f);
+        Assert.True(c.player.transform.position.x > caughtAt + 2f);
+        Assert.Equal(MiddleSceneSpriteManager.state.hunting, c.qualedex.GetComponent<MiddleSceneSpriteManager>().currentState);
+        Assert.True(SceneKit.RunUntil(() => Host.Levels.Contains("Map"), 10));
+        Assert.Equal(new[] { "Unloader", "Map" }, Host.Levels);
     }
 
     [Fact]

@@ -58,6 +58,7 @@ public class MiddleSceneManager : MonoBehaviour {
 		{
 			obj.enabled = true;
 		}
+		Qualedex.SendMessage("RemoteDisable", SendMessageOptions.DontRequireReceiver); // PlayerControl waits for the level 10 ending
 		
 		BlackDude.GetComponentInChildren<MiddleSceneSpriteManager>().SetCatchingAnimation(CatchingAnimationNumber);
 		objs = BlackDude.GetComponentsInChildren<MonoBehaviour>();
