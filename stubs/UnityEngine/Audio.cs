@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's audio and animation (Unity 4 shapes): sounds are placeholders that last their clip's length of engine time; animation clips have a length and events sent when their time passes.
+// Stand-in for UnityEngine's audio and animation (Unity 4 shapes): sounds are placeholders that last their clip's length of engine time; animation clips have a length, events sent when their time passes and position curves sampled as they play.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -43,6 +43,7 @@ namespace UnityEngine
         internal float len;
         internal bool loop, playing;
         internal List<KeyValuePair<float, KeyValuePair<string, object>>> events = new List<KeyValuePair<float, KeyValuePair<string, object>>>();
+        internal List<KeyValuePair<string, float[]>> curves = new List<KeyValuePair<string, float[]>>();   // localPosition of the child at a path, keys (time, x, y, z)
         public float speed = 1f;
         public float time;
         public float length { get { return len; } }
@@ -88,7 +89,7 @@ namespace UnityEngine
         internal override void Cloned(Func<object, object> remap)
         {
             var copy = new List<AnimationState>();
-            foreach (AnimationState s in states) copy.Add(new AnimationState { name = s.name, len = s.len, loop = s.loop, events = s.events, speed = s.speed, time = s.time, playing = s.playing });
+            foreach (AnimationState s in states) copy.Add(new AnimationState { name = s.name, len = s.len, loop = s.loop, events = s.events, curves = s.curves, speed = s.speed, time = s.time, playing = s.playing });
             states = copy;
         }
 
@@ -97,6 +98,21 @@ namespace UnityEngine
             foreach (var e in s.events)
                 if ((e.Key > Math.Min(from, to) && e.Key <= Math.Max(from, to)) || (from < 0 && e.Key == 0f))
                     Engine.Send(gameObject, e.Value.Key, e.Value.Value, false);
+        }
+
+        // Places the animated transforms where the clip's curves have them at time t (linear between keys).
+        void Sample(AnimationState s, float t)
+        {
+            foreach (var c in s.curves)
+            {
+                Transform target = c.Key == "" ? transform : transform.Find(c.Key);
+                float[] k = c.Value;
+                int i = 0;
+                while (i + 4 < k.Length && k[i + 4] <= t) i += 4;
+                int j = i + 4 < k.Length ? i + 4 : i;
+                float f = j == i ? 0f : Mathf.Clamp((t - k[i]) / (k[j] - k[i]), 0f, 1f);
+                if (target != null) target.localPosition = Vector3.Lerp(new Vector3(k[i + 1], k[i + 2], k[i + 3]), new Vector3(k[j + 1], k[j + 2], k[j + 3]), f);
+            }
         }
 
         internal static void Tick(float dt)
@@ -112,6 +128,7 @@ namespace UnityEngine
                     s.time += dt * s.speed;
                     bool over = s.speed >= 0 ? s.time >= s.len : s.time <= 0f;
                     a.Fire(s, from, Mathf.Clamp(s.time, 0f, s.len));
+                    if (s.playing) a.Sample(s, Mathf.Clamp(s.time, 0f, s.len));
                     if (!over || !s.playing) continue;
                     if (s.loop) { s.time = s.speed >= 0 ? s.time - s.len : s.time + s.len; a.Fire(s, s.speed >= 0 ? -1f : s.len + 1f, s.time); continue; }
                     s.playing = false;

@@ -73,6 +73,8 @@ namespace UnityEngine
                 s.events.Add(new KeyValuePair<float, KeyValuePair<string, object>>(Convert.ToSingle(events[i]), new KeyValuePair<string, object>((string)events[i + 1], events[i + 2])));
             animation.states.Add(s);
         }
+        // A position curve of a clip added by AddClip: the child at path ("" = the animated object) goes through keys (time, x, y, z, time, ...) in local space.
+        public static void AddCurve(Animation animation, string clip, string path, params float[] keys) { animation[clip].curves.Add(new KeyValuePair<string, float[]>(path, keys)); }
         public static void SetBox(Collider collider, Vector3 center, Vector3 size) { collider.center = center; collider.size = size; }
         public static bool Destroyed(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
         public static int Frame { get { return Engine.frame; } }

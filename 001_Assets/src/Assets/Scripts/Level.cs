@@ -43,6 +43,8 @@ public class Level : MonoBehaviour
         }
         foreach (Entrance entrance in entrances)
             entrance.Init();
+        // the level's coins, by index, to the tutorial hand among the level's objects
+        BroadcastMessage("CoinReciever", coins, SendMessageOptions.DontRequireReceiver);
     }
 
     public virtual void Update()
@@ -81,7 +83,7 @@ public class Level : MonoBehaviour
     {
         collectedCoins[index] = 1;
         Destroy(coins[index]);
-        gameObject.SendMessage("CoinCollected", index, SendMessageOptions.DontRequireReceiver);
+        BroadcastMessage("CoinCollected", index, SendMessageOptions.DontRequireReceiver);
     }
 
     // keeps the collected coins (a collected coin stays collected) and pays the new ones into the wallet
