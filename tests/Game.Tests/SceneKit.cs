@@ -16,6 +16,7 @@ public static class SceneKit
     {
         Host.Reset();
         AndroidPurchases.Reset();
+        UnityEngine.Random.seed = 1;
         if (statics == null)
         {
             statics = new List<KeyValuePair<FieldInfo, object>>();
