@@ -55,9 +55,6 @@ namespace UnityEngine
         public static void KeyDown(string name) { Input.Set(name, true); }
         public static void KeyUp(string name) { Input.Set(name, false); }
 
-        // The application gains or loses focus: OnApplicationFocus to every active object.
-        public static void Focus(bool focus) { foreach (GameObject g in Engine.objects.ToArray()) Engine.Send(g, "OnApplicationFocus", focus, false); }
-
         // Where a world point shows on the main camera's screen.
         public static Vector3 ScreenOf(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
         public static Vector3 ScreenOf(GameObject go) { return ScreenOf(go.transform.position); }
@@ -78,8 +75,6 @@ namespace UnityEngine
         }
         // A position curve of a clip added by AddClip: the child at path ("" = the animated object) goes through keys (time, x, y, z, time, ...) in local space.
         public static void AddCurve(Animation animation, string clip, string path, params float[] keys) { animation[clip].curves.Add(new KeyValuePair<string, float[]>(path, keys)); }
-        public static void SetBox(Collider collider, Vector3 center, Vector3 size) { collider.center = center; collider.size = size; }
         public static bool Destroyed(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
-        public static int Frame { get { return Engine.frame; } }
     }
 }
