@@ -8,17 +8,16 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        internal Vector3 center = Vector3.zero, size = Vector3.one;
         bool on = true;
         public bool isTrigger;
         public bool enabled { get { return on; } set { on = value; } }
         internal bool live { get { return on && !destroyed && gameObject.inScene && gameObject.activeInHierarchy; } }
-        internal Vector3 min { get { return Mid - Half; } }
-        internal Vector3 max { get { return Mid + Half; } }
-        Vector3 Mid { get { return transform.position + transform.rotation * Vector3.Scale(center, transform.lossyScale); } }
+        // a unit box at the transform, scaled by its world scale
+        internal Vector3 min { get { return transform.position - Half; } }
+        internal Vector3 max { get { return transform.position + Half; } }
         Vector3 Half
         {
-            get { Vector3 s = Vector3.Scale(size, transform.lossyScale) * 0.5f; return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); }
+            get { Vector3 s = transform.lossyScale * 0.5f; return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); }
         }
         internal Rigidbody body { get { return gameObject.rigidbody; } }
     }
