@@ -44,16 +44,23 @@ public class ProfilesTests
         Assert.Equal(3, master.stars[0][1]);
     }
 
+    // Clicks Blue's delete child, then the confirmation's answer ("yes" or "no").
+    static Profileselection AnswerDeleteOfBlue(string answer)
+    {
+        Profileselection selection = ProfilesScene.Build();
+        Host.Run(2);
+        SceneKit.ClickOn(GameObject.Find("Blue").transform.Find("Delete").gameObject);
+        SceneKit.ClickOn(selection.confirmationObject.transform.Find(answer).gameObject);
+        Host.Step();
+        return selection;
+    }
+
     [Fact]
     public void DeleteThenYesRemovesThatProfilesKeysOnly()
     {
         SavedProfile("Blue", 1, 2);
         SavedProfile("Red", 3, 1);
-        Profileselection selection = ProfilesScene.Build();
-        Host.Run(2);
-        SceneKit.ClickOn(GameObject.Find("Blue").transform.Find("Delete").gameObject);
-        SceneKit.ClickOn(selection.confirmationObject.transform.Find("yes").gameObject);
-        Host.Step();
+        Profileselection selection = AnswerDeleteOfBlue("yes");
 
         Assert.False(PlayerPrefs.HasKey("profileBlue"));
         Assert.False(PlayerPrefs.HasKey("Bluestars"));
@@ -69,11 +76,7 @@ public class ProfilesTests
     public void NoCancelsTheDeleteAndEscapeQuits()
     {
         SavedProfile("Blue", 1, 2);
-        Profileselection selection = ProfilesScene.Build();
-        Host.Run(2);
-        SceneKit.ClickOn(GameObject.Find("Blue").transform.Find("Delete").gameObject);
-        SceneKit.ClickOn(selection.confirmationObject.transform.Find("no").gameObject);
-        Host.Step();
+        Profileselection selection = AnswerDeleteOfBlue("no");
         Assert.True(PlayerPrefs.HasKey("Bluestars"));
         Assert.Null(selection.confirmationObject);
 
