@@ -46,9 +46,10 @@ public static class ProfilesScene
             button.deleteButton = Child(sphere, "Delete", new Vector3(0.4f, -0.4f, -0.5f), 0.25f, typeof(MeshRenderer), typeof(BoxCollider));
             button.deleteButton.tag = "delete";
         }
-        GameObject confirmation = Host.Prefab(Obj("Confirmation", typeof(MeshRenderer)));
+        GameObject confirmation = Obj("Confirmation", typeof(MeshRenderer));
         Child(confirmation, "yes", new Vector3(-1, 0, -0.5f), 1, typeof(BoxCollider)).tag = "yes";
         Child(confirmation, "no", new Vector3(1, 0, -0.5f), 1, typeof(BoxCollider)).tag = "no";
+        Host.Prefab(confirmation);
         GameObject selection = Obj("Profileselection", typeof(AudioSource), typeof(Profileselection));
         var s = selection.GetComponent<Profileselection>();
         s.suspendTime = 1;

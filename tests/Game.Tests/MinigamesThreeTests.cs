@@ -148,9 +148,9 @@ public class MinigamesThreeTests
     }
 
     [Fact]
-    public void ThreeInOneTracesConnectsAndPaints()
+    public void ThreeInOneTracesPaintsAndConnects()
     {
-        Scene("drawnumber&P2P&colorimage 0%1%0&0&0");
+        Scene("drawnumber&colorimage&P2P 0%1%0&0&0");
         var m = SceneKit.Obj("Threeinonemaster", typeof(Threeinonemaster)).GetComponent<Threeinonemaster>();
         var full = new Material(Shader.Find("full"));
         GameObject frame = SceneKit.Obj("Frame", typeof(AudioSource), typeof(Frame)).At(0, 0.5f);
@@ -216,17 +216,6 @@ public class MinigamesThreeTests
             Assert.True(d.change);
         }
 
-        PointToPoint p = null;
-        Assert.True(SceneKit.RunUntil(() => (p = m.currentGame.GetComponent<PointToPoint>()) != null && p.currentImage != null));
-        Transform points = p.currentImage.transform;
-        Host.MouseDown(Host.ScreenOf(points.Find("point3").gameObject));
-        Host.Step();
-        Assert.Equal(0, p.activeNumber);
-        for (int i = 1; i <= 3; i++) { Host.MoveMouse(Host.ScreenOf(points.Find("point" + i).gameObject)); Host.Step(); }
-        Host.MouseUp(Input.mousePosition);
-        Assert.True(SceneKit.RunUntil(() => p.state == "animate"));
-        Assert.Equal(12, p.mesh.triangles.Length);
-
         Coloring col = null;
         Assert.True(SceneKit.RunUntil(() => (col = m.currentGame.GetComponent<Coloring>()) != null && col.aura != null));
         Transform picture = col.currentDrawing.transform;
@@ -238,6 +227,17 @@ public class MinigamesThreeTests
         SceneKit.ClickOn(picture.Find("region2").gameObject);
         Assert.Equal(2, col.score);
         Assert.Same(col.currentDrawing.GetComponent<Index>().tex[1], picture.Find("region2").renderer.material.mainTexture);
+
+        PointToPoint p = null;
+        Assert.True(SceneKit.RunUntil(() => (p = m.currentGame.GetComponent<PointToPoint>()) != null && p.currentImage != null));
+        Transform points = p.currentImage.transform;
+        Host.MouseDown(Host.ScreenOf(points.Find("point3").gameObject));
+        Host.Step();
+        Assert.Equal(0, p.activeNumber);
+        for (int i = 1; i <= 3; i++) { Host.MoveMouse(Host.ScreenOf(points.Find("point" + i).gameObject)); Host.Step(); }
+        Host.MouseUp(Input.mousePosition);
+        Assert.True(SceneKit.RunUntil(() => p.state == "animate"));
+        Assert.Equal(12, p.mesh.triangles.Length);
         Ends(() => m.starObject, "Level1");
     }
 

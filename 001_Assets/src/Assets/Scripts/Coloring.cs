@@ -230,6 +230,7 @@ public class Coloring : UnityEngine.MonoBehaviour
 				UnityEngine.Object.Destroy(currentBucket);
 			}
 			((Threeinonemaster) mObject.GetComponent(typeof(Threeinonemaster))).gameEnd = true;
+			enabled = false;
 		}
 	}
 
