@@ -43,6 +43,7 @@ public class ChaseTests
         Camera cam = SceneKit.MainCamera(5f);
         SceneKit.Master();
         container.levelReached = levelReached;
+        container.lightStar = true;   // setStars has just finished the world; the map lights its star
         Host.SceneBuilder = level => { if (level == "Unloader") SceneKit.Obj("Unloader", typeof(LoadTransition)); };
 
         GameObject ftb = SceneKit.Obj("FTBObj", typeof(MeshRenderer), typeof(FadetoblackMiddleScene), typeof(LoadImagesForLoadScreen)).At(0, 0, -1);
@@ -164,7 +165,7 @@ public class ChaseTests
 
             Assert.True(SceneKit.RunUntil(() => Host.Levels.Contains("Map"), 10));
             Assert.Equal(new[] { "Unloader", "Map" }, Host.Levels);
-            Assert.Equal("Map", container.levelTransition);
+            Assert.True(container.levelTransition == "Map" && container.lightStar);
             GameObject photo = GameObject.Find("imageFrame(Clone)");
             Assert.NotNull(photo);
             Assert.Equal(32, photo.transform.Find("Picture").renderer.material.mainTexture.width);

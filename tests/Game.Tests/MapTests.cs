@@ -39,6 +39,7 @@ public class MapTests
         Child(error, Box("Close"), 3f, 3f, -1f).AddComponent(typeof(ErrorAutomaticClose));
         m.PlayPreviousError = Host.Prefab(error);
         m.enterObject = Box("enter").At(2.5f, -3.5f, -3f);
+        Box("DressUpGameBtn").At(5.5f, -3.5f, -1f);
         m.exitObject = Box("exit").At(-2.5f, -3.5f, -3f);
         m.audioTweenOut = m.audioTweenIn = m.audioEnter = SceneKit.Obj("mapSounds", typeof(AudioSource));
         m.maps = new GameObject[10];
@@ -111,6 +112,18 @@ public class MapTests
         Assert.Equal(1f, fade.color.a);
         Assert.NotNull(GameObject.Find("loading(Clone)"));
         Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void TheDressUpButtonEntersTheStore()
+    {
+        Mapcontrol m = Map(3, "3%3&3%3&3%3");
+        Host.SceneBuilder = level => { if (level == "Unloader") SceneKit.Obj("Unloader", typeof(LoadTransition)); };
+        Settle();
+        SceneKit.ClickOn(GameObject.Find("DressUpGameBtn"));
+        Assert.True(m.state == "entering" && GameObject.Find("flash(Clone)") != null);
+        Assert.True(SceneKit.RunUntil(() => Host.Levels.Contains("DressUp")));
+        Assert.Equal(new[] { "Unloader", "DressUp" }, Host.Levels);
     }
 
     [Fact]

@@ -108,9 +108,11 @@ public class MinigamesThreeTests
     }
 
     [Fact]
-    public void SortingByColourThenByColourAndShape()
+    public void SortingByColourThenByColourAndShapeFinishesTheWorldIntoTheChase()
     {
         Scene("1%1%0%1%2%3%0%0%0%1%2%3 1%1%0%1%1%1%1%2%0%1%1%2", 2);
+        container.levelReached = 2;
+        GameObject.Find("Master").GetComponent<container>().stars[2] = new[] { 3, 0, 1 };   // the world's last door unplayed
         var s = SceneKit.Obj("Sortstuff", typeof(AudioSource), typeof(Sortstuff)).GetComponent<Sortstuff>();
         s.shapeFabs = new[] { "circle", "square", "star" }.Select(n => Piece(n, 0.6f)).ToArray();
         foreach (GameObject f in s.shapeFabs) f.GetComponent<Index>().varString = f.name;
@@ -144,7 +146,8 @@ public class MinigamesThreeTests
                 Assert.True(shape == null);
             }
         }
-        Ends(() => s.starObject, "Level3");
+        Ends(() => s.starObject, "MiddleScene1");
+        Assert.True(container.levelReached == 3 && container.lightStar);
     }
 
     [Fact]

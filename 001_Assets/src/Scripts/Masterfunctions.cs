@@ -30,7 +30,8 @@ public class Masterfunctions : MonoBehaviour
     static void leaveMinigame(string scene)
     {
         DontDestroyOnLoad(GameObject.Find("FTBObj").GetComponent<Fadetoblack>().loadObject);
-        container.levelTransition = scene;
+        // a world just finished (setStars): Black's chase frees its star before the map lights it
+        container.levelTransition = container.lightStar && container.levelReached >= 2 ? "MiddleScene1" : scene;
         Application.LoadLevel("Unloader");
     }
 

@@ -317,7 +317,15 @@ public partial class Mapcontrol : MonoBehaviour {
 		RaycastHit hit;
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		bool hitObject = Physics.Raycast(ray, out hit);
-		if (activeMap == null) {
+		if (hitObject && hit.transform.name == "DressUpGameBtn") {
+			//the dress-up store, the button MapVoiceManager's VisitShop voice flashes
+			levelToEnter = "DressUp";
+			Instantiate(clickFlashFab, hit.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+			audioEnter.audio.Play();
+			timer = 0;
+			state = "entering";
+		}
+		else if (activeMap == null) {
 			//overview: zoom into the clicked world (blacked out worlds have no collider, see SubmapContainer.disableLevelCollider)
 			for (int i = 0; hitObject && i < maps.Length; ++ i) {
 				if (hit.transform.gameObject == maps[i]) {
