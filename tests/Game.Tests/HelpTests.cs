@@ -245,6 +245,7 @@ public class HelpTests
         door.levelIndex = 1;
         level.entrances = new[] { level.entrances[0], door };
         GameObject.Find("Master").GetComponent<container>().stars[0][0] = 2;
+        container.levelReached = 1;     // past the first world: the arrow is the black one
         GameObject zone = SceneKit.Obj("voiceZone", typeof(BoxCollider), typeof(AudioSource), typeof(AudioTriggerScript)).Sized(2, 2);
         zone.collider.isTrigger = true;
         zone.audio.clip = Host.Clip("voice", 2f);
@@ -253,6 +254,8 @@ public class HelpTests
         voice.OBJTo = AudioTriggerScript.clickObjects.Home;
         voice.ClickCircleFab = SceneKit.Art("clickCircle");
         Host.Steps(50);
+        Assert.Equal((Vector2)door.transform.position, level.helpArrow.lookAtPoint);
+        Assert.Same(level.helpArrow.arrowBlack, level.helpArrow.arrowObject.renderer.material);
         Assert.DoesNotContain("voice", Host.Played);
         Assert.True(SceneKit.RunUntil(() => Host.Played.Contains("voice"), 1));
         GameObject first = GameObject.Find("clickCircle(Clone)");

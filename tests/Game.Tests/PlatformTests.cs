@@ -76,7 +76,8 @@ public class PlatformTests
 
     // A platform level as its scene holds it: Master, FTBObj, the camera following the player within its bounds,
     // "LevelObject", the player "Qualedex" on the ground, a higher platform to the right, a coin and a door
-    // (to Gridcolor) to the left, and "Home" on the camera. Nothing has started yet: step to play.
+    // (to Gridcolor) to the left, the help arrow with the doors' mini icons and "Home" on the camera. Nothing has
+    // started yet: step to play.
     public static Level LevelScene(int world = 0)
     {
         SceneKit.Master("", world, 0);
@@ -125,10 +126,15 @@ public class PlatformTests
         door.spawnBlack = true;
         door.blackSpawnPosition = SceneKit.Obj("blackSpawn").At(-6, -0.5f).transform;
         door.BlackToSpawn = SceneKit.Art("Black");
+        door.entranceType = 1;
 
         level.player = player;
         level.entrances = new[] { door };
         level.coins = new[] { coin };
+        level.helpArrow = SceneKit.Obj("HelpArrow", typeof(HelpArrow)).At(0, 2.5f, -8f).GetComponent<HelpArrow>();
+        level.helpArrow.arrowObject = SceneKit.Obj("arrow", typeof(MeshRenderer));
+        level.helpArrow.arrowBlack = new Material(Shader.Find("black"));
+        level.miniEntranceFabs = new[] { SceneKit.Art("mini0"), SceneKit.Art("mini1") };
 
         GameObject home = SceneKit.Obj("Home", typeof(Menumaster)).At(0, 0, -8f);
         home.transform.parent = cam.transform;
@@ -215,6 +221,10 @@ public class PlatformTests
         Level level = LevelScene();
         Host.Steps(40);
         Entrance door = level.entrances[0];
+        HelpArrow arrow = level.helpArrow;
+        Assert.Equal((Vector2)door.transform.position, arrow.lookAtPoint);
+        Assert.Equal(0f, Vector2.Angle(arrow.transform.rotation * Vector3.right, arrow.lookAtPoint - (Vector2)arrow.transform.position), 1);
+        Assert.Equal("mini1(Clone)", arrow.miniEntrance.name);
         Vector3 at = Hold(-3.5f);
         Assert.True(SceneKit.RunUntil(() => door.enterObj != null, 3));
         Host.MouseUp(at);
@@ -240,12 +250,14 @@ public class PlatformTests
         Assert.Equal(new Vector3(-6, -0.5f, 0), container.blackSpawnPosition);
         Assert.Equal(1, PlayerPrefs.GetInt("profileBlue"));
 
-        // back from the game with two stars: he stands at the door, the black one comes out, the sign shows the stars
+        // back from the game with two stars: he stands at the door, the black one comes out, the sign shows the stars,
+        // the arrow, with every door played, stays as it is
         Master.stars[0][0] = 2;
         level = LevelScene();
         Host.Step();
         Assert.Equal(standing.x, Player.transform.position.x, 3);
         Assert.NotNull(GameObject.Find("Black(Clone)"));
+        Assert.True(!level.helpArrow.activeArrow && level.helpArrow.miniEntrance == null);
         Host.Steps(40);
         Assert.Equal("stars2(Clone)", level.entrances[0].starObject.name);
     }

@@ -14,6 +14,8 @@ public class Level : MonoBehaviour
     public float enterDistance = 1;     // how near the player must be for a door's enter sign
     public GameObject[] starFabs;       // a door's stars shown on its enter sign, by number of stars (0-3)
     public Entrance enteringEntrance;
+    public HelpArrow helpArrow;         // the level's help arrow, turned to the first door with no stars yet
+    public GameObject[] miniEntranceFabs; // a door's mini icon on the help arrow, by Entrance.entranceType
 
     public virtual void Start()
     {
@@ -43,6 +45,14 @@ public class Level : MonoBehaviour
         }
         foreach (Entrance entrance in entrances)
             entrance.Init();
+        int next = System.Array.IndexOf(currentStars, 0);
+        if (next >= 0)
+        {
+            helpArrow.lookAtPoint = entrances[next].transform.position;
+            helpArrow.activeArrow = true;
+            helpArrow.setMiniEntranceIcon(miniEntranceFabs[entrances[next].entranceType]);
+            helpArrow.setMiniBlackArrow();
+        }
         // the level's coins, by index, to the tutorial hand among the level's objects
         BroadcastMessage("CoinReciever", coins, SendMessageOptions.DontRequireReceiver);
     }
