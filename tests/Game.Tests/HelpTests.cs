@@ -172,11 +172,16 @@ public class HelpTests
         Assert.True(container.menuOpen);
     }
 
-    [Fact]
-    public void TheTutorialHandShowsEachMoveAndMovesOnWhenItsCoinIsCollectedUpToClickingTheEntrance()
+    // Replayed with the jump coin saved, the jump's step is played with the empty coin at its place.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheTutorialHandShowsEachMoveAndMovesOnWhenItsCoinIsCollectedUpToClickingTheEntrance(bool jumpCoinSaved)
     {
         Level level = PlatformTests.LevelScene();
         HelpStage(level);
+        GameObject.Find("HelpingHand").GetComponent<ImprovedHelpingHandController>().enabled = false;
+        if (jumpCoinSaved) GameObject.Find("Master").GetComponent<container>().coins[0] = new[] { 0, 1, 0 };
         GameObject player = level.player;
         player.tag = "qualedex";
         SceneKit.Add<TutorialInputSender>(player);
@@ -202,13 +207,18 @@ public class HelpTests
         tutorial.HandMoverObject = hand.gameObject;
         tutorial.CoinCollection = new bool[3];
         tutorial.CoinSpawnParticles = SceneKit.Art("sparkle");
+        tutorial.emptyCoin = Host.Prefab((GameObject)Object.Instantiate(left));
+        tutorial.emptyCoin.name = "emptyCoin";
+        tutorial.emptyCoin.GetComponent<Coincollection>().NoValue = true;
+        tutorial.jumpCoinPositionT = SceneKit.Obj("jumpCoinPlace").At(-1, 1.5f).transform;
 
         Host.Steps(40);
         Assert.True(hand.animation.IsPlaying("MoveHelpRight"));
         Assert.Equal(10f, right.transform.position.y);
+        // with no help video's hand in the scene, the tutorial hand itself blocks the helper it plays, and not him
         Vector3 at = Hold(player, 2.5f);
         Host.Steps(20);
-        Assert.Equal(0f, player.transform.position.x, 3);
+        Assert.True(player.transform.position.x > 0.5f && GameObject.Find("QualedexHelp").GetComponent<PlayerControl>().tutorialBlock);
         Host.MouseUp(at);
         Assert.True(SceneKit.RunUntil(() => right.transform.position.y == 0f, 3));
         Assert.NotNull(GameObject.Find("sparkle(Clone)"));
@@ -224,17 +234,22 @@ public class HelpTests
         Assert.True(SceneKit.RunUntil(() => left.GetComponent<Coincollection>().explode, 3));
         Host.MouseUp(at);
         Assert.True(SceneKit.RunUntil(() => hand.animation.IsPlaying("JumpHelp"), 3));
-        Assert.True(SceneKit.RunUntil(() => jump.transform.position.y == 1.5f, 3));
+        GameObject jumpCoin = jumpCoinSaved ? GameObject.Find("emptyCoin(Clone)") : jump;
+        Assert.True(SceneKit.RunUntil(() => jumpCoin.transform.position.y == 1.5f, 3));
+        Assert.Equal(TutorialHandScript.state.JUMP, tutorial.currentState);
         Hop(player);
         Assert.True(SceneKit.RunUntil(() => tutorial.currentState == TutorialHandScript.state.ENTRANCE, 3));
 
-        at = Hold(player, -1.6f);
+        // he walks to the door holding his finger down: the block at the door lets go of it, the hand goes to the sign
+        at = Hold(player, -3.5f);
         Assert.True(SceneKit.RunUntil(() => tutorial.EntranceIconPosition.x != 0, 3));
-        Host.MouseUp(at);
         Assert.True(player.GetComponent<PlayerControl>().tutorialBlock);
         Assert.True(SceneKit.RunUntil(() => hand.HandAnimationComponent.IsPlaying("TutorialClickCircle"), 3));
-        Vector3 sign = GameObject.Find("EnterObject(Clone)").transform.position;
-        Assert.InRange(hand.transform.position.x - sign.x, 0f, 0.6f);
+        GameObject sign = GameObject.Find("EnterObject(Clone)");
+        Assert.True(sign.renderer.enabled);
+        Assert.InRange(hand.transform.position.x - sign.transform.position.x, 0f, 0.6f);
+        Host.MouseUp(at);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]

@@ -34,7 +34,10 @@ public class Level : MonoBehaviour
         {
             collectedCoins[i] = savedCoins[i];
             if (savedCoins[i] == 1)
+            {
                 Destroy(coins[i]);
+                coins[i] = null;
+            }
         }
 
         // back from a door's minigame: stand where the player went in

@@ -587,6 +587,8 @@ public class PlayerControl : MonoBehaviour
     public void blockInput(bool input) 
     {
         tutorialBlock = input;
+        mouseButtonUp = mouseButton;
+        mouseButton = false;
     }
 
     public void updateInput(float[] input) 

@@ -235,7 +235,7 @@ public class TutorialHandScript : MonoBehaviour {
 	
 	void startHelpSequence(string animation)
 	{
-		GameObject.Find("Qualedex").GetComponent<TutorialInputSender>().BlockInput(true);
+		GameObject.Find("QualedexHelp").GetComponent<TutorialInputSender>().BlockInput(true);
 		transform.GetComponentInChildren<HelperAnimationEvents>().SendData = true;
 		
 		MainAnimationComponent.Play(animation);
