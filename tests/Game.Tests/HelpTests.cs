@@ -172,16 +172,16 @@ public class HelpTests
         Assert.True(container.menuOpen);
     }
 
-    // Replayed with the jump coin saved, the jump's step is played with the empty coin at its place.
+    // Replayed with the coins saved, each step is played with an empty coin at its coin's place.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void TheTutorialHandShowsEachMoveAndMovesOnWhenItsCoinIsCollectedUpToClickingTheEntrance(bool jumpCoinSaved)
+    public void TheTutorialHandShowsEachMoveAndMovesOnWhenItsCoinIsCollectedUpToClickingTheEntrance(bool coinsSaved)
     {
         Level level = PlatformTests.LevelScene();
         HelpStage(level);
         GameObject.Find("HelpingHand").GetComponent<ImprovedHelpingHandController>().enabled = false;
-        if (jumpCoinSaved) GameObject.Find("Master").GetComponent<container>().coins[0] = new[] { 0, 1, 0 };
+        if (coinsSaved) GameObject.Find("Master").GetComponent<container>().coins[0] = new[] { 1, 1, 1 };
         GameObject player = level.player;
         player.tag = "qualedex";
         SceneKit.Add<TutorialInputSender>(player);
@@ -210,10 +210,14 @@ public class HelpTests
         tutorial.emptyCoin = Host.Prefab((GameObject)Object.Instantiate(left));
         tutorial.emptyCoin.name = "emptyCoin";
         tutorial.emptyCoin.GetComponent<Coincollection>().NoValue = true;
+        tutorial.rightCoinPositionT = SceneKit.Obj("rightCoinPlace").At(2, 0).transform;
+        tutorial.leftCoinPositionT = SceneKit.Obj("leftCoinPlace").At(-1.5f, 0).transform;
         tutorial.jumpCoinPositionT = SceneKit.Obj("jumpCoinPlace").At(-1, 1.5f).transform;
+        System.Func<string, GameObject> coin = name => SceneKit.Field<GameObject>(tutorial, name);
 
         Host.Steps(40);
         Assert.True(hand.animation.IsPlaying("MoveHelpRight"));
+        right = coin("RightCoin");
         Assert.Equal(10f, right.transform.position.y);
         // with no help video's hand in the scene, the tutorial hand itself blocks the helper it plays, and not him
         Vector3 at = Hold(player, 2.5f);
@@ -227,15 +231,16 @@ public class HelpTests
         Assert.True(SceneKit.RunUntil(() => right.GetComponent<Coincollection>().explode, 3));
         Host.MouseUp(at);
         Assert.True(SceneKit.RunUntil(() => hand.animation.IsPlaying("MoveHelpLeft"), 3));
-        Assert.True(tutorial.CoinCollection[0] && right == null);
+        Assert.True(right == null);
+        left = coin("LeftCoin");
         Assert.True(SceneKit.RunUntil(() => left.transform.position.y == 0f, 3));
 
         at = Hold(player, -2.5f);
         Assert.True(SceneKit.RunUntil(() => left.GetComponent<Coincollection>().explode, 3));
         Host.MouseUp(at);
         Assert.True(SceneKit.RunUntil(() => hand.animation.IsPlaying("JumpHelp"), 3));
-        GameObject jumpCoin = jumpCoinSaved ? GameObject.Find("emptyCoin(Clone)") : jump;
-        Assert.True(SceneKit.RunUntil(() => jumpCoin.transform.position.y == 1.5f, 3));
+        jump = coin("JumpCoin");
+        Assert.True(SceneKit.RunUntil(() => jump.transform.position.y == 1.5f, 3));
         Assert.Equal(TutorialHandScript.state.JUMP, tutorial.currentState);
         Hop(player);
         Assert.True(SceneKit.RunUntil(() => tutorial.currentState == TutorialHandScript.state.ENTRANCE, 3));

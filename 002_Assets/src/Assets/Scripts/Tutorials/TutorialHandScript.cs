@@ -116,7 +116,7 @@ public class TutorialHandScript : MonoBehaviour {
 				{
 					stateCompleteAction(state.WALKLEFT, true);
 				}
-				else if(CoinCollection[0])
+				else if(CoinCollection[0] || RightCoin == null)
 				{
 					stateComplete = true;
 				}
