@@ -320,10 +320,7 @@ public partial class Mapcontrol : MonoBehaviour {
 		if (hitObject && hit.transform.name == "DressUpGameBtn") {
 			//the dress-up store, the button MapVoiceManager's VisitShop voice flashes
 			levelToEnter = "DressUp";
-			Instantiate(clickFlashFab, hit.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
-			audioEnter.audio.Play();
-			timer = 0;
-			state = "entering";
+			enterClicked(hit.transform);
 		}
 		else if (activeMap == null) {
 			//overview: zoom into the clicked world (blacked out worlds have no collider, see SubmapContainer.disableLevelCollider)
@@ -370,10 +367,7 @@ public partial class Mapcontrol : MonoBehaviour {
 					container.fromMap = false;
 					levelToEnter = ((Masterfunctions)masterObject.GetComponent(typeof(Masterfunctions))).levelScenes[((container)masterObject.GetComponent(typeof(container))).currentLevel];
 				}
-				Instantiate(clickFlashFab, hit.transform.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
-				audioEnter.audio.Play();
-				timer = 0;
-				state = "entering";
+				enterClicked(hit.transform);
 			}
 			else if (!hitObject || (hit.transform != activeMap.transform && hit.transform.parent != activeMap.transform)) {
 				//clicked beside the world: zoom back out
@@ -384,6 +378,15 @@ public partial class Mapcontrol : MonoBehaviour {
 				state = "tweenin";
 			}
 		}
+	}
+	
+	//click flash on what was clicked, then "entering": fade, load screen, Unloader to levelToEnter
+	public virtual void enterClicked(Transform clicked)
+	{
+		Instantiate(clickFlashFab, clicked.position + new Vector3(0, 0, -0.1f), Quaternion.identity);
+		audioEnter.audio.Play();
+		timer = 0;
+		state = "entering";
 	}
 	
 	public virtual void tweenMap(Vector3 fromPos, Vector3 toPos, Quaternion fromRot, Quaternion toRot, Vector3 fromScale, Vector3 toScale)
