@@ -284,6 +284,7 @@ public class ClothesModule : MonoBehaviour {
 		
 		if(StoreGameController.mouseUpObject != null){
 			doTime = false;
+			state = "waiting";
 			if(timer < timeTHold){
 				if(StoreGameController.mouseUpObject.tag == "storeItem"){
 					if(tempStoreItem != null){

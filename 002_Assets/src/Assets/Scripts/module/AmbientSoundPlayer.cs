@@ -46,7 +46,7 @@ public class AmbientSoundPlayer : MonoBehaviour {
 		case WorldType.One:
 			int ran = UnityEngine.Random.Range(0, WorldOneSounds.Length);
 			float lower = 1;
-			if (ran == 0 || ran == 6 || ran == WorldOneSounds.Length) { 
+			if (ran == 0 || ran == 6 || ran == WorldOneSounds.Length - 1) { 
 				lower = 0.7f;
 			}
 			audio.PlayOneShot(WorldOneSounds[ran], (container.Ambient) * UnityEngine.Random.Range(0.6f*lower, 1.0f*lower) * audio.volume);

@@ -28,7 +28,7 @@ public class AndroidScaler : MonoBehaviour {
 		}
 		
 		if(scaleHeightAndWidth) {
-			int add = width/currentWidth;
+			float add = (float)width/currentWidth;
 			scaleX *= add;
 			scaleY *= add;
 			transform.localScale = new Vector3(scaleX, scaleY, transform.localScale.z);

@@ -74,7 +74,7 @@ public class CategoryModule : MonoBehaviour {
 				
 			float angle = Vector2.Angle(startVec, guideVec);
 			
-			if(guideVec.normalized.y < startVec.normalized.y){
+			if(startVec.x*guideVec.y - startVec.y*guideVec.x < 0){
 				angle = -angle;
 			}
 			
