@@ -14,6 +14,7 @@ namespace UnityEngine
         public static readonly List<string> Movies = new List<string>();
         public static readonly Dictionary<string, Rect> Buttons = new Dictionary<string, Rect>();
         public static readonly Dictionary<string, Object> Assets = new Dictionary<string, Object>();
+        public static readonly List<Texture2D> Textures = new List<Texture2D>(); // every Texture2D made since Reset
         public static Action<string> SceneBuilder;
         public static bool Quit;
         public static int Breaks;
@@ -24,7 +25,7 @@ namespace UnityEngine
             Engine.Reset(); Physics.Reset(); Application.Reset();
             Input.keys.Clear(); Input.mouse = Vector3.zero;
             PlayerPrefs.DeleteAll();
-            Levels.Clear(); Played.Clear(); Errors.Clear(); Movies.Clear(); Buttons.Clear(); Assets.Clear();
+            Levels.Clear(); Played.Clear(); Errors.Clear(); Movies.Clear(); Buttons.Clear(); Assets.Clear(); Textures.Clear();
             SceneBuilder = null; Quit = false; Breaks = 0;
             Time.time = 0f; Time.deltaTime = 0f;
             SetScreen(1024, 768);

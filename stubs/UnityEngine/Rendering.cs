@@ -155,7 +155,7 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         internal Color[] pixels;
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); Host.Textures.Add(this); }
         internal void Resize(int width, int height) { w = width; h = height; pixels = new Color[width * height]; }
 
         // The stand-in renders nothing: pixels read from the screen or a render texture are blank (black).
