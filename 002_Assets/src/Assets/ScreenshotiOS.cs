@@ -77,6 +77,7 @@ public class ScreenshotiOS : MonoBehaviour
 			RenderTexture.active = null; 
 			Destroy(rt);				
 			byte[] bytes = screenShot.EncodeToPNG();
+			Destroy(screenShot);
 			string filename = ScreenShotName(resWidth, resHeight);
 			Debug.Log(string.Format("Took screenshot to: {0}", filename));
 			loadPath = filename;

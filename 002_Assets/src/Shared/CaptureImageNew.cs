@@ -257,6 +257,7 @@ public class CaptureImageIONew : MonoBehaviour {
 		}
 		else {
 		
+			images[ImageNumber] = new Texture2D(512, 512, TextureFormat.RGB24, false);
 			www.LoadImageIntoTexture(images[ImageNumber]);
 								
 			if(images[ImageNumber].width == 8 && images[ImageNumber].height == 8)
