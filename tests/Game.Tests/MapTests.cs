@@ -251,6 +251,20 @@ public class MapTests
         Assert.Equal(new byte[] { 0, 0, 16, 0, 0, 0, 1, 153 }, png.Skip(16).Take(8).ToArray());
     }
 
+    [Fact]
+    public void KWritesThePngWhenTheScreenshotsFolderIsNotThereYet()
+    {
+        SceneKit.Obj("MapLowerLeftMarker").At(-20f, -2f);
+        SceneKit.Obj("MapUpperRightMarker").At(20f, 2f);
+        SceneKit.Obj("MapCamera", typeof(Camera), typeof(RenderMap));
+        Host.Step();
+        Host.KeyDown("k");
+        Host.Step();
+        Host.KeyUp("k");
+        Host.Step();
+        Assert.Single(Directory.GetFiles(Path.Combine(Application.dataPath, "screenshots"), "screen_4096x409_*.png"));
+    }
+
     static QualedexIAPManager Shop()
     {
         var shop = SceneKit.Obj("IAPManager", typeof(AudioSource), typeof(QualedexIAPManager)).GetComponent<QualedexIAPManager>();

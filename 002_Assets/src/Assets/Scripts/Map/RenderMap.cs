@@ -77,16 +77,18 @@ public class RenderMap : MonoBehaviour
 		    takeHiResShot |= Input.GetKeyDown("k");
 		    if (takeHiResShot) {
 		        RenderTexture rt = new RenderTexture(resWidth, resHeight, 24);
-		        camera.targetTexture = rt;
+		        cam.camera.targetTexture = rt;
 		        Texture2D screenShot = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
-		        camera.Render();
+		        cam.camera.Render();
 		        RenderTexture.active = rt;
 		        screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
-		        camera.targetTexture = null;
+		        cam.camera.targetTexture = null;
 		        RenderTexture.active = null; 
 		        Destroy(rt);
 		        byte[] bytes = screenShot.EncodeToPNG();
+		        Destroy(screenShot);
 		        string filename = ScreenShotName(resWidth, resHeight);
+		        Directory.CreateDirectory(Path.GetDirectoryName(filename));
 		        System.IO.File.WriteAllBytes(filename, bytes);
 		        Debug.Log(string.Format("Took screenshot to: {0}", filename));
 		        takeHiResShot = false;
