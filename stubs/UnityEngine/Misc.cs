@@ -154,5 +154,6 @@ namespace UnityEngine
             if (data == null || data.Length < 24) return;
             tex.Resize((data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19], (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23]);
         }
+        public void Dispose() { data = null; }
     }
 }

@@ -63,6 +63,7 @@ public class LoadImagesForLoadScreen : MonoBehaviour {
 				gameObject.SendMessage ("setImageForLoad", tex);
 			}
 		}
+		www.Dispose();
 
 		yield return true;
 	}
