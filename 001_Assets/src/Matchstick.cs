@@ -38,9 +38,9 @@ public class Matchstick : MonoBehaviour
     {
         fadeObj = GameObject.Find("FTBObj");
         masterObject = GameObject.Find("Master");
-        ((Masterfunctions)masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
         if(masterObject != null)
         {
+            ((Masterfunctions)masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
             GameObject helpAudio = GameObject.Find("helpAudio");
             if(helpAudio != null)
             {

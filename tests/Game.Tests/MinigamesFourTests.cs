@@ -230,6 +230,7 @@ public class MinigamesFourTests
         Assert.True(GameObject.Find("helpAudio").audio.isPlaying);
         Assert.True(SceneKit.RunUntil(() => s.currentBGleft != null));
         Assert.True(Time.time >= 1.5f);
+        Assert.True(s.totalTime < 0.1f);   // the time for the stars runs from the first question on
 
         var asked = new System.Collections.Generic.HashSet<string>();
         for (int round = 0; round < 4; round++)

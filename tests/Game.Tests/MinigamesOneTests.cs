@@ -133,6 +133,21 @@ public class MinigamesOneTests
         Assert.All(g.balloons, b => Assert.True(b == null));
     }
 
+    [Fact]
+    public void BalloonsInRandomColoursNeverTakeTheColourToPop()
+    {
+        // two green balloons to pop, no number, the six others in random colours
+        BalloonMaster g = Balloons("8%2%3%0%0%5%0&8%2%3%0%0%5%0&8%2%3%0%0%5%0");
+        for (int round = 1; round <= 3; round++)
+        {
+            Assert.True(SceneKit.RunUntil(() => g.game == round && g.state == "waiting"));
+            GameObject[] right = g.balloons.Where(b => Matches(g, b)).ToArray();
+            Assert.Equal(2, right.Length);
+            foreach (GameObject b in right) { SceneKit.ClickOn(b); Host.Step(); }
+        }
+        Assert.Equal(0, g.totalWrongClicks);
+    }
+
     // ---- Count items ----
 
     static Countitems Counting(string masterString)

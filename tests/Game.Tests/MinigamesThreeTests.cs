@@ -244,11 +244,9 @@ public class MinigamesThreeTests
         Ends(() => m.starObject, "Level1");
     }
 
-    [Fact]
-    public void CoinsBuyTheItemWithThePigsPriceFromTheMap()
+    // The coin game with its shelf, pig, basket and prefabs: items are "field"s priced by a label; coins are named by their value.
+    static CoinMaster Coins()
     {
-        Scene("1%6%1&4%9%2");
-        container.fromMap = true;
         var c = SceneKit.Obj("CoinMaster", typeof(CoinMaster)).GetComponent<CoinMaster>();
         c.coinFabs = new[] { "1", "2", "5", "10" }.Select(v => SceneKit.Art(v)).ToArray();
         c.itemFabs = Enumerable.Range(0, 2).Select(i =>
@@ -277,6 +275,15 @@ public class MinigamesThreeTests
         c.wrongFab = SceneKit.Art("wrong");
         c.aniObject = SceneKit.Qualedex();
         c.starObjectFab = SceneKit.StarBoard();
+        return c;
+    }
+
+    [Fact]
+    public void CoinsBuyTheItemWithThePigsPriceFromTheMap()
+    {
+        Scene("1%6%1&4%9%2");
+        container.fromMap = true;
+        CoinMaster c = Coins();
         Host.Step();
 
         for (int round = 1; round <= 2; round++)
@@ -297,5 +304,20 @@ public class MinigamesThreeTests
         }
         Assert.Contains("coin0", Host.Played);
         Ends(() => c.starObject, "Map");
+    }
+
+    [Fact]
+    public void CoinsAreSetUpInASceneStartedWithoutMaster()
+    {
+        Scene("");
+        UnityEngine.Object.Destroy(GameObject.Find("Master"));
+        Host.Step();
+        CoinMaster c = Coins();
+        c.masterstring = "1%6%1";
+        Host.Step();
+        Assert.Equal(1, c.gameCount);
+        Assert.Equal("waiting", c.state);
+        Assert.All(c.shelfItems, i => Assert.NotNull(i));
+        Assert.Equal(c.correctNumber, c.pig.GetComponent<Index>().varObjectArr.Sum(coin => int.Parse(coin.name.Split('(')[0])));
     }
 }

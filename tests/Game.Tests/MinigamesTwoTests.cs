@@ -35,6 +35,21 @@ public class MinigamesTwoTests
         return Host.Prefab(addition);
     }
 
+    [Fact]
+    public void AdditionWithATenKeepsItsSizeAndPlaceWhenMadeAnew()
+    {
+        var sum = ((GameObject)UnityEngine.Object.Instantiate(AdditionFab(), new Vector3(1f, 2f, 0f), Quaternion.identity)).GetComponent<Addition>();
+        sum.numbersAller = Arts("aller", 19);
+        Host.Step();
+        for (int i = 0; i < 3; i++)
+        {
+            sum.newAddition(19, "aller", Color.white);   // one of the two is ten or more
+            Assert.Equal(3, sum.equation.length);
+            Assert.Equal(Vector3.one * 0.8f, sum.transform.localScale);
+            Assert.InRange(Mathf.Abs(sum.transform.position.x - 1f), 0.05f, 0.06f);
+        }
+    }
+
     static container Scene(string masterString, int world, int entrance)
     {
         container c = SceneKit.Minigame(masterString, world, entrance);

@@ -54,9 +54,9 @@ public class CoinMaster : MonoBehaviour
 		fadeObj = GameObject.Find("FTBObj");
 		
 		masterObject = GameObject.Find("Master");
-		masterObject.GetComponent<Masterfunctions>().setMiniBG();
 		if(masterObject != null)
 		{
+			masterObject.GetComponent<Masterfunctions>().setMiniBG();
 			GameObject audioObject = GameObject.Find("helpAudio");
 			if(audioObject != null)
 			{
@@ -155,7 +155,7 @@ public class CoinMaster : MonoBehaviour
 	    if( ((Array)coinSounds).Length >0)
 			{
 		  	daObj = GameObject.Instantiate(daFab) as GameObject;
-			(daObj.GetComponent(typeof (DestructibleAudio)) as DestructibleAudio).playSelectedAudio(coinSounds[UnityEngine.Random.Range(0, ((Array)coinSounds).Length - 1)], audioTimer);
+			(daObj.GetComponent(typeof (DestructibleAudio)) as DestructibleAudio).playSelectedAudio(coinSounds[UnityEngine.Random.Range(0, ((Array)coinSounds).Length)], audioTimer);
 			audioTimer += UnityEngine.Random.Range(1000, 5000);
 			}
 		}
@@ -225,7 +225,7 @@ public class CoinMaster : MonoBehaviour
 	    else
 	      (((shelfItems[index1].GetComponent(typeof(Index)) as Index)).varObject.GetComponent(typeof(Index)) as Index).varObject.transform.localScale = fontScaleHigh;
 	  	}
-	  correctNumber = numbers[UnityEngine.Random.Range(0, 5)];
+	  correctNumber = numbers[UnityEngine.Random.Range(0, 6)];
 	}
 	
 	public void  onClick (){

@@ -119,9 +119,9 @@ public class Labyrinth : MonoBehaviour {
 	public void Start () {
 		fadeObj = GameObject.Find("FTBObj");
 		masterObject = GameObject.Find("Master");
-		((Masterfunctions)(masterObject.GetComponent(typeof(Masterfunctions)))).setMiniBG();
 		if(masterObject!=null)
 		{
+			((Masterfunctions)(masterObject.GetComponent(typeof(Masterfunctions)))).setMiniBG();
 			//audio
 			GameObject aO = GameObject.Find("helpAudio");
 			if(aO!=null)
@@ -456,7 +456,7 @@ public class Labyrinth : MonoBehaviour {
 		}
 		else
 		{
-			var tmp1 = ((GameObject)Instantiate(wrongObject, obj.transform.position, correctObject.transform.rotation));
+			var tmp1 = ((GameObject)Instantiate(wrongObject, obj.transform.position, wrongObject.transform.rotation));
 			QualedexAni.setAnimationFlag(aniObject, 2);
 			totalWrongClicks++;
 		}

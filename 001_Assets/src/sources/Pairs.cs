@@ -50,9 +50,9 @@ public class Pairs : global::UnityEngine.MonoBehaviour
     {
         this.fadeObj = global::UnityEngine.GameObject.Find("FTBObj");
         this.masterObject = global::UnityEngine.GameObject.Find("Master");
-        ((global::Masterfunctions)this.masterObject.GetComponent(typeof(global::Masterfunctions))).setMiniBG();
         if (this.masterObject != null)
         {
+            ((global::Masterfunctions)this.masterObject.GetComponent(typeof(global::Masterfunctions))).setMiniBG();
             global::UnityEngine.GameObject referenceAudioObject = global::UnityEngine.GameObject.Find("helpAudio");
             if (referenceAudioObject != null)
             {

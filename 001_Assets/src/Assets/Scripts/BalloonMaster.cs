@@ -52,11 +52,11 @@ public partial class BalloonMaster : MonoBehaviour
 	{
 		fadeObj = GameObject.Find("FTBObj");
 		masterObject = GameObject.Find("Master");
-		masterObject.GetComponent<Masterfunctions>().setMiniBG();
 		
 		/* Handling des Entrance-Audios */
 		if(masterObject!=null)
 		{
+			masterObject.GetComponent<Masterfunctions>().setMiniBG();
 			var go = GameObject.Find("helpAudio");
 			if(go!=null)
 			{
@@ -177,7 +177,9 @@ public partial class BalloonMaster : MonoBehaviour
 		else 
 			index = currentGame[4];
 			
-		if(index==0) index = (int)Mathf.Floor(Random.Range(1.5f,6.5f));
+		if(index==0)
+			do index = (int)Mathf.Floor(Random.Range(1.5f,6.5f));
+			while(index == currentGame[2] && currentGame[3] == 0);
 
 		col.renderer.material.color = colors[index-1];
 	}

@@ -40,10 +40,10 @@ public partial class Findstuff : MonoBehaviour
 		fadeObj = GameObject.Find("FTBObj");
 		masterObject = GameObject.Find("Master");
 
-		(masterObject.GetComponent(typeof(Masterfunctions)) as Masterfunctions).setMiniBG();
-
 		if (masterObject != null)
 		{
+			(masterObject.GetComponent(typeof(Masterfunctions)) as Masterfunctions).setMiniBG();
+
 			GameObject audioPlayer = GameObject.Find("helpAudio");
 			if (audioPlayer != null)
 			{

@@ -14,6 +14,7 @@ public class Addition : MonoBehaviour
 	public GameObject[] numbersAller;
 	public GameObject[] addSign;
 	public int result;
+	public float tenShift;	// the shift made for a number of ten or more; deleteCurrent takes it and the shrink back
 	public virtual void Awake()
 	{
 		equation = new UnityScript.Lang.Array();
@@ -89,6 +90,11 @@ public class Addition : MonoBehaviour
 			}
 		}
 		equation.Clear();
+		if (tenShift != 0) {
+			transform.localScale = transform.localScale / 0.8f;
+			transform.position = transform.position - new Vector3(tenShift, 0, 0);
+			tenShift = 0;
+		}
 	}
 	public virtual int randomInt(int seedx, int seedy)
 	{
@@ -141,10 +147,12 @@ public class Addition : MonoBehaviour
 				Vector3 pos = transform.position;
 				pos.x = transform.position.x + 0.055f;
 				transform.position = pos;
+				tenShift = 0.055f;
 			} else if (num2 >= 10) {
 				Vector3 pos = transform.position;
 				pos.x = transform.position.x - 0.055f;
 				transform.position = pos;
+				tenShift = -0.055f;
 			}
 		}
 	}

@@ -43,8 +43,8 @@ public partial class Story : MonoBehaviour
 		GameObject audioObj = null;
 		fadeObj = GameObject.Find("FTBObj");
 		masterObject = GameObject.Find("Master");
-		((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
 		if (masterObject != null) {
+			((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
 			audioObj = GameObject.Find("helpAudio");
 			if (audioObj != null) {
 				audioObj.audio.clip = Masterfunctions.getAudio(audioIndex);
@@ -63,6 +63,7 @@ public partial class Story : MonoBehaviour
 		}
 		initData();
 		createScene();
+		totalTime = 0;
 	}
 	public virtual void Update()
 	{
@@ -165,7 +166,7 @@ public partial class Story : MonoBehaviour
 	}
 	public virtual void fillItemBoxes()
 	{
-		int randItem = UnityEngine.Random.Range(0, ((System.Array) itemFabs).Length - 1);
+		int randItem = UnityEngine.Random.Range(0, ((System.Array) itemFabs).Length);
 		int upperLim = UnityEngine.Random.Range(4, 15);
 		int count = UnityEngine.Random.Range(1, upperLim - 1);
 		bool side = UnityEngine.Random.value > 0.5f;
@@ -227,7 +228,7 @@ public partial class Story : MonoBehaviour
 		GameObject holderObj = null;
 		current = !side ? currentBGleft : currentBGright;
 		opoCurrent = !side ? currentBGright : currentBGleft;
-		randomFab = UnityEngine.Random.Range(0, ((System.Array) smallFabs).Length - 1);
+		randomFab = UnityEngine.Random.Range(0, ((System.Array) smallFabs).Length);
 		randomType = UnityEngine.Random.Range(1, quarterTr - 1);
 		equalInt = randomType;
 		oppositeEqualInt = randomType;
