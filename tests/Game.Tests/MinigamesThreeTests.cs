@@ -241,6 +241,7 @@ public class MinigamesThreeTests
         Host.MouseUp(Input.mousePosition);
         Assert.True(SceneKit.RunUntil(() => p.state == "animate"));
         Assert.Equal(12, p.mesh.triangles.Length);
+        Assert.False(Host.Destroyed(p.mesh));  // the line's own mesh, drawn again each frame, stays alive
         Ends(() => m.starObject, "Level1");
     }
 

@@ -131,6 +131,7 @@ public class PointToPoint : MonoBehaviour {
                                 origin = new Vector3(hit.transform.position.x,hit.transform.position.y,zVal);
                                 POD = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x,Input.mousePosition.y,zVal));
                                 POD.z = zVal;
+                                v = POD-origin;
                                 calculatePoints();
                                 vertices.Add(P0,P1,P2,P3);
                                 addMeshes();
@@ -245,7 +246,7 @@ public class PointToPoint : MonoBehaviour {
         mesh.uv = (Vector2[])uvs.ToBuiltin(typeof(Vector2));
         mesh.triangles = (int[])triangles.ToBuiltin(typeof(int));
         mesh.RecalculateNormals();
-        Destroy(((MeshFilter)newObj.GetComponent(typeof(MeshFilter))).mesh);
+        if (((MeshFilter)newObj.GetComponent(typeof(MeshFilter))).mesh != mesh) {Destroy(((MeshFilter)newObj.GetComponent(typeof(MeshFilter))).mesh);}
         ((MeshFilter)newObj.GetComponent(typeof(MeshFilter))).mesh = mesh;
         
         newObj.renderer.material = drawMat;
