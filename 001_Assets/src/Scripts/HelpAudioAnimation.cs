@@ -12,6 +12,7 @@ public class HelpAudioAnimation : MonoBehaviour
     {
         renderer.material.mainTexture = texArr[currentIndex];
         currentIndex++;
+        currentIndex = (currentIndex != texArr.Length) ? currentIndex : 0;
     }
 
     public virtual void Update()

@@ -97,7 +97,7 @@ public class Numberboard : MonoBehaviour
                 this.velocity += tmp;
             }
 
-            this.velocity = this.velocity / 3f;
+            this.velocity = this.velocity / this.avgVelocity.length;
         }
 
         holdingBool = false;

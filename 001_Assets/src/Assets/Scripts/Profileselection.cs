@@ -112,6 +112,7 @@ public class Profileselection : MonoBehaviour
             else if (hit.transform.tag == "yes")
             {
                 var g = (((GameObject)(Instantiate(clickFlashObjectFab, hit.transform.position, Quaternion.identity))));
+                Destroy(g, 0.6f);
                 PlayerPrefs.DeleteKey("profile" + profileToDelete);
                 PlayerPrefs.DeleteKey(profileToDelete + "stars");
                 PlayerPrefs.DeleteKey(profileToDelete + "coins");
@@ -133,6 +134,7 @@ public class Profileselection : MonoBehaviour
             else if (hit.transform.tag == "no")
             {
                 var g = (((GameObject)(Instantiate(clickFlashObjectFab, hit.transform.position, Quaternion.identity))));
+                Destroy(g, 0.6f);
                 Destroy(confirmationObject);
                 confirmationObject = null;
                 selectedProfile = null;

@@ -203,12 +203,12 @@ public class DiceMaster : MonoBehaviour {
     }
     
     public virtual void pickNumber() {
-        ((Index)die1.GetComponent(typeof(Index))).index = (int)Mathf.Floor(UnityEngine.Random.Range(0.5f, 5.5f));
+        ((Index)die1.GetComponent(typeof(Index))).index = UnityEngine.Random.Range(0, 6);
         die1.renderer.material.mainTexture = (Texture)((Index)die1.GetComponent(typeof(Index))).tex[((Index)die1.GetComponent(typeof(Index))).index];
         die1.renderer.enabled = true;
 
         if (dice[rolls] == 2) {
-            ((Index)die2.GetComponent(typeof(Index))).index = (int)Mathf.Floor(UnityEngine.Random.Range(0.5f, 5.5f));
+            ((Index)die2.GetComponent(typeof(Index))).index = UnityEngine.Random.Range(0, 6);
             die2.renderer.material.mainTexture = (Texture)((Index)die2.GetComponent(typeof(Index))).tex[((Index)die2.GetComponent(typeof(Index))).index];
             die2.renderer.enabled = true;
 

@@ -217,7 +217,7 @@ public class PlayerControl : MonoBehaviour
             }
         }
 
-        if (automated && (currentState != CharStates.WALKING || currentState == CharStates.IDLE))
+        if (automated && (currentState == CharStates.WALKING || currentState == CharStates.IDLE))
         {
             transform.position += moveVector * speedModifier * maxSpeed * Time.deltaTime;
         }

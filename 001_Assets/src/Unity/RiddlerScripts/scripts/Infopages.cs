@@ -28,7 +28,7 @@ public class Infopages : MonoBehaviour {
 	{
 		if (pageIndex == 0) {
 			prevButton.SetActiveRecursively(false);
-			nextButton.SetActiveRecursively(true);
+			nextButton.SetActiveRecursively(pageSlides.Length > 1);
 		}
 		else 
 		{

@@ -100,9 +100,9 @@ public partial class Mapcontrol : MonoBehaviour {
 							state = "lightstar";
 							timer = 0;
 							int starStatus = 0;
-							Color starHolder = skyStars[i].renderer.material.color;
+							Color starHolder = skyStars[container.levelReached - 2].renderer.material.color;
 							starHolder.a = starStatus;
-							skyStars[i].renderer.material.color = starHolder;
+							skyStars[container.levelReached - 2].renderer.material.color = starHolder;
 							//stop it from doing this again
 							container.lightStar = false;
 							//show character diploma if applicable

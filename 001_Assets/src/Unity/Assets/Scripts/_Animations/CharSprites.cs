@@ -202,7 +202,7 @@ public class CharSprites : MonoBehaviour {
 		// else if the animation is NOT counting up, continue backwards counting
 		} else {
 			if (!idleDir) {
-				if(offsetX - currentAnimation.tileX > 0) {
+				if(offsetX - currentAnimation.tileX >= 0) {
 					offsetX -= currentAnimation.tileX;
 				}else {
 					idleDir = true;
@@ -215,7 +215,7 @@ public class CharSprites : MonoBehaviour {
 	public void animateOther() {
 		curTime -= (1f / (currentAnimation.fps));
 		
-		if (currentAnimation.tileX + offsetX + (offsetX * 0.5f) < currentAnimation.xCount * currentAnimation.tileX) {
+		if (currentAnimation.tileX + offsetX < currentAnimation.xCount * currentAnimation.tileX) {
 			offsetX += currentAnimation.tileX;
 		}
 	}
