@@ -36,11 +36,11 @@ public class Gridcolor : MonoBehaviour
 		fadeObj = GameObject.Find("FTBObj");
 		masterObject = GameObject.Find("Master");
 
-		(masterObject.GetComponent(typeof(Masterfunctions)) as Masterfunctions).setMiniBG();
 
 		GameObject audioPlayer;
 		if (masterObject != null)
 		{
+			(masterObject.GetComponent(typeof(Masterfunctions)) as Masterfunctions).setMiniBG();
 			audioPlayer = GameObject.Find("helpAudio");
 			if (audioPlayer != null)
 			{

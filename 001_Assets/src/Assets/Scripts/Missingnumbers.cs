@@ -80,9 +80,9 @@ public class Missingnumbers : UnityEngine.MonoBehaviour
 		currentGame = 0;
 		fadeObj = UnityEngine.GameObject.Find("FTBObj");
 		masterObject = UnityEngine.GameObject.Find("Master");
-		((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
 		if (masterObject != null)
 		{
+			((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
 			UnityEngine.GameObject x = UnityEngine.GameObject.Find("helpAudio");
 			if (x != null)
 			{

@@ -31,10 +31,10 @@ public class Threeinonemaster : MonoBehaviour
 		fadeObj = GameObject.Find("FTBObj");
 		masterObject = GameObject.Find("Master");
 
-		(masterObject.GetComponent(typeof(Masterfunctions)) as Masterfunctions).setMiniBG();
 		
 		if (masterObject != null)
 		{
+			(masterObject.GetComponent(typeof(Masterfunctions)) as Masterfunctions).setMiniBG();
 			(masterObject.GetComponent(typeof(Masterfunctions)) as Masterfunctions).setBarType();
 			masterstring = (masterObject.GetComponent(typeof(container)) as container).masterString;
 		}

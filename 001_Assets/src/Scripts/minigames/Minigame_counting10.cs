@@ -39,9 +39,9 @@ public class Countitems10 : MonoBehaviour
 	{
 		this.fadeObj = GameObject.Find("FTBObj");
 		this.masterObject = GameObject.Find("Master");
-		((Masterfunctions)this.masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
 		if (this.masterObject != null)
 		{
+			((Masterfunctions)this.masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
 			GameObject gameObject = GameObject.Find("helpAudio");
 			if (gameObject != null)
 			{

@@ -42,9 +42,9 @@ public class DiceMaster : MonoBehaviour {
     public new virtual void Start() {
         fadeObj = GameObject.Find("FTBObj");
         masterObject = GameObject.Find("Master");
-        ((Masterfunctions)masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
         
         if (masterObject != null) {
+            ((Masterfunctions)masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
             GameObject audio = GameObject.Find("helpAudio");
             if (audio != null) {
                 audio.audio.clip = Masterfunctions.getAudio(audioIndex);

@@ -75,8 +75,8 @@ public class Puzzle : MonoBehaviour {
     fadeObj = GameObject.Find("FTBObj");
     
     masterObject = GameObject.Find("Master");  
-    masterObject.GetComponent<Masterfunctions>().setMiniBG();
     if (masterObject != null) {
+    	masterObject.GetComponent<Masterfunctions>().setMiniBG();
     	GameObject audioObj = GameObject.Find("helpAudio");
     	if (audioObj != null){
 				audioObj.audio.clip = Masterfunctions.getAudio(audioIndex);
