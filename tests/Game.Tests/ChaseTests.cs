@@ -201,6 +201,24 @@ public class ChaseTests
         Assert.Equal(new[] { "Unloader", "Map" }, Host.Levels);
     }
 
+    // Each catch (the tackle clip's catch event) shows the catch's first sheet, then its second, before Black runs on: a second catch as well.
+    [Fact]
+    public void ASecondCatchPlaysBothSheetsOfTheCatchAgain()
+    {
+        Chase c = Scene(2);
+        var black = c.black.GetComponentInChildren<MiddleSceneSpriteManager>();
+        for (int i = 0; i < 2; i++)
+        {
+            c.black.animation.Play("blackTackleJump1");
+            Assert.True(SceneKit.RunUntil(() => black.currentState == MiddleSceneSpriteManager.state.cathing, 0.5f));
+            Assert.Same(black.catchingAnimations[0], black.renderer.material.mainTexture);
+            Assert.True(SceneKit.RunUntil(() => black.renderer.material.mainTexture != black.catchingAnimations[0], 1));
+            Assert.Same(black.catchingAnimations[1], black.renderer.material.mainTexture);
+            Assert.Equal(0.25f, black.renderer.material.mainTextureScale.x, 3);
+            Assert.True(SceneKit.RunUntil(() => black.currentState == MiddleSceneSpriteManager.state.hunting, 1));
+        }
+    }
+
     [Fact]
     public void BlackTauntsInTheZoneAndFleesOffScreenOnAClick()
     {

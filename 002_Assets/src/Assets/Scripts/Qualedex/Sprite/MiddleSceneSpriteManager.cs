@@ -478,6 +478,7 @@ public class MiddleSceneSpriteManager : MonoBehaviour
 				setNewIdleAnimation(UnityEngine.Random.Range(2, IdleAnimations.Length+1));
 			}
 			currentAnimation = Cathing;
+			currentAnimation.currentTexture = 1;
 			catchBlack = false;
 			if(BlackDude)
 			{
