@@ -402,6 +402,7 @@ public class BlackTauntSpriteManager : MonoBehaviour
     public void ChangeState(state S)
     {
         audio.Stop();
+        StopAllCoroutines();
         switch (S)
         {
             case state.runRight:

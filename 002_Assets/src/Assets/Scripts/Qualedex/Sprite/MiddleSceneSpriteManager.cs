@@ -172,7 +172,7 @@ public class MiddleSceneSpriteManager : MonoBehaviour
 					if(BlackDude)
 					{
 						ChangeState(state.hunting);
-						currentAnimation.fps *= 1.7f;
+						currentAnimation.fps = 30f * 1.7f;
 					}
 					else
 					{
@@ -368,7 +368,7 @@ public class MiddleSceneSpriteManager : MonoBehaviour
 				}
 				else
 				{
-					if(Mathf.Abs((currentAnimation.tileXTwo+currentAnimation.tileX)*currentAnimation.triggerFrame - offsetX) < 0.01f)
+					if(currentAnimation.currentTexture == 2 && Mathf.Abs(currentAnimation.tileXTwo*(currentAnimation.triggerFrame-currentAnimation.xCount) - offsetX) < 0.01f)
 					{
 						frameTriggered = true;
 						frameTriggerEvent();
@@ -469,6 +469,7 @@ public class MiddleSceneSpriteManager : MonoBehaviour
 	public void ChangeState(state S)
 	{
 		audio.Stop();
+		StopAllCoroutines();
 		switch (S)
 		{
 		case state.cathing:
