@@ -88,9 +88,13 @@ public class MiddleSceneCameraMovement : MonoBehaviour
 		else if( Level == 6)
 		{
 			toggleeRenderers( CaveExit, true );
-			MiddlegroundOne = MiddleGrounds[4];
-			MiddlegroundTwo = MiddleGrounds[5];
-			setBg(3);
+			MiddlegroundOne = MiddleGrounds[2];
+			MiddlegroundTwo = MiddleGrounds[3];
+			ChangeBackgroundOne = MiddleGrounds[4];
+			ChangeBackgroundTwo = MiddleGrounds[5];
+			TheSun.renderer.enabled = false;
+			movedOnce = false;
+			setBg(2);
 		}
 		else
 		{

@@ -14,7 +14,7 @@ public class PlatformHelp : MonoBehaviour {
 	float avarageJumpHeight;
 	float avarageJumpLength;
 	
-	public float MagnitudeBeforeHelp = 0.5f;
+	public float MagnitudeBeforeHelp = 5f;
 	public float DistanceBeforeHelp = 0.5f;
 	public float StartMoveBeforeHelp = 0.3f;
 	public int jumpAttemptsBeforeHelp = 3;
@@ -159,15 +159,15 @@ public class PlatformHelp : MonoBehaviour {
 
 		if(jumps.Count >= jumpAttemptsBeforeHelp + 1)
 		{
-			if(avMagnitude < 5f)
+			if(avMagnitude < MagnitudeBeforeHelp)
 			{
 				offerHelp();
 			}
-			else if(avTotalDistance < 0.5f)
+			else if(avTotalDistance < DistanceBeforeHelp)
 			{
 				offerHelp();
 			}
-			else if(avStartDistance < 0.3f)
+			else if(avStartDistance < StartMoveBeforeHelp)
 			{
 				offerHelp();
 			}

@@ -133,7 +133,7 @@ public class BlackDudeMovementMiddleScene : MonoBehaviour {
 
             if (randNumForDetails < 40)
             {
-                int randHeightOffset = UnityEngine.Random.Range(0, GroundDetails.Length - 1);
+                int randHeightOffset = UnityEngine.Random.Range(0, GroundDetails.Length);
                 GameObject spawnedGroundDetail;
                 if (currentLevel == 3 && i >= 10)
                 {
