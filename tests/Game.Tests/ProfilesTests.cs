@@ -5,7 +5,7 @@ public class ProfilesTests
 {
     public ProfilesTests() { SceneKit.Reset(); }
 
-    // What an earlier session left: a profile saved by container.saveGame.
+    // A profile saved by container.saveGame in an earlier game.
     static void SavedProfile(string profile, int levelReached, int starsOfSecondDoor)
     {
         container c = SceneKit.Obj("Master", typeof(container)).GetComponent<container>();
