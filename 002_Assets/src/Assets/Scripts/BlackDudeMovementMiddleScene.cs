@@ -133,19 +133,19 @@ public class BlackDudeMovementMiddleScene : MonoBehaviour {
 
             if (randNumForDetails < 40)
             {
-                int randHeightOffset = UnityEngine.Random.Range(0, GroundDetails.Length);
+                int randDetailIndex = UnityEngine.Random.Range(0, GroundDetails.Length);
                 GameObject spawnedGroundDetail;
                 if (currentLevel == 3 && i >= 10)
                 {
-                    spawnedGroundDetail = (GameObject)Instantiate(GroundDetailsRegionTwo[randHeightOffset], LastTileSpawn.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, -0.1f), Quaternion.identity);
+                    spawnedGroundDetail = (GameObject)Instantiate(GroundDetailsRegionTwo[randDetailIndex], LastTileSpawn.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, -0.1f), Quaternion.identity);
                 }
                 else if (currentLevel == 6 && i >= 15)
                 {
-                    spawnedGroundDetail = (GameObject)Instantiate(GroundDetailsRegionThree[randHeightOffset], LastTileSpawn.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, -0.1f), Quaternion.identity);
+                    spawnedGroundDetail = (GameObject)Instantiate(GroundDetailsRegionThree[randDetailIndex], LastTileSpawn.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, -0.1f), Quaternion.identity);
                 }
                 else
                 {
-                    spawnedGroundDetail = (GameObject)Instantiate(GroundDetails[randHeightOffset], LastTileSpawn.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, -0.1f), Quaternion.identity);
+                    spawnedGroundDetail = (GameObject)Instantiate(GroundDetails[randDetailIndex], LastTileSpawn.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, -0.1f), Quaternion.identity);
                 }
                 spawnedGroundDetail.transform.parent = GroundParent.transform;
             }
@@ -160,15 +160,15 @@ public class BlackDudeMovementMiddleScene : MonoBehaviour {
 
         if (isFleeing)
         {
-            Vector3 newTransform = transform.position;
-            newTransform.x += moveSpeed * Time.deltaTime;
+            Vector3 newPosition = transform.position;
+            newPosition.x += moveSpeed * Time.deltaTime;
             accumulatedMovement += moveSpeed * Time.deltaTime;
             totalAccumulatedMovement += moveSpeed * Time.deltaTime;
-            transform.position = newTransform;
+            transform.position = newPosition;
 
-            newTransform = GroundCollider.transform.position;
-            newTransform.x += moveSpeed * Time.deltaTime;
-            GroundCollider.transform.position = newTransform;
+            newPosition = GroundCollider.transform.position;
+            newPosition.x += moveSpeed * Time.deltaTime;
+            GroundCollider.transform.position = newPosition;
 
             if (throwTimes < rocksToThrow)
             {
@@ -204,41 +204,41 @@ public class BlackDudeMovementMiddleScene : MonoBehaviour {
 
         if (accumulatedMovement > tileOffset.x)
         {
-            GameObject newSpawnedTile = groundTiles[0];
-            newSpawnedTile.transform.position = groundTiles[groundTiles.Count - 1].transform.position + tileOffset;
+            GameObject recycledTile = groundTiles[0];
+            recycledTile.transform.position = groundTiles[groundTiles.Count - 1].transform.position + tileOffset;
             groundTiles.RemoveAt(0);
 
             if (currentLevel == 3 && changeRegionTileCounter <= tilesInList)
             {
                 GroundTile = GroundTileRegionTwo;
                 GroundDetails = GroundDetailsRegionTwo;
-                GameObject redo = Instantiate(GroundTile, newSpawnedTile.transform.position, Quaternion.identity) as GameObject;
-                redo.transform.parent = GroundParent.transform;
-                groundTiles.Add(redo);
-                Destroy(newSpawnedTile);
+                GameObject regionTile = Instantiate(GroundTile, recycledTile.transform.position, Quaternion.identity) as GameObject;
+                regionTile.transform.parent = GroundParent.transform;
+                groundTiles.Add(regionTile);
+                Destroy(recycledTile);
                 changeRegionTileCounter += 1;
             }
             else if (currentLevel == 6 && changeRegionTileCounter <= tilesInList)
             {
                 GroundTile = GroundTileRegionThree;
                 GroundDetails = GroundDetailsRegionThree;
-                GameObject redoThree = Instantiate(GroundTile, newSpawnedTile.transform.position, Quaternion.identity) as GameObject;
-                redoThree.transform.parent = GroundParent.transform;
-                groundTiles.Add(redoThree);
-                Destroy(newSpawnedTile);
+                GameObject regionTile = Instantiate(GroundTile, recycledTile.transform.position, Quaternion.identity) as GameObject;
+                regionTile.transform.parent = GroundParent.transform;
+                groundTiles.Add(regionTile);
+                Destroy(recycledTile);
                 changeRegionTileCounter += 1;
             }
             else
             {
-                groundTiles.Add(newSpawnedTile);
+                groundTiles.Add(recycledTile);
             }
 
             int randNumForDetails = UnityEngine.Random.Range(0, 100);
 
             if (randNumForDetails < 40)
             {
-                int randHeightOffset = UnityEngine.Random.Range(0, GroundDetails.Length);
-                GameObject spawnedGroundDetail = (GameObject)Instantiate(GroundDetails[randHeightOffset], newSpawnedTile.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, -0.1f), Quaternion.identity);
+                int randDetailIndex = UnityEngine.Random.Range(0, GroundDetails.Length);
+                GameObject spawnedGroundDetail = (GameObject)Instantiate(GroundDetails[randDetailIndex], recycledTile.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, -0.1f), Quaternion.identity);
                 spawnedGroundDetail.transform.parent = GroundParent.transform;
             }
 
@@ -336,10 +336,10 @@ public class BlackDudeMovementMiddleScene : MonoBehaviour {
         }
         GameObject.Find("AudioManager").GetComponent<MiddleSceneAudioManager>().PlayStarRelease();
         GameObject.FindGameObjectWithTag("MainCamera").GetComponent<MiddleSceneCameraMovement>().speed = 1.0f;
-        GameObject sTar = Instantiate(Stars[starNumber - 1], ((MiddleSceneSpriteManager)GetComponentInChildren<MiddleSceneSpriteManager>()).transform.position + new Vector3(xoffset, yoffset, 0f), Quaternion.identity) as GameObject;
-        spawnedStar = sTar;
-        GameObject starP = Instantiate(StarParticles, sTar.transform.position, Quaternion.identity) as GameObject;
-        starP.transform.parent = sTar.transform;
+        GameObject star = Instantiate(Stars[starNumber - 1], GetComponentInChildren<MiddleSceneSpriteManager>().transform.position + new Vector3(xoffset, yoffset, 0f), Quaternion.identity) as GameObject;
+        spawnedStar = star;
+        GameObject starP = Instantiate(StarParticles, star.transform.position, Quaternion.identity) as GameObject;
+        starP.transform.parent = star.transform;
     }
 
     private void tryThrowRock()
