@@ -132,13 +132,13 @@ public class MiddleSceneSpriteManager : MonoBehaviour
 		if(autoWalk)
 		{
 			//0 left, 1 right, 2 talk, mouse screenX, mouse screenY
-			float[] temp = new float[5];
-			temp[0] = 0;
-			temp[1] = 1;
-			temp[2] = 0;
-			temp[3] = (int)(Camera.main.WorldToScreenPoint (Camera.main.transform.position).x+Screen.width/2);
-			temp[4] = (int)Camera.main.WorldToScreenPoint (Camera.main.transform.position).y;
-			transform.parent.SendMessage("updateInput", temp);
+			float[] input = new float[5];
+			input[0] = 0;
+			input[1] = 1;
+			input[2] = 0;
+			input[3] = (int)(Camera.main.WorldToScreenPoint (Camera.main.transform.position).x+Screen.width/2);
+			input[4] = (int)Camera.main.WorldToScreenPoint (Camera.main.transform.position).y;
+			transform.parent.SendMessage("updateInput", input);
 		}
 		if(IdleAudioTimer > 0)
 		{
@@ -505,13 +505,13 @@ public class MiddleSceneSpriteManager : MonoBehaviour
 					transform.parent.GetComponent<SimplePlayerMovement>().enabled = false;
 					blockPlayerInput = false;
 					transform.parent.SendMessage("blockInput", true);
-					float[] temp = new float[5];
-					temp[0] = 1;
-					temp[1] = 0;
-					temp[2] = 0;
-					temp[3] = (int)(Camera.main.WorldToScreenPoint (Camera.main.transform.position).x+Screen.width/2);
-					temp[4] = (int)Camera.main.WorldToScreenPoint (Camera.main.transform.position).y;
-					transform.parent.SendMessage("updateInput", temp);
+					float[] input = new float[5];
+					input[0] = 1;
+					input[1] = 0;
+					input[2] = 0;
+					input[3] = (int)(Camera.main.WorldToScreenPoint (Camera.main.transform.position).x+Screen.width/2);
+					input[4] = (int)Camera.main.WorldToScreenPoint (Camera.main.transform.position).y;
+					transform.parent.SendMessage("updateInput", input);
 				}
 				
 			}
