@@ -22,7 +22,7 @@ public class AmbientSoundPlayer : MonoBehaviour {
 	void Start () {
 		soundTimers = new float[MaxSimultaniousSounds];
 		for(int i = 0; i < MaxSimultaniousSounds; i++) {
-			soundTimers[i] = (MaxInterval + MinInterval) / (float)MaxSimultaniousSounds * (float)i;
+			soundTimers[i] = (MaxInterval + MinInterval) / MaxSimultaniousSounds * i;
 		}
 	}
 	

@@ -28,7 +28,7 @@ public enum clickObjects
 	
     void init()
     {
-        if ( ( MinigamesComplete != 3 && ((int[])GameObject.Find("Master").GetComponent<container>().stars[0])[System.Math.Abs(MinigamesComplete)] > 0 ) || ( (MinigamesComplete == 3) && container.levelReached > 0 ))
+        if ( ( MinigamesComplete != 3 && GameObject.Find("Master").GetComponent<container>().stars[0][System.Math.Abs(MinigamesComplete)] > 0 ) || ( (MinigamesComplete == 3) && container.levelReached > 0 ))
         {
             Destroy(gameObject);
         }
@@ -73,7 +73,7 @@ public enum clickObjects
 	void triggerEvent() {
 		if(!didPlay) {
 			
-		if(MinigamesComplete == 0 || ((int[])GameObject.Find("Master").GetComponent<container>().stars[0])[System.Math.Abs(MinigamesComplete-1)] > 0) {
+		if(MinigamesComplete == 0 || GameObject.Find("Master").GetComponent<container>().stars[0][System.Math.Abs(MinigamesComplete-1)] > 0) {
 			audio.Play();
 			didPlay = true;
 			

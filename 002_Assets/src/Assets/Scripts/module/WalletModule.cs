@@ -64,7 +64,7 @@ public class WalletModule : MonoBehaviour {
 	}
 	
 	void setProgressBar(int coins) {
-		float percentage = (float)coins/(float)300;
+		float percentage = (float)coins/300;
 		progressBar.transform.localScale = new Vector3(progressBarScale * percentage, progressBar.transform.localScale.y, 1);
 		progressBar.transform.position = new Vector3(
 		progressBarPosition - progressBarScale *0.5f + progressBar.transform.localScale.x * 0.5f,
