@@ -16,7 +16,7 @@ public class AndroidScaler : MonoBehaviour {
 	void Start () {
 		height = Screen.height;
 		width = Screen.width;
-		ratio =  (float)width / (float)height;
+		ratio =  (float)width / height;
 		
 		float scaleY = transform.localScale.y;
 		float scaleX = transform.localScale.x;
@@ -28,9 +28,9 @@ public class AndroidScaler : MonoBehaviour {
 		}
 		
 		if(scaleHeightAndWidth) {
-			float add = (float)width/currentWidth;
-			scaleX *= add;
-			scaleY *= add;
+			float widthFactor = (float)width/currentWidth;
+			scaleX *= widthFactor;
+			scaleY *= widthFactor;
 			transform.localScale = new Vector3(scaleX, scaleY, transform.localScale.z);
 		}
 	}
