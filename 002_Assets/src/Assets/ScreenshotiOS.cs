@@ -17,7 +17,7 @@ public class ScreenshotiOS : MonoBehaviour
 
 	void Start()
 	{
-		tex = new Texture2D(512, 512, TextureFormat.RGB24, false);
+		tex = new Texture2D(resWidth, resHeight, TextureFormat.RGB24, false);
 		
 		Debug.Log("PATH: " + Application.dataPath);
 		Debug.Log(Environment.GetFolderPath( Environment.SpecialFolder.MyDocuments));

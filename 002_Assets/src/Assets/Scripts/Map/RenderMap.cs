@@ -56,8 +56,7 @@ public class RenderMap : MonoBehaviour
 				cam.camera.rect = tempRect;
 				}
 			
-			float tempOrtho = yDelta/2;
-			cam.camera.orthographicSize = tempOrtho;
+			cam.camera.orthographicSize = yDelta/2;
 			}
 		
 		
