@@ -127,31 +127,31 @@ public partial class Story : MonoBehaviour
 			audio.Stop();
 		}
 		currentGameRule = UnityEngine.Random.value > 0.5f;
-		int val;
-		val = default(int);
+		int clipIndex;
+		clipIndex = default(int);
 		if (currentGameRule == false) {
-			val = 0;
+			clipIndex = 0;
 		} else {
-			val = 1;
+			clipIndex = 1;
 		}
 		string rule = createBoxes();
 		if (rule == "amount") {
 			fillItemBoxes();
-			val += 2;
+			clipIndex += 2;
 		} else if (rule == "size") {
 			fillSizeBoxes();
 		} else if (rule == "equal") {
 			fillEqualBoxes();
-			val = 4;
+			clipIndex = 4;
 		}
-		if (val == 4) {
+		if (clipIndex == 4) {
 			currentGameRule = true;
-			if (((System.Array) audioItems).Length >= val + 1) {
-				audio.clip = audioItems[val];
+			if (audioItems.Length >= clipIndex + 1) {
+				audio.clip = audioItems[clipIndex];
 				audio.Play();
 			}
-		} else if (((System.Array) audioItems).Length >= val + 1) {
-			audio.clip = audioItems[val];
+		} else if (audioItems.Length >= clipIndex + 1) {
+			audio.clip = audioItems[clipIndex];
 			audio.Play();
 		}
 		currentGame++;
@@ -166,12 +166,12 @@ public partial class Story : MonoBehaviour
 	}
 	public virtual void fillItemBoxes()
 	{
-		int randItem = UnityEngine.Random.Range(0, ((System.Array) itemFabs).Length);
+		int randItem = UnityEngine.Random.Range(0, itemFabs.Length);
 		int upperLim = UnityEngine.Random.Range(4, 15);
 		int count = UnityEngine.Random.Range(1, upperLim - 1);
 		bool side = UnityEngine.Random.value > 0.5f;
 		UnityScript.Lang.Array current = new UnityScript.Lang.Array();
-		GameObject holderObj = (GameObject) null;
+		GameObject holderObj = null;
 		for (int i = 0; i < count; i++) {
 			if (side) {
 				holderObj = (GameObject) UnityEngine.Object.Instantiate(itemFabs[randItem], ((Index) currentBGleft.GetComponent(typeof(Index))).varTransforms[i].position, Quaternion.identity);
@@ -212,12 +212,12 @@ public partial class Story : MonoBehaviour
 	}
 	public virtual void fillEqualBoxes()
 	{
-		int quarterTr = ((System.Array) ((Index) currentBGleft.GetComponent(typeof(Index))).varTransforms).Length / 2;
+		int rowLength = ((Index) currentBGleft.GetComponent(typeof(Index))).varTransforms.Length / 2;
 		bool side = UnityEngine.Random.value > 0.5f;
 		GameObject current = null;
-		GameObject opoCurrent = null;
-		int randomType;
-		randomType = default(int);
+		GameObject oppositeBox = null;
+		int itemsPerRow;
+		itemsPerRow = default(int);
 		int equalInt;
 		equalInt = default(int);
 		int oppositeEqualInt;
@@ -227,40 +227,40 @@ public partial class Story : MonoBehaviour
 		UnityScript.Lang.Array currArray = new UnityScript.Lang.Array();
 		GameObject holderObj = null;
 		current = !side ? currentBGleft : currentBGright;
-		opoCurrent = !side ? currentBGright : currentBGleft;
-		randomFab = UnityEngine.Random.Range(0, ((System.Array) smallFabs).Length);
-		randomType = UnityEngine.Random.Range(1, quarterTr - 1);
-		equalInt = randomType;
-		oppositeEqualInt = randomType;
-		while (equalInt == randomType) {
-			equalInt = UnityEngine.Random.Range(1, quarterTr - 1);
+		oppositeBox = !side ? currentBGright : currentBGleft;
+		randomFab = UnityEngine.Random.Range(0, smallFabs.Length);
+		itemsPerRow = UnityEngine.Random.Range(1, rowLength - 1);
+		equalInt = itemsPerRow;
+		oppositeEqualInt = itemsPerRow;
+		while (equalInt == itemsPerRow) {
+			equalInt = UnityEngine.Random.Range(1, rowLength - 1);
 		}
-		while (oppositeEqualInt == randomType || oppositeEqualInt == equalInt) {
-			oppositeEqualInt = UnityEngine.Random.Range(1, quarterTr - 1);
+		while (oppositeEqualInt == itemsPerRow || oppositeEqualInt == equalInt) {
+			oppositeEqualInt = UnityEngine.Random.Range(1, rowLength - 1);
 		}
-		for (int i = 0; i < randomType; i++) {
+		for (int i = 0; i < itemsPerRow; i++) {
 			holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) current.GetComponent(typeof(Index))).varTransforms[i].position, Quaternion.identity);
 			holderObj.transform.localScale = holderObj.transform.localScale * 0.27f;
 			currArray.Add(holderObj);
-			holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) current.GetComponent(typeof(Index))).varTransforms[i + quarterTr].position, Quaternion.identity);
+			holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) current.GetComponent(typeof(Index))).varTransforms[i + rowLength].position, Quaternion.identity);
 			holderObj.transform.localScale = holderObj.transform.localScale * 0.27f;
 			currArray.Add(holderObj);
 		}
 		((Index) current.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) currArray.ToBuiltin(typeof(GameObject));
 		currArray.Clear();
-		for (int i = 0; i < quarterTr; i++) {
+		for (int i = 0; i < rowLength; i++) {
 			if (i <= equalInt) {
-				holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) opoCurrent.GetComponent(typeof(Index))).varTransforms[i].position, Quaternion.identity);
+				holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) oppositeBox.GetComponent(typeof(Index))).varTransforms[i].position, Quaternion.identity);
 				holderObj.transform.localScale = holderObj.transform.localScale * 0.27f;
 				currArray.Add(holderObj);
 			}
 			if (i <= oppositeEqualInt) {
-				holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) opoCurrent.GetComponent(typeof(Index))).varTransforms[i + quarterTr].position, Quaternion.identity);
+				holderObj = (GameObject) UnityEngine.Object.Instantiate(smallFabs[randomFab], ((Index) oppositeBox.GetComponent(typeof(Index))).varTransforms[i + rowLength].position, Quaternion.identity);
 				holderObj.transform.localScale = holderObj.transform.localScale * 0.27f;
 				currArray.Add(holderObj);
 			}
 		}
-		((Index) opoCurrent.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) currArray.ToBuiltin(typeof(GameObject));
+		((Index) oppositeBox.GetComponent(typeof(Index))).varObjectArr = (GameObject[]) currArray.ToBuiltin(typeof(GameObject));
 		((Index) current.GetComponent(typeof(Index))).varBool = true;
 	}
 	public virtual void onClick()
@@ -269,12 +269,12 @@ public partial class Story : MonoBehaviour
 		hit = default(RaycastHit);
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 		if (Physics.Raycast(ray, out hit) && hit.transform.tag == "field") {
-			GameObject checkr = null;
+			GameObject marker = null;
 			if (((Index) hit.transform.gameObject.GetComponent(typeof(Index))).varBool == currentGameRule) {
-				checkr = (GameObject) UnityEngine.Object.Instantiate(correctFab, ray.origin, Quaternion.identity);
-				Vector3 checkPos = checkr.transform.position;
+				marker = (GameObject) UnityEngine.Object.Instantiate(correctFab, ray.origin, Quaternion.identity);
+				Vector3 checkPos = marker.transform.position;
 				checkPos.z = -1;
-				checkr.transform.position = checkPos;
+				marker.transform.position = checkPos;
 				state = "evaluating";
 				if (currentGame == games) {
 					QualedexAni.setAnimationFlag(aniObject, 0);
@@ -282,10 +282,10 @@ public partial class Story : MonoBehaviour
 					QualedexAni.setAnimationFlag(aniObject, 1);
 				}
 			} else {
-				checkr = (GameObject) UnityEngine.Object.Instantiate(wrongFab, ray.origin, Quaternion.identity);
-				Vector3 checkPos = checkr.transform.position;
+				marker = (GameObject) UnityEngine.Object.Instantiate(wrongFab, ray.origin, Quaternion.identity);
+				Vector3 checkPos = marker.transform.position;
 				checkPos.z = -1;
-				checkr.transform.position = checkPos;
+				marker.transform.position = checkPos;
 				totalWrongClicks++;
 				QualedexAni.setAnimationFlag(aniObject, 2);
 			}
@@ -312,7 +312,7 @@ public partial class Story : MonoBehaviour
 	{
 		if (((QualedexAni) aniObject.GetComponent(typeof(QualedexAni))).canChange) {
 			if (starObject == null) {
-				starObject = (GameObject) UnityEngine.Object.Instantiate(starObjectFab, new Vector3((float) 0, 4.7f, (float) - 2), Quaternion.identity);
+				starObject = (GameObject) UnityEngine.Object.Instantiate(starObjectFab, new Vector3(0, 4.7f, -2), Quaternion.identity);
 				((Stars) starObject.GetComponent(typeof(Stars))).numberOfStars = ((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setStars(totalTime, totalWrongClicks);
 			} else if (((Stars) starObject.GetComponent(typeof(Stars))).canEnd && ((Fadetoblack) fadeObj.GetComponent(typeof(Fadetoblack))).show == false) {
 				((Stars) starObject.GetComponent(typeof(Stars))).canEnd = false;
@@ -329,7 +329,7 @@ public partial class Story : MonoBehaviour
 	}
 	public virtual void fillSizeBoxes()
 	{
-		int randItem = UnityEngine.Random.Range(0, ((System.Array) tallFabs).Length);
+		int randItem = UnityEngine.Random.Range(0, tallFabs.Length);
 		bool side = UnityEngine.Random.value > 0.5f;
 		GameObject tallBox = side ? currentBGleft : currentBGright;
 		GameObject smallBox = side ? currentBGright : currentBGleft;
