@@ -98,20 +98,20 @@ public class Addition : MonoBehaviour
 	}
 	public virtual int randomInt(int seedx, int seedy)
 	{
-		int rr;
-		rr = default(int);
+		int value;
+		value = default(int);
 		for (int i = 0; i < 9; i++) {
-			rr = UnityEngine.Random.Range(seedx, seedy + 1);
+			value = UnityEngine.Random.Range(seedx, seedy + 1);
 		}
-		return rr;
+		return value;
 	}
 	public virtual void buildEquation(int num1, int num2, string type, Color col)
 	{
 		string typeSwitch = type;
 		if (typeSwitch == "empty") {
-			equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersEmpty[num1], positions[0].position + new Vector3(0.1f, (float) 0, (float) 0), numbersEmpty[num1].transform.rotation));
+			equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersEmpty[num1], positions[0].position + new Vector3(0.1f, 0, 0), numbersEmpty[num1].transform.rotation));
 			equation.Add((GameObject) UnityEngine.Object.Instantiate(addSign[0], positions[1].position, addSign[0].transform.rotation));
-			equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersEmpty[num2], positions[2].position + new Vector3(-0.1f, (float) 0, (float) 0), numbersEmpty[num2].transform.rotation));
+			equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersEmpty[num2], positions[2].position + new Vector3(-0.1f, 0, 0), numbersEmpty[num2].transform.rotation));
 		} else if (typeSwitch == "full") {
 			equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersFull[num1], positions[0].position, numbersFull[num1].transform.rotation));
 			equation.Add((GameObject) UnityEngine.Object.Instantiate(addSign[1], positions[1].position, addSign[1].transform.rotation));
@@ -122,13 +122,13 @@ public class Addition : MonoBehaviour
 			equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersFullFrame[num2], positions[2].position, numbersFullFrame[num2].transform.rotation));
 		} else if (typeSwitch == "aller") {
 			if (num1 >= 10) {
-				equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersAller[num1], positions[0].position + new Vector3(-0.08f, (float) 0, (float) 0), numbersAller[num1].transform.rotation));
+				equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersAller[num1], positions[0].position + new Vector3(-0.08f, 0, 0), numbersAller[num1].transform.rotation));
 			} else {
 				equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersAller[num1], positions[0].position, numbersAller[num1].transform.rotation));
 			}
 			equation.Add((GameObject) UnityEngine.Object.Instantiate(addSign[3], positions[1].position, addSign[3].transform.rotation));
 			if (num2 >= 10) {
-				equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersAller[num2], positions[2].position + new Vector3(0.08f, (float) 0, (float) 0), numbersAller[num2].transform.rotation));
+				equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersAller[num2], positions[2].position + new Vector3(0.08f, 0, 0), numbersAller[num2].transform.rotation));
 			} else {
 				equation.Add((GameObject) UnityEngine.Object.Instantiate(numbersAller[num2], positions[2].position, numbersAller[num2].transform.rotation));
 			}

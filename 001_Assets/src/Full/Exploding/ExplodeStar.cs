@@ -8,7 +8,7 @@ public class ExplodeStar : MonoBehaviour
 	public AudioClip eSound;
 	public virtual void initExplosion()
 	{
-		GameObject obj = (GameObject) UnityEngine.Object.Instantiate(particleFab, transform.position + new Vector3((float) 0, (float) 0, (float) - 1), Quaternion.identity);
+		UnityEngine.Object.Instantiate(particleFab, transform.position + new Vector3(0, 0, -1), Quaternion.identity);
 	}
 	public virtual void playExplosionSound()
 	{

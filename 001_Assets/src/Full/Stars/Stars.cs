@@ -49,7 +49,7 @@ public class Stars : MonoBehaviour
 			state = "starAni";
 		} else {
 			timer += Time.deltaTime * 1.5f;
-			float y = Mathf.Lerp(4.7f, (float) 0, timer);
+			float y = Mathf.Lerp(4.7f, 0, timer);
 			Vector3 pos = transform.position;
 			pos.y = y;
 			transform.position = pos;
