@@ -115,14 +115,14 @@ public class CoinMaster : MonoBehaviour
 
 	
 	public void  initData (){
-		UnityScript.Lang.Array  allGames = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array  gameNumbers = new UnityScript.Lang.Array();
 		String[] gameStrings = masterstring.Split('&');
 		foreach (String gameString  in gameStrings) {
 			String[]  intStrings = gameString.Split('%');
 			foreach (String intString  in intStrings) {
-				allGames.Add((UnityScript.Lang.UnityBuiltins.parseInt(intString))); }
-			games.Add(allGames.ToBuiltin(typeof(int)));
-			allGames.Clear();
+				gameNumbers.Add((UnityScript.Lang.UnityBuiltins.parseInt(intString))); }
+			games.Add(gameNumbers.ToBuiltin(typeof(int)));
+			gameNumbers.Clear();
 		}
 	}
 	
@@ -137,9 +137,9 @@ public class CoinMaster : MonoBehaviour
 	public void  createScene (){
 		game = ((games[(gameCount)]) as int[]);
 
-	  int randomItemIndex = UnityEngine.Random.Range(0, ((Array)itemFabs).Length - 1);
+	  int randomItemIndex = UnityEngine.Random.Range(0, itemFabs.Length - 1);
 		for(int i = 0; i < shelfItems.Length; i++){
-			if(randomItemIndex == ((Array)itemFabs).Length)
+			if(randomItemIndex == itemFabs.Length)
 	        randomItemIndex = 0;
 	      shelfItems[i] = GameObject.Instantiate(itemFabs[randomItemIndex], ((shelf.GetComponent(typeof(Index)) as Index)).varTransforms[i].position, Quaternion.identity) as GameObject;
 	      randomItemIndex++;
@@ -151,11 +151,11 @@ public class CoinMaster : MonoBehaviour
 		{
 	  GameObject daObj = null;
 	  int audioTimer = 0;
-	  foreach (GameObject feder  in (pig.GetComponent(typeof (Index)) as Index).varObjectArr) {
-	    if( ((Array)coinSounds).Length >0)
+	  foreach (GameObject coin  in (pig.GetComponent(typeof (Index)) as Index).varObjectArr) {
+	    if( coinSounds.Length >0)
 			{
 		  	daObj = GameObject.Instantiate(daFab) as GameObject;
-			(daObj.GetComponent(typeof (DestructibleAudio)) as DestructibleAudio).playSelectedAudio(coinSounds[UnityEngine.Random.Range(0, ((Array)coinSounds).Length)], audioTimer);
+			(daObj.GetComponent(typeof (DestructibleAudio)) as DestructibleAudio).playSelectedAudio(coinSounds[UnityEngine.Random.Range(0, coinSounds.Length)], audioTimer);
 			audioTimer += UnityEngine.Random.Range(1000, 5000);
 			}
 		}
@@ -177,7 +177,7 @@ public class CoinMaster : MonoBehaviour
 	public void  createCoins (){
 	  int leftValue = correctNumber;
 	  int fabArrayIndex = game[2];
-	  int currentPosition = 0;
+	  int coinIndex = 0;
 	  UnityScript.Lang.Array  allCoins = new UnityScript.Lang.Array();
 		while (leftValue > 0) {
 	    if(leftValue < 10 && fabArrayIndex >= 2)
@@ -188,15 +188,15 @@ public class CoinMaster : MonoBehaviour
 	      fabArrayIndex = 0;
 	    	// randomizes whether the two value coin or the one value coin is used
 	    if(fabArrayIndex == 1)
-	      currentPosition = (int)Mathf.FloorToInt(UnityEngine.Random.Range(0.5f, 1.5f));
+	      coinIndex = Mathf.FloorToInt(UnityEngine.Random.Range(0.5f, 1.5f));
 	    else{
-	      currentPosition = fabArrayIndex;
+	      coinIndex = fabArrayIndex;
 	    }
-	    allCoins.Add(GameObject.Instantiate(coinFabs[currentPosition], Vector3.zero, Quaternion.identity) as GameObject);
-	    if(currentPosition == 0){leftValue--;}
-	    if(currentPosition == 1){leftValue -= 2;}
-	    if(currentPosition == 2){leftValue -= 5;}
-	    if(currentPosition == 3){leftValue -= 10;}
+	    allCoins.Add(GameObject.Instantiate(coinFabs[coinIndex], Vector3.zero, Quaternion.identity) as GameObject);
+	    if(coinIndex == 0){leftValue--;}
+	    if(coinIndex == 1){leftValue -= 2;}
+	    if(coinIndex == 2){leftValue -= 5;}
+	    if(coinIndex == 3){leftValue -= 10;}
 	  	}
 	  (pig.GetComponent(typeof (Index)) as Index).varObjectArr = (GameObject[]) allCoins.ToBuiltin(typeof(GameObject));
 	  for (int index0 = 0; index0 < ((pig.GetComponent(typeof(Index)) as Index).varObjectArr).Length; index0++) {
@@ -246,8 +246,8 @@ public class CoinMaster : MonoBehaviour
 	    }
 	    else{
 	      Vector3 worldPos  = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-	      GameObject imaginaryCoin  = GameObject.Instantiate(wrongFab, new Vector3(worldPos.x, worldPos.y, -0.5f), Quaternion.identity) as GameObject;
-	      imaginaryCoin.transform.position = new Vector3(imaginaryCoin.transform.position.x, imaginaryCoin.transform.position.y, -0.5f);
+	      GameObject wrongMarker  = GameObject.Instantiate(wrongFab, new Vector3(worldPos.x, worldPos.y, -0.5f), Quaternion.identity) as GameObject;
+	      wrongMarker.transform.position = new Vector3(wrongMarker.transform.position.x, wrongMarker.transform.position.y, -0.5f);
 	      QualedexAni.setAnimationFlag(aniObject, 2);
 	      totalWrongClicks++;
 	    }
@@ -281,8 +281,8 @@ public class CoinMaster : MonoBehaviour
 	        QualedexAni.setAnimationFlag(aniObject, 1);
 	      Destroy(animatedObject);
 	      animatedObject = null;
-	      GameObject baseGameObject = GameObject.Instantiate(correctFab, new Vector3(((qualedexBasket.GetComponent(typeof(Index)) as Index)).varTransforms[0].position.x,((qualedexBasket.GetComponent(typeof(Index)) as Index)).varTransforms[0].position.y+ 0.5f,((qualedexBasket.GetComponent(typeof(Index)) as Index)).varTransforms[0].position.z +  0), Quaternion.identity) as GameObject;
-	      baseGameObject.transform.position = new Vector3(baseGameObject.transform.position.x, baseGameObject.transform.position.y, -0.5f);
+	      GameObject correctMarker = GameObject.Instantiate(correctFab, new Vector3(((qualedexBasket.GetComponent(typeof(Index)) as Index)).varTransforms[0].position.x,((qualedexBasket.GetComponent(typeof(Index)) as Index)).varTransforms[0].position.y+ 0.5f,((qualedexBasket.GetComponent(typeof(Index)) as Index)).varTransforms[0].position.z +  0), Quaternion.identity) as GameObject;
+	      correctMarker.transform.position = new Vector3(correctMarker.transform.position.x, correctMarker.transform.position.y, -0.5f);
 	      timer = 0;
 	      state = "evaluate";
 	      
