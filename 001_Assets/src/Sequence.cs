@@ -100,22 +100,22 @@ public class Sequence : MonoBehaviour {
 	}
 	
 	public void initData(){
-		Array f = new Array();
-		string a1;
-		string a2;
-		a1 = masterstring.Split(' ') [0];
-		a2 = masterstring.Split(' ') [1];
+		Array values = new Array();
+		string gamesText;
+		string rulesText;
+		gamesText = masterstring.Split(' ') [0];
+		rulesText = masterstring.Split(' ') [1];
 		
-		for(int a = 0;a < a1.Split('&').Length;a++){
-			for(int b = 0;b < a1.Split('&') [a].Split('%').Length;b++)f.Add(UnityBuiltins.parseInt(a1.Split('&') [a].Split('%') [b]));
-			games.Add(f.ToBuiltin(typeof(int)));
-			f.Clear();
+		for(int a = 0;a < gamesText.Split('&').Length;a++){
+			for(int b = 0;b < gamesText.Split('&') [a].Split('%').Length;b++)values.Add(UnityBuiltins.parseInt(gamesText.Split('&') [a].Split('%') [b]));
+			games.Add(values.ToBuiltin(typeof(int)));
+			values.Clear();
 		}
 		
-		for(int z = 0;z < a2.Split('&').Length;z++){
-			for(int u = 0;u < a2.Split('&') [z].Split('%').Length;u++)f.Add(a2.Split('&') [z].Split('%') [u] == "1");
-			rules.Add(f.ToBuiltin(typeof(bool)));
-			f.Clear();
+		for(int z = 0;z < rulesText.Split('&').Length;z++){
+			for(int u = 0;u < rulesText.Split('&') [z].Split('%').Length;u++)values.Add(rulesText.Split('&') [z].Split('%') [u] == "1");
+			rules.Add(values.ToBuiltin(typeof(bool)));
+			values.Clear();
 		}
 	}
 	
@@ -159,10 +159,10 @@ public class Sequence : MonoBehaviour {
 				
 				floatingFields.Add(a);
 				
-				float pos = Mathf.Floor(Random.Range(0.5f,(float)candyFabs.Length - 0.5f));
+				float randomCandy = Mathf.Floor(Random.Range(0.5f,candyFabs.Length - 0.5f));
 				a = (GameObject)Instantiate(fields[1],randomPosition(),fields[1].transform.rotation);
 				
-				a.GetComponent<Index>().varObject = (GameObject)Instantiate(candyFabs[(int)pos],new Vector3(a.transform.position.x,a.transform.position.y + 0.05f,a.transform.position.z - 0.01f),Quaternion.identity);
+				a.GetComponent<Index>().varObject = (GameObject)Instantiate(candyFabs[(int)randomCandy],new Vector3(a.transform.position.x,a.transform.position.y + 0.05f,a.transform.position.z - 0.01f),Quaternion.identity);
 				a.GetComponent<Index>().varObject.transform.parent = a.transform;
 				
 				b.Add(a.transform.position);
@@ -197,9 +197,8 @@ public class Sequence : MonoBehaviour {
 					currentObject = hit.transform.gameObject;
 					currentObject.collider.enabled = false;
 					
-					float a = (positionLayer - 0.1f);
 					Vector3 newPosi = currentObject.transform.position;
-					newPosi.z = a;
+					newPosi.z = positionLayer - 0.1f;
 					currentObject.transform.position = newPosi;
 					
 					state = "dragging";
@@ -281,9 +280,8 @@ public class Sequence : MonoBehaviour {
 		if(currentObject != null){
 			currentObject.collider.enabled = true;
 			if(boundaries.Contains(new Vector2(currentObject.transform.position.x,currentObject.transform.position.y))){
-				float temp2 = currentObject.GetComponent<Index>().varVec3[0].z;
 				Vector3 newPosi2 = currentObject.transform.position;
-				newPosi2.z = temp2;
+				newPosi2.z = currentObject.GetComponent<Index>().varVec3[0].z;
 				currentObject.transform.position = newPosi2;
 				
 				currentObject.GetComponent<Index>().varVec3[0] = currentObject.transform.position;

@@ -87,11 +87,11 @@ public class Sortstuff : MonoBehaviour {
 	}
 	
 	public void initData(){
-		Array a = new Array();
+		Array numbers = new Array();
 		for(int z = 0;z < masterstring.Split(' ').Length;z++){
-			for(int t = 0;t < masterstring.Split(' ') [z].Split('%').Length;t++)a.Add(UnityBuiltins.parseInt(masterstring.Split(' ') [z].Split('%') [t]));
-			gameArr.Add(a.ToBuiltin(typeof(int)));
-			a.Clear();
+			for(int t = 0;t < masterstring.Split(' ') [z].Split('%').Length;t++)numbers.Add(UnityBuiltins.parseInt(masterstring.Split(' ') [z].Split('%') [t]));
+			gameArr.Add(numbers.ToBuiltin(typeof(int)));
+			numbers.Clear();
 		}
 	}
 
@@ -113,14 +113,14 @@ public class Sortstuff : MonoBehaviour {
 				c.Clear();
 				
 				if(values[a + 3] == 4){
-					int d;
+					int colorIndex;
 					if(indexHelper < 4){
-						d = values[a + 9];
+						colorIndex = values[a + 9];
 						indexHelper++;
-					}else d = (int)Mathf.Floor(Random.Range(1.5f,3.5f));
+					}else colorIndex = (int)Mathf.Floor(Random.Range(1.5f,3.5f));
 					
-					obj.renderer.material.color = colors[d];
-					obj.GetComponent<Index>().index = d;
+					obj.renderer.material.color = colors[colorIndex];
+					obj.GetComponent<Index>().index = colorIndex;
 				}
 				else{
 					obj.renderer.material.color = colors[values[a + 3]];
@@ -131,13 +131,13 @@ public class Sortstuff : MonoBehaviour {
 		}
 		
 		for(int z = 0;z < 3;z++){
-			Vector3 e = boxes[z].transform.position;
+			Vector3 boxPos = boxes[z].transform.position;
 			foreach(MeshRenderer y in boxes[z].GetComponentsInChildren<MeshRenderer>()) y.renderer.material.color = colors[values[z + 9]];
 			if(values[z + 6] != 0){
-				GameObject f = (GameObject)Instantiate(shapeFabs[values[z + 6] - 1],new Vector3(e.x,e.y - 0.05f,-1.1f),shapeFabs[0].transform.rotation);
-				f.collider.enabled = false;
-				f.renderer.material.color = boxes[z].GetComponentInChildren<MeshRenderer>().renderer.material.color;
-				boxes[z].GetComponent<Index>().varObject = f;
+				GameObject boxShape = (GameObject)Instantiate(shapeFabs[values[z + 6] - 1],new Vector3(boxPos.x,boxPos.y - 0.05f,-1.1f),shapeFabs[0].transform.rotation);
+				boxShape.collider.enabled = false;
+				boxShape.renderer.material.color = boxes[z].GetComponentInChildren<MeshRenderer>().renderer.material.color;
+				boxes[z].GetComponent<Index>().varObject = boxShape;
 			}
 			boxes[z].GetComponent<Index>().index = values[z + 9];
 		}
@@ -241,14 +241,14 @@ public class Sortstuff : MonoBehaviour {
 	public void checkOnRelease(){
 		RaycastHit hit;
 		Ray fakeRay = new Ray(selectedShape.transform.position + new Vector3(0,0,-1),new Vector3(0,0,1));
-		GameObject tempObj = null;
+		GameObject marker = null;
 		
 		if(Physics.Raycast(fakeRay,out hit)){
 			if(hit.transform.tag == "box"){
 				if(hit.transform.GetComponent<Index>().varObject != null){
 					if(hit.transform.GetComponent<Index>().varObject.GetComponent<Index>().varString == selectedShape.GetComponent<Index>().varString && hit.transform.GetComponent<Index>().index == selectedShape.GetComponent<Index>().index){
 						score--;
-						tempObj = (GameObject)Instantiate(correctObj,selectedShape.transform.position,correctObj.transform.rotation);
+						marker = (GameObject)Instantiate(correctObj,selectedShape.transform.position,correctObj.transform.rotation);
 						
 						if(score == 0){
 							QualedexAni.setAnimationFlag(aniObject,0);
@@ -257,10 +257,9 @@ public class Sortstuff : MonoBehaviour {
 							QualedexAni.setAnimationFlag(aniObject,1);
 						}
 						
-						float a1 = -1.5f;
-						Vector3 b1 = tempObj.transform.position;
-						b1.z = a1;
-						tempObj.transform.position = b1;
+						Vector3 markerPos = marker.transform.position;
+						markerPos.z = -1.5f;
+						marker.transform.position = markerPos;
 						
 						removeObject();
 						state = "checking";
@@ -268,14 +267,13 @@ public class Sortstuff : MonoBehaviour {
 				}
 				else if(hit.transform.GetComponent<Index>().index == selectedShape.GetComponent<Index>().index){
 					score--;
-					tempObj = (GameObject)Instantiate(correctObj,selectedShape.transform.position,correctObj.transform.rotation);
+					marker = (GameObject)Instantiate(correctObj,selectedShape.transform.position,correctObj.transform.rotation);
 					
 					QualedexAni.setAnimationFlag(aniObject,1);
 					
-					float a2 = -1.5f;
-					Vector3 b2 = tempObj.transform.position;
-					b2.z = a2;
-					tempObj.transform.position = b2;
+					Vector3 markerPos = marker.transform.position;
+					markerPos.z = -1.5f;
+					marker.transform.position = markerPos;
 					
 					removeObject();
 					state = "checking";
@@ -283,7 +281,7 @@ public class Sortstuff : MonoBehaviour {
 			}
 			if(selectedShape != null){
 				Vector3 posi = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-				tempObj = (GameObject)Instantiate(wrongObj,new Vector3(posi.x,posi.y,-1.5f),wrongObj.transform.rotation);
+				marker = (GameObject)Instantiate(wrongObj,new Vector3(posi.x,posi.y,-1.5f),wrongObj.transform.rotation);
 				state = "animate";
 				audio.PlayOneShot(returnSound,audio.volume * container.Effects);
 				
