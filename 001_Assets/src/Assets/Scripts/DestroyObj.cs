@@ -11,6 +11,6 @@ public class DestroyObj : MonoBehaviour
     
     public virtual void Start()
     {
-        Destroy(((Component)(this)).gameObject, dTime);
+        Destroy(gameObject, dTime);
     }
 }

@@ -21,10 +21,10 @@ public class EntranceFromMap : MonoBehaviour
         container.timeCriteria = tc;
         container.abilityCriteria = ac;
         container.tens = tens;
-        ((container)(GameObject.Find("Master").GetComponent<container>())).numberLength = nLength;
-        ((container)(GameObject.Find("Master").GetComponent<container>())).masterString = gameString;
-        ((container)(GameObject.Find("Master").GetComponent<container>())).entranceNumber = entranceNumber;
-        ((container)(GameObject.Find("Master").GetComponent<container>())).currentLevel = level;
+        GameObject.Find("Master").GetComponent<container>().numberLength = nLength;
+        GameObject.Find("Master").GetComponent<container>().masterString = gameString;
+        GameObject.Find("Master").GetComponent<container>().entranceNumber = entranceNumber;
+        GameObject.Find("Master").GetComponent<container>().currentLevel = level;
         container.fromMap = true;
     }
 }

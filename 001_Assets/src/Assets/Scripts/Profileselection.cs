@@ -67,7 +67,7 @@ public class Profileselection : MonoBehaviour
     
     public virtual void onClick()
     {
-        var hit = ((RaycastHit)(new RaycastHit()));
+        var hit = new RaycastHit();
         var r = (Camera.main.ScreenPointToRay(Input.mousePosition));
         if (Physics.Raycast(r, out hit))
         {
@@ -99,7 +99,7 @@ public class Profileselection : MonoBehaviour
                     state = "loading";
                     Destroy(g, 0.6f);
                     ftbObj.renderer.enabled = true;
-                    ((Fadetoblack)ftbObj.GetComponent<Fadetoblack>()).show = true;
+                    ftbObj.GetComponent<Fadetoblack>().show = true;
                 }
                 else if (hit.transform.tag == "delete")
                 {
@@ -148,9 +148,9 @@ public class Profileselection : MonoBehaviour
     {
         if (ftbObj.renderer.material.color.a == 1)
         {
-            ((container)masterObject.GetComponent<container>()).profile = profileToLoad;
-            ((container)masterObject.GetComponent<container>()).loadGame();
-            DontDestroyOnLoad(((Fadetoblack)GameObject.Find("FTBObj").GetComponent<Fadetoblack>()).loadObject);
+            masterObject.GetComponent<container>().profile = profileToLoad;
+            masterObject.GetComponent<container>().loadGame();
+            DontDestroyOnLoad(GameObject.Find("FTBObj").GetComponent<Fadetoblack>().loadObject);
             container.levelTransition = "Map";
             Application.LoadLevel("Unloader");
         }

@@ -14,22 +14,22 @@ public class _Profileselection : MonoBehaviour
         GUI.color = Color.blue;
         if (GUI.Button(new Rect(Screen.width * 0.5f- 50, 50, 100, 50), "Blå"))
         {
-            ((container)masterObject.GetComponent<container>()).profile = "Blue";
-            ((container)masterObject.GetComponent<container>()).loadGame();
+            masterObject.GetComponent<container>().profile = "Blue";
+            masterObject.GetComponent<container>().loadGame();
             Application.LoadLevel("Map");
         }
         GUI.color = Color.red;
         if (GUI.Button(new Rect(Screen.width * 0.5f - 50, 150, 100, 50), "Rød"))
         {
-            ((container)masterObject.GetComponent<container>()).profile = "Red";
-            ((container)masterObject.GetComponent<container>()).loadGame();
+            masterObject.GetComponent<container>().profile = "Red";
+            masterObject.GetComponent<container>().loadGame();
             Application.LoadLevel("Map");
         }
         GUI.color = Color.green;
         if (GUI.Button(new Rect(Screen.width * 0.5f - 50, 250, 100, 50), "Grøn"))
         {
-            ((container)masterObject.GetComponent<container>()).profile = "Green";
-            ((container)masterObject.GetComponent<container>()).loadGame();
+            masterObject.GetComponent<container>().profile = "Green";
+            masterObject.GetComponent<container>().loadGame();
             Application.LoadLevel("Map");
         }
         GUI.color = Color.white;

@@ -41,8 +41,7 @@ public class Cloudmovement : MonoBehaviour
     {
         for (var i = 0; (i < cloudArr.length); i++)
         {
-            var cloudObj = (((GameObject)null));
-            cloudObj = cloudArr[i] as GameObject;
+            var cloudObj = cloudArr[i] as GameObject;
             var speed = ((float)(cloudSpeed[i]));
             var cloudPos = cloudObj.transform.localPosition;
             cloudPos.x = cloudObj.transform.localPosition.x - speed * Time.deltaTime;
@@ -50,8 +49,8 @@ public class Cloudmovement : MonoBehaviour
             if (!(cloudObj.transform.localPosition.x >= - cloudSpawnFixedPos))
             {
                 Destroy(((Object)(cloudArr[i])));
-                ((System.Collections.CollectionBase)(cloudArr)).RemoveAt(i);
-                ((System.Collections.CollectionBase)(cloudSpeed)).RemoveAt(i);
+                cloudArr.RemoveAt(i);
+                cloudSpeed.RemoveAt(i);
                 i -= 1;
             }
         }
@@ -63,17 +62,17 @@ public class Cloudmovement : MonoBehaviour
     
     public virtual void createCloud(bool rnd)
     {
-        var cloudFabClone = (((GameObject)null));
-        var rndFab = ((int)(0));
+        GameObject cloudFabClone;
+        var rndFab = 0;
         if (cloudFab.Length > 1)
         {
-            rndFab = ((int)(Random.Range(0, cloudFab.Length)));
+            rndFab = Random.Range(0, cloudFab.Length);
         }
         Vector3 clonePos;
         if (rnd)
         {
-            cloudFabClone = (((GameObject)(Instantiate(cloudFab[rndFab], ((Component)(this)).transform.position, Quaternion.identity))));
-            cloudFabClone.transform.parent = ((Transform)(((Component)(this)).transform));
+            cloudFabClone = (((GameObject)(Instantiate(cloudFab[rndFab], transform.position, Quaternion.identity))));
+            cloudFabClone.transform.parent = transform;
             clonePos = cloudFabClone.transform.localPosition;
             clonePos.x = Random.Range(- 80, 85) / 100f;
             cloudFabClone.transform.localPosition = clonePos;
@@ -83,13 +82,13 @@ public class Cloudmovement : MonoBehaviour
             clonePos = cloudFabClone.transform.localPosition;
             clonePos.z = Random.Range(- 20, 20) / 1000f;
             cloudFabClone.transform.localPosition = clonePos;
-            cloudArr.Add(((object)(cloudFabClone)));
-            cloudSpeed.Add(((object)(Random.Range(0.01f, 0.03f))));
+            cloudArr.Add(cloudFabClone);
+            cloudSpeed.Add(Random.Range(0.01f, 0.03f));
         }
         else
         {
-            cloudFabClone = (((GameObject)(Instantiate(cloudFab[rndFab], ((Component)(this)).transform.position, Quaternion.identity))));
-            cloudFabClone.transform.parent = ((Transform)(((Component)(this)).transform));
+            cloudFabClone = (((GameObject)(Instantiate(cloudFab[rndFab], transform.position, Quaternion.identity))));
+            cloudFabClone.transform.parent = transform;
             clonePos = cloudFabClone.transform.localPosition;
             clonePos.x = cloudSpawnFixedPos;
             cloudFabClone.transform.localPosition = clonePos;
@@ -99,8 +98,8 @@ public class Cloudmovement : MonoBehaviour
             clonePos = cloudFabClone.transform.localPosition;
             clonePos.z = Random.Range(- 20, 20) / 1000f;
             cloudFabClone.transform.localPosition = clonePos;
-            cloudArr.Add(((object)(cloudFabClone)));
-            cloudSpeed.Add(((object)(Random.Range(0.01f, 0.03f))));
+            cloudArr.Add(cloudFabClone);
+            cloudSpeed.Add(Random.Range(0.01f, 0.03f));
         }
     }
 }

@@ -15,7 +15,7 @@ public class Coincollection : MonoBehaviour
     
     public virtual void Start()
     {
-        maxScale = ((Vector3)(((Component)(this)).transform.localScale)).x; // Set variance of coin opsvelsering
+        maxScale = transform.localScale.x; // Set variance of coin opsvelsering
         aniSpeed = 3;
         aniDir = false;
     }
@@ -42,32 +42,32 @@ public class Coincollection : MonoBehaviour
     
     public virtual void explodeCoin()
     {
-        var expl = ((GameObject)(null));
-        var y = ((float)(Mathf.Lerp(startPos, startPos + 1.5f, explodeTimer)));
-        var coinPos = ((Component)(this)).transform.position;
+        GameObject expl = null;
+        var y = Mathf.Lerp(startPos, startPos + 1.5f, explodeTimer);
+        var coinPos = transform.position;
         coinPos.y = y;
-        ((Component)(this)).transform.position = coinPos;
+        transform.position = coinPos;
         explodeTimer += Time.deltaTime * 1.2f;
         if (!(explodeTimer < 1))
         {
-            expl = (((GameObject)(Instantiate(coinExplosion, ((Component)(this)).transform.position, Quaternion.identity))));
+            expl = (GameObject)Instantiate(coinExplosion, transform.position, Quaternion.identity);
             if (!NoValue)
             {
-                ((Level)(GameObject.Find("LevelObject").GetComponent<Level>())).deleteCoin(index);
+                GameObject.Find("LevelObject").GetComponent<Level>().deleteCoin(index);
             }
             else
             {
-                Destroy(((Component)(this)).gameObject);
+                Destroy(gameObject);
             }
         }
     }
     
     public virtual void animateCoin()
     {
-        var scale = ((float)(Mathf.Lerp(0, maxScale, timer)));
-        var coinScale = ((Component)(this)).transform.localScale;
+        var scale = Mathf.Lerp(0, maxScale, timer);
+        var coinScale = transform.localScale;
         coinScale.x = scale;
-        ((Component)(this)).transform.localScale = coinScale;
+        transform.localScale = coinScale;
         if (aniDir)
         {
             timer += Time.deltaTime * aniSpeed;

@@ -11,16 +11,16 @@ public partial class Enterobject : MonoBehaviour
     
     public virtual void Start()
     {
-        startPos = ((Vector3)(((Component)(this)).transform.position)).y;
+        startPos = transform.position.y;
     }
     
     public virtual void Update()
     {
         if (direction)
         {
-            if (!((Component)(this)).renderer.enabled)
+            if (!renderer.enabled)
             {
-                ((Component)(this)).renderer.enabled = true;
+                renderer.enabled = true;
             }
             if (!(timer > 1))
             {
@@ -31,16 +31,16 @@ public partial class Enterobject : MonoBehaviour
                     audio.Play();
                 }
             }
-            else if (!((BoxCollider)((Component)(this)).collider as BoxCollider).enabled)
+            else if (!((BoxCollider)collider).enabled)
             {
-                ((BoxCollider)((Component)(this)).collider as BoxCollider).enabled = true;
+                ((BoxCollider)collider).enabled = true;
             }
         }
         else
         {
-            if (((BoxCollider)((Component)(this)).collider as BoxCollider).enabled)
+            if (((BoxCollider)collider).enabled)
             {
-                ((BoxCollider)((Component)(this)).collider as BoxCollider).enabled = false;
+                ((BoxCollider)collider).enabled = false;
             }
             if (!(timer < 0))
             {
@@ -53,7 +53,7 @@ public partial class Enterobject : MonoBehaviour
             }
             else
             {
-                ((Component)(this)).renderer.enabled = false;
+                renderer.enabled = false;
             }
         }
         if (!(timer < 0) && !(timer > 1))
@@ -64,9 +64,9 @@ public partial class Enterobject : MonoBehaviour
         {
             if (Input.GetKeyUp(KeyCode.Mouse0))
             {
-                var hit = ((RaycastHit)(new RaycastHit()));
+                var hit = new RaycastHit();
                 var r = (Camera.main.ScreenPointToRay(Input.mousePosition));
-                if (Physics.Raycast(r, out hit) && ((Component)hit.transform).gameObject == ((Component)(this)).gameObject)
+                if (Physics.Raycast(r, out hit) && hit.transform.gameObject == gameObject)
                 {
                     clicked = true;
                     direction = false;
@@ -79,9 +79,9 @@ public partial class Enterobject : MonoBehaviour
     {
         // 0 -> about 1.13 (timer 0.55) -> 1, flat at timer 1: the sign overshoots and settles; its lower edge stays put below startPos
         var size = timer * (5 - 7 * timer + 3 * timer * timer);
-        ((Component)(this)).transform.localScale = Vector3.one * size;
-        var pos = ((Component)(this)).transform.position;
+        transform.localScale = Vector3.one * size;
+        var pos = transform.position;
         pos.y = startPos + (size - 1) * 0.5f;
-        ((Component)(this)).transform.position = pos;
+        transform.position = pos;
     }
 }

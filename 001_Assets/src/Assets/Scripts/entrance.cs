@@ -33,17 +33,17 @@ public class Entrance : MonoBehaviour
     
     public virtual void Init()
     {
-        if ((container.spawnBlack) && spawnBlack && ((Level)currentLevel.GetComponent<Level>()).currentStars[levelIndex] > 0)
+        if ((container.spawnBlack) && spawnBlack && currentLevel.GetComponent<Level>().currentStars[levelIndex] > 0)
         {
-            if (((container)GameObject.Find("Master").GetComponent<container>()).entranceNumber == levelIndex)
+            if (GameObject.Find("Master").GetComponent<container>().entranceNumber == levelIndex)
             {
-                Debug.Log("Stars when exit: " + ((Level)currentLevel.GetComponent<Level>()).currentStars[levelIndex]);
-                if (levelIndex + 1 >= ((Level)currentLevel.GetComponent<Level>()).currentStars.Length)
+                Debug.Log("Stars when exit: " + currentLevel.GetComponent<Level>().currentStars[levelIndex]);
+                if (levelIndex + 1 >= currentLevel.GetComponent<Level>().currentStars.Length)
                 {
                     Instantiate(BlackToSpawn, blackSpawnPosition.position + new Vector3(0, BlackToSpawn.transform.localScale.y / 2, 0), Quaternion.identity);
                     spawnBlack = false;
                 }
-                else if (((Level)currentLevel.GetComponent<Level>()).currentStars[levelIndex + 1] == 0)
+                else if (currentLevel.GetComponent<Level>().currentStars[levelIndex + 1] == 0)
                 {
                     Instantiate(BlackToSpawn, blackSpawnPosition.position + new Vector3(0, BlackToSpawn.transform.localScale.y / 2, 0), Quaternion.identity);
                     spawnBlack = false;
@@ -54,18 +54,18 @@ public class Entrance : MonoBehaviour
     
     public virtual void enterMinigame()
     {
-        var currentLevelObject = (((Level)(currentLevel.GetComponent<Level>()))).masterObject as GameObject;
+        var master = currentLevel.GetComponent<Level>().masterObject;
         container.timeCriteria = tc;
         container.abilityCriteria = ac;
         container.tens = tens;
-        ((container)(currentLevelObject.GetComponent<container>())).numberLength = nLength;
-        ((container)(currentLevelObject.GetComponent<container>())).masterString = gameString;
-        ((container)(currentLevelObject.GetComponent<container>())).playerPos = player.transform.position; //position player is standing at
-        ((container)(currentLevelObject.GetComponent<container>())).entranceNumber = levelIndex;
-        ((container)(currentLevelObject.GetComponent<container>())).saveGame();
+        master.GetComponent<container>().numberLength = nLength;
+        master.GetComponent<container>().masterString = gameString;
+        master.GetComponent<container>().playerPos = player.transform.position; //position player is standing at
+        master.GetComponent<container>().entranceNumber = levelIndex;
+        master.GetComponent<container>().saveGame();
         currentLevel.SendMessage("saveCoins");
-        Debug.Log("Stars when entering: " + ((Level)currentLevel.GetComponent<Level>()).currentStars[levelIndex]);
-        if (spawnBlack && ((Level)currentLevel.GetComponent<Level>()).currentStars[levelIndex] == 0)
+        Debug.Log("Stars when entering: " + currentLevel.GetComponent<Level>().currentStars[levelIndex]);
+        if (spawnBlack && currentLevel.GetComponent<Level>().currentStars[levelIndex] == 0)
         {
             container.spawnBlack = true;
             container.blackSpawnPosition = blackSpawnPosition.position;
@@ -74,7 +74,7 @@ public class Entrance : MonoBehaviour
         {
             container.spawnBlack = false;
         }
-        DontDestroyOnLoad(((Fadetoblack)GameObject.Find("FTBObj").GetComponent<Fadetoblack>()).loadObject);
+        DontDestroyOnLoad(GameObject.Find("FTBObj").GetComponent<Fadetoblack>().loadObject);
         container.levelTransition = gameType;
         Application.LoadLevel("Unloader");
     }

@@ -16,13 +16,13 @@ public class HelpArrow : MonoBehaviour
     {
         if (activeArrow)
         {
-            position2D = ((Vector2)(((Component)(this)).transform.position));
+            position2D = transform.position;
             calculateDir();
             calculateAngle();
-            ((Component)(this)).transform.rotation = Quaternion.Euler(0, 0, angle);
+            transform.rotation = Quaternion.Euler(0, 0, angle);
             if (miniEntrance != null)
             {
-                miniEntrance.transform.rotation = (((Quaternion)(miniEntrance.transform.rotation = Quaternion.identity)));
+                miniEntrance.transform.rotation = Quaternion.identity;
             }
         }
     }
@@ -45,7 +45,7 @@ public class HelpArrow : MonoBehaviour
     
     public virtual void calculateAngle()
     {
-        angle = ((float)(Vector2.Angle(Vector2.right, lookAtPoint - position2D)));
+        angle = Vector2.Angle(Vector2.right, lookAtPoint - position2D);
         if (dir != 0)
         {
             angle *= dir;
@@ -54,8 +54,8 @@ public class HelpArrow : MonoBehaviour
     
     public virtual void setMiniEntranceIcon(GameObject obj)
     {
-        miniEntrance = ((GameObject)Instantiate(obj, miniEntrancePosition + ((Component)(this)).transform.position, Quaternion.identity));
-        miniEntrance.transform.transform.parent = ((Transform)(((Component)(this)).transform));
+        miniEntrance = ((GameObject)Instantiate(obj, miniEntrancePosition + transform.position, Quaternion.identity));
+        miniEntrance.transform.parent = transform;
         miniEntrance.transform.localScale = (miniEntrance.transform.localScale * 0.8f);
     }
     
@@ -63,7 +63,7 @@ public class HelpArrow : MonoBehaviour
     {
         if (container.levelReached > 0)
         {
-            arrowObject.renderer.material = ((Material)(arrowBlack));
+            arrowObject.renderer.material = arrowBlack;
         }
     }
 }
