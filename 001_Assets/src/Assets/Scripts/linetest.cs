@@ -11,13 +11,13 @@ public class linetest : MonoBehaviour
 	{
 		c = Color.red;
 	    //get a reference to our new LineRenderer
-	    int num_bulk = 5;
+	    int vertexCount = 5;
 	    var lr = gameObject.AddComponent (typeof(LineRenderer)) as LineRenderer;
 	    lr.material = new Material(Shader.Find("Particles/Additive"));
 	    lr.SetColors(c, c);
 	    lr.SetWidth(0.2f, 0.2f);
-	    lr.SetVertexCount(num_bulk);
-	    for (int j = 0; j < num_bulk; j++) {
+	    lr.SetVertexCount(vertexCount);
+	    for (int j = 0; j < vertexCount; j++) {
 		    Vector3 pos = new Vector3(0, 0, 0);
 		    if (j == 0) {
 		    	pos = new Vector3(0, 0, 0);

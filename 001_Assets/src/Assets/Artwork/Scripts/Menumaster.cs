@@ -334,8 +334,8 @@ public class Menumaster : MonoBehaviour
 
     public virtual void showHelponly()
     {
-        GameObject gameObject = GameObject.Find("LevelObject");
-        if (((Level)gameObject.GetComponent(typeof(Level))).currentStars[0] == 0)
+        GameObject levelObject = GameObject.Find("LevelObject");
+        if (((Level)levelObject.GetComponent(typeof(Level))).currentStars[0] == 0)
         {
             this.state = "opening";
             container.menuOpen = true;
@@ -353,15 +353,15 @@ public class Menumaster : MonoBehaviour
                 );
             this.currentMenuScreen.SendMessage(
                 "setActiveX",
-                ((Level)gameObject.GetComponent(typeof(Level))).currentStars[0]
+                ((Level)levelObject.GetComponent(typeof(Level))).currentStars[0]
             );
         }
     }
 
-    public virtual void playMenuAudio(int state)
+    public virtual void playMenuAudio(int sound)
     {
         this.audio.Stop();
-        switch (state)
+        switch (sound)
         {
             case 0:
                 this.audio.clip = this.menuToggleSound;
@@ -384,7 +384,7 @@ public class Menumaster : MonoBehaviour
 
     public virtual void showPlatformHelpOnly()
     {
-        GameObject gameObject = GameObject.Find("LevelObject");
+        GameObject levelObject = GameObject.Find("LevelObject");
         this.state = "opening";
         container.menuOpen = true;
         this.currentMenuScreen =

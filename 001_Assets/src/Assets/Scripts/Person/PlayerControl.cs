@@ -263,11 +263,10 @@ public class PlayerControl : MonoBehaviour
     // Fixed Update | private void
     public void FixedUpdate()
     {
-        bool runPrep = true;
         // Scene END checks
         //             Level script                    / Check last scene's fade to black collider
         if ((currentLevelScript != null && !currentLevelScript.fadeToBlack.renderer.enabled)
-            || transitionScene == runPrep || helpingPlatform)
+            || transitionScene || helpingPlatform)
         {
             // Cap fall speed
             if (rigidbody.velocity.y < -10)
@@ -386,10 +385,10 @@ public class PlayerControl : MonoBehaviour
             }
             if (curDragPos.y <= colliderY) // If the drag angle is legal
             {
-                float toGetClamped;
-                toGetClamped = Mathf.Clamp(jumpForce.magnitude,0,150);
-                toGetClamped = (toGetClamped/150) * maxForce;
-                jumpForce = jumpForce.normalized * toGetClamped;
+                float strength;
+                strength = Mathf.Clamp(jumpForce.magnitude,0,150);
+                strength = (strength/150) * maxForce;
+                jumpForce = jumpForce.normalized * strength;
 
                 if (dragVector.x >= 0) lookRight = true; else lookRight = false;
                 calcJumpArrow();
@@ -569,8 +568,8 @@ public class PlayerControl : MonoBehaviour
                 movedBar.y = barPos;
                 bar.localPosition = movedBar;
 
-                var barTransform = (GetComponent<CharSprites>().jumpArrow.transform.Find("Bar").GetComponentInChildren(typeof(MeshRenderer)) as MeshRenderer);
-                barTransform.renderer.material.Lerp(arrowMatGreen, arrowMatRed, barProgress);
+                var barRenderer = (GetComponent<CharSprites>().jumpArrow.transform.Find("Bar").GetComponentInChildren(typeof(MeshRenderer)) as MeshRenderer);
+                barRenderer.renderer.material.Lerp(arrowMatGreen, arrowMatRed, barProgress);
             }
         }
     }
@@ -584,9 +583,9 @@ public class PlayerControl : MonoBehaviour
 
 
 
-    public void blockInput(bool input) 
+    public void blockInput(bool block) 
     {
-        tutorialBlock = input;
+        tutorialBlock = block;
         mouseButtonUp = mouseButton;
         mouseButton = false;
     }
@@ -608,17 +607,17 @@ public class PlayerControl : MonoBehaviour
 
     public void sendState()
     {
-        var i = 0;
-        if (currentState == CharStates.IDLE) i = 1;
-        if (currentState == CharStates.WALKING) i = 2;
-        if (currentState == CharStates.CROUCHING) i = 3;
-        if (currentState == CharStates.ASCENDING) i = 4;
-        if (currentState == CharStates.DESCENDING) i = 5;
-        if (currentState == CharStates.LANDING) i = 6;
-        if (currentState == CharStates.HANGING) i = 7;
+        var stateNumber = 0;
+        if (currentState == CharStates.IDLE) stateNumber = 1;
+        if (currentState == CharStates.WALKING) stateNumber = 2;
+        if (currentState == CharStates.CROUCHING) stateNumber = 3;
+        if (currentState == CharStates.ASCENDING) stateNumber = 4;
+        if (currentState == CharStates.DESCENDING) stateNumber = 5;
+        if (currentState == CharStates.LANDING) stateNumber = 6;
+        if (currentState == CharStates.HANGING) stateNumber = 7;
 
         BroadcastMessage("LookingRight", lookRight, SendMessageOptions.DontRequireReceiver);
-        BroadcastMessage("RecieveState", i, SendMessageOptions.DontRequireReceiver);
+        BroadcastMessage("RecieveState", stateNumber, SendMessageOptions.DontRequireReceiver);
     }
 
 
