@@ -60,11 +60,11 @@ public class Pairs : global::UnityEngine.MonoBehaviour
                 if (referenceAudioObject.audio.clip != null && global::container.firstEntrance[this.audioIndex] == false)
                 {
                     global::container.firstEntrance[this.audioIndex] = true;
-                    referenceAudioObject.audio.Play(((global::System.UInt64)(44100)));
+                    referenceAudioObject.audio.Play(44100);
                 }
                 else if (global::container.tens == true)
                 {
-                    referenceAudioObject.audio.Play(((global::System.UInt64)(44100)));
+                    referenceAudioObject.audio.Play(44100);
                     global::UnityEngine.GameObject temp = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.audioReminderFab)));
                 }
             }
@@ -129,19 +129,19 @@ public class Pairs : global::UnityEngine.MonoBehaviour
     }
     public virtual void initData()
     {
-        global::UnityScript.Lang.Array temp = new global::UnityScript.Lang.Array();
+        global::UnityScript.Lang.Array values = new global::UnityScript.Lang.Array();
         this.games = new global::UnityScript.Lang.Array();
         global::System.Int32 index = 0;
-        foreach (global::System.String i in ((global::System.String) masterstring).Split((char) "&"[0]))
+        foreach (global::System.String group in masterstring.Split("&"[0]))
         {
             index = 0;
-            foreach (global::System.String j in ((global::System.String) i).Split((char) "%"[0]))
+            foreach (global::System.String part in group.Split("%"[0]))
             {
-                temp.Add(((global::System.Int32)(global::UnityScript.Lang.UnityBuiltins.parseInt(((global::System.String)j)))));
+                values.Add(global::UnityScript.Lang.UnityBuiltins.parseInt(part));
                 index++;
             }
-            this.games.Add(temp.ToBuiltin(typeof(global::System.Int32)));
-            temp.Clear();
+            this.games.Add(values.ToBuiltin(typeof(global::System.Int32)));
+            values.Clear();
         }
     }
     public virtual void initGame()
@@ -157,86 +157,86 @@ public class Pairs : global::UnityEngine.MonoBehaviour
         this.parentObject.transform.position = this.gameCentre;
         this.score = 0;
         this.game = ((global::System.Int32[])global::Boo.Lang.Runtime.RuntimeServices.Coerce(this.games[this.gameCount], typeof(global::System.Int32[])));
-        global::UnityScript.Lang.Array temp = new global::UnityScript.Lang.Array();
-        global::System.Int32[] order = new global::System.Int32[((global::System.Int32)this.game[0])];
-        this.cards = ((global::UnityEngine.GameObject[])(new global::UnityEngine.GameObject[((global::System.Int32)((global::System.Int32)this.game[0]))]));
+        global::UnityScript.Lang.Array remaining = new global::UnityScript.Lang.Array();
+        global::System.Int32[] order = new global::System.Int32[this.game[0]];
+        this.cards = new global::UnityEngine.GameObject[this.game[0]];
         {
-            global::System.Int32 cardIndex = ((global::System.Int32)0);
-            global::System.Int32 cardCount = ((global::System.Int32)this.game[0]);
+            global::System.Int32 cardIndex = 0;
+            global::System.Int32 cardCount = this.game[0];
             for (; cardIndex < cardCount; cardIndex++)
             {
-                this.cards[(global::System.Int32)cardIndex] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.cardholderFab, new global::UnityEngine.Vector3(((global::System.Single)0), ((global::System.Single)0), -0.1f), global::UnityEngine.Quaternion.identity)));
-                ((global::Index)this.cards[(global::System.Int32)cardIndex].GetComponent(typeof(global::Index))).varObjectArr = ((global::UnityEngine.GameObject[])(new global::UnityEngine.GameObject[((global::System.Int32)2)]));
-                temp.Add(((global::System.Int32)cardIndex));
+                this.cards[cardIndex] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.cardholderFab, new global::UnityEngine.Vector3(0, 0, -0.1f), global::UnityEngine.Quaternion.identity)));
+                ((global::Index)this.cards[cardIndex].GetComponent(typeof(global::Index))).varObjectArr = new global::UnityEngine.GameObject[2];
+                remaining.Add(cardIndex);
             }
         }
         {
-            global::System.Int32 i = ((global::System.Int32)0);
-            for (; i < ((global::System.Int32)order.Length); i++)
+            global::System.Int32 i = 0;
+            for (; i < order.Length; i++)
             {
-                global::System.Int32 temp2 = ((global::System.Int32)global::UnityEngine.Random.Range(((global::System.Int32)0), ((global::System.Int32)temp.length)));
-                order[(global::System.Int32)i] = global::Boo.Lang.Runtime.RuntimeServices.UnboxInt32(temp[(global::System.Int32)temp2]);
-                temp.RemoveAt(((global::System.Int32)temp2));
+                global::System.Int32 pick = global::UnityEngine.Random.Range(0, remaining.length);
+                order[i] = global::Boo.Lang.Runtime.RuntimeServices.UnboxInt32(remaining[pick]);
+                remaining.RemoveAt(pick);
             }
         }
         {
-            global::System.Int32 i = ((global::System.Int32)0);
-            for (; i < ((global::System.Int32)((global::System.Int32)((global::System.Int32)this.game[0]) / ((global::System.Int32)2))); i++)
+            global::System.Int32 i = 0;
+            for (; i < this.game[0] / 2; i++)
             {
                 {
-                    global::System.Int32 firstType = ((global::System.Int32)this.game[1]);
-                    if (firstType == ((global::System.Int32)0))
+                    global::System.Int32 firstType = this.game[1];
+                    if (firstType == 0)
                     {
-                        this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                        this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i].transform;
-                        this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.handFabs[(global::System.Int32)((global::System.Int32)this.game[3]) - ((global::System.Int32)((global::System.Int32)i + 1))], this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                        this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i].transform;
+                        this.cards[i].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                        this.cards[i].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i].transform;
+                        this.cards[i].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.handFabs[this.game[3] - (i + 1)], this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                        this.cards[i].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i].transform;
                         {
                             global::System.Single scaleX = 0;
-                            this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                            this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                         }
                     }
                     else 
                     {
-                        if (firstType == ((global::System.Int32)1))
+                        if (firstType == 1)
                         {
-                            this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                            this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i].transform;
-                            this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.numberFabs[(global::System.Int32)((global::System.Int32)this.game[3]) - ((global::System.Int32)((global::System.Int32)i + 1))], this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                            this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i].transform;
+                            this.cards[i].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                            this.cards[i].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i].transform;
+                            this.cards[i].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.numberFabs[this.game[3] - (i + 1)], this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                            this.cards[i].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i].transform;
                             {
                                 global::System.Single scaleX = 0;
-                                this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                                this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                             }
-                            this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].GetComponentsInChildren(typeof(global::UnityEngine.MeshRenderer))[(global::System.Int32)1].renderer.material.color = new global::UnityEngine.Color(((global::System.Single)1), 0.5f, ((global::System.Single)0));
+                            this.cards[i].GetComponent<Index>().varObjectArr[1].GetComponentsInChildren(typeof(global::UnityEngine.MeshRenderer))[1].renderer.material.color = new global::UnityEngine.Color(1, 0.5f, 0);
                         }
                         else 
                         {
-                            if (firstType == ((global::System.Int32)2))
+                            if (firstType == 2)
                             {
-                                this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                                this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i].transform;
-                                this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.itemFabs[(global::System.Int32)((global::System.Int32)this.game[3]) - ((global::System.Int32)((global::System.Int32)i + 1))], this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                                this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i].transform;
+                                this.cards[i].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                                this.cards[i].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i].transform;
+                                this.cards[i].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.itemFabs[this.game[3] - (i + 1)], this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                                this.cards[i].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i].transform;
                                 {
                                     global::System.Single scaleX = 0;
-                                    this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                                    this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                                 }
                             }
                             else 
                             {
-                                if (firstType == ((global::System.Int32)3))
+                                if (firstType == 3)
                                 {
-                                    this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                                    this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i].transform;
-                                    this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.cardFrontFab, this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                                    this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i].transform;
-                                    global::UnityEngine.GameObject additionField = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.additionFab, this.cards[(global::System.Int32)i].transform.position, global::UnityEngine.Quaternion.identity)));
-                                    additionField.GetComponent<Addition>().newAddition(((global::System.Int32)this.game[3]) - ((global::System.Int32)i), "aller", new global::UnityEngine.Color(((global::System.Single)1), 0.5f, ((global::System.Single)0)));
-                                    additionField.transform.parent = this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform;
+                                    this.cards[i].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                                    this.cards[i].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i].transform;
+                                    this.cards[i].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.cardFrontFab, this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                                    this.cards[i].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i].transform;
+                                    global::UnityEngine.GameObject additionField = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.additionFab, this.cards[i].transform.position, global::UnityEngine.Quaternion.identity)));
+                                    additionField.GetComponent<Addition>().newAddition(this.game[3] - i, "aller", new global::UnityEngine.Color(1, 0.5f, 0));
+                                    additionField.transform.parent = this.cards[i].GetComponent<Index>().varObjectArr[1].transform;
                                     {
                                         global::System.Single scaleX = 0;
-                                        this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                                        this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                                     }
                                 }
                             }
@@ -244,114 +244,112 @@ public class Pairs : global::UnityEngine.MonoBehaviour
                     }
                 }
                 {
-                    global::System.Int32 secondType = ((global::System.Int32)this.game[2]);
-                    if (secondType == ((global::System.Int32)0))
+                    global::System.Int32 secondType = this.game[2];
+                    if (secondType == 0)
                     {
-                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
-                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.handFabs[(global::System.Int32)((global::System.Int32)this.game[3]) - ((global::System.Int32)((global::System.Int32)i + 1))], this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
+                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i + this.game[0] / 2].transform;
+                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.handFabs[this.game[3] - (i + 1)], this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i + this.game[0] / 2].transform;
                         {
                             global::System.Single scaleX = 0;
-                            this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                            this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                         }
                     }
                     else 
                     {
-                        if (secondType == ((global::System.Int32)1))
+                        if (secondType == 1)
                         {
-                            this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                            this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
-                            this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.numberFabs[(global::System.Int32)((global::System.Int32)this.game[3]) - ((global::System.Int32)((global::System.Int32)i + 1))], this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                            this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
+                            this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                            this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i + this.game[0] / 2].transform;
+                            this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.numberFabs[this.game[3] - (i + 1)], this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                            this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i + this.game[0] / 2].transform;
                             {
                                 global::System.Single scaleX = 0;
-                                this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                                this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                             }
-                            this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].GetComponentsInChildren(typeof(global::UnityEngine.MeshRenderer))[(global::System.Int32)1].renderer.material.color = new global::UnityEngine.Color(((global::System.Single)1), 0.5f, ((global::System.Single)0));
+                            this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].GetComponentsInChildren(typeof(global::UnityEngine.MeshRenderer))[1].renderer.material.color = new global::UnityEngine.Color(1, 0.5f, 0);
                         }
                         else 
                         {
-                            if (secondType == ((global::System.Int32)2))
+                            if (secondType == 2)
                             {
-                                this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                                this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
-                                this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.itemFabs[(global::System.Int32)((global::System.Int32)this.game[3]) - ((global::System.Int32)((global::System.Int32)i + 1))], this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                                this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
+                                this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                                this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i + this.game[0] / 2].transform;
+                                this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.itemFabs[this.game[3] - (i + 1)], this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                                this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i + this.game[0] / 2].transform;
                                 {
                                     global::System.Single scaleX = 0;
-                                    this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                                    this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                                 }
                             }
                             else 
                             {
-                                if (secondType == ((global::System.Int32)3))
+                                if (secondType == 3)
                                 {
-                                    this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                                    this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
-                                    this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.cardFrontFab, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                                    this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
-                                    global::UnityEngine.GameObject additionField = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.additionFab, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                                    additionField.GetComponent<Addition>().newAddition(((global::System.Int32)this.game[3]) - ((global::System.Int32)i), "aller", new global::UnityEngine.Color(((global::System.Single)1), 0.5f, ((global::System.Single)0)));
-                                    additionField.transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform;
+                                    this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                                    this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i + this.game[0] / 2].transform;
+                                    this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.cardFrontFab, this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                                    this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i + this.game[0] / 2].transform;
+                                    global::UnityEngine.GameObject additionField = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.additionFab, this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                                    additionField.GetComponent<Addition>().newAddition(this.game[3] - i, "aller", new global::UnityEngine.Color(1, 0.5f, 0));
+                                    additionField.transform.parent = this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform;
                                     {
                                         global::System.Single scaleX = 0;
-                                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                                     }
                                 }
                                 else 
                                 {
-                                    if (secondType == ((global::System.Int32)4))
+                                    if (secondType == 4)
                                     {
-                                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)0].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
-                                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.numberFabs[(global::System.Int32)10 - ((global::System.Int32)this.game[3] - ((global::System.Int32)i)) - 1], this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform.position, global::UnityEngine.Quaternion.identity)));
-                                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.parent = this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].transform;
+                                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.backsideFab, this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[0].transform.parent = this.cards[i + this.game[0] / 2].transform;
+                                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1] = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.numberFabs[10 - (this.game[3] - i) - 1], this.cards[i + this.game[0] / 2].transform.position, global::UnityEngine.Quaternion.identity)));
+                                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.parent = this.cards[i + this.game[0] / 2].transform;
                                         {
                                             global::System.Single scaleX = 0;
-                                            this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.y, this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].transform.localScale.z);
+                                            this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(scaleX, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.y, this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].transform.localScale.z);
                                         }
-                                        this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().varObjectArr[(global::System.Int32)1].GetComponentsInChildren(typeof(global::UnityEngine.MeshRenderer))[(global::System.Int32)1].renderer.material.color = new global::UnityEngine.Color(((global::System.Single)1), 0.5f, ((global::System.Single)0));
+                                        this.cards[i + this.game[0] / 2].GetComponent<Index>().varObjectArr[1].GetComponentsInChildren(typeof(global::UnityEngine.MeshRenderer))[1].renderer.material.color = new global::UnityEngine.Color(1, 0.5f, 0);
                                     }
                                 }
                             }
                         }
                     }
                 }
-                this.cards[(global::System.Int32)i].GetComponent<Index>().index = ((global::System.Int32)this.game[3]) - ((global::System.Int32)i);
-                this.cards[(global::System.Int32)i + ((global::System.Int32)this.game[0]) / 2].GetComponent<Index>().index = ((global::System.Int32)this.game[3]) - ((global::System.Int32)i);
+                this.cards[i].GetComponent<Index>().index = this.game[3] - i;
+                this.cards[i + this.game[0] / 2].GetComponent<Index>().index = this.game[3] - i;
             }
         }
-        global::System.Single tempWidth = ((global::System.Single)((global::System.Single)((global::System.Single)this.backsideFab.transform.localScale.x) + ((global::System.Single)this.margin)));
-        global::System.Single tempHeight = ((global::System.Single)((global::System.Single)((global::System.Single)this.backsideFab.transform.localScale.y) + ((global::System.Single)this.margin)));
-        global::System.Single firstWidthPos = ((global::System.Single)((((global::System.Single)(-(((((global::System.Single)global::UnityScript.Lang.UnityBuiltins.parseFloat(((global::System.Int32)((global::System.Int32)((global::System.Int32)this.game[0]) / ((global::System.Int32)2))))) * ((global::System.Single)((global::System.Single)this.backsideFab.transform.localScale.x)) + ((global::System.Single)global::UnityScript.Lang.UnityBuiltins.parseFloat(((global::System.Int32)((global::System.Int32)((global::System.Int32)((global::System.Int32)this.game[0]) / ((global::System.Int32)2)) - ((global::System.Int32)1)))) * ((global::System.Single)this.margin)))))) / 2) + ((global::System.Single)((global::System.Single)((global::System.Single)this.backsideFab.transform.localScale.x) / 2)))));
-        global::System.Single firstHeightPos = ((global::System.Single)(-(((global::System.Single)((global::System.Single)this.backsideFab.transform.localScale.y) + ((global::System.Single)this.margin)) / 2)));
+        global::System.Single columnStep = this.backsideFab.transform.localScale.x + this.margin;
+        global::System.Single rowStep = this.backsideFab.transform.localScale.y + this.margin;
+        global::System.Single firstWidthPos = -(global::UnityScript.Lang.UnityBuiltins.parseFloat(this.game[0] / 2) * this.backsideFab.transform.localScale.x + global::UnityScript.Lang.UnityBuiltins.parseFloat(this.game[0] / 2 - 1) * this.margin) / 2 + this.backsideFab.transform.localScale.x / 2;
+        global::System.Single firstHeightPos = -((this.backsideFab.transform.localScale.y + this.margin) / 2);
         {
-            global::System.Int32 columnCount = ((global::System.Int32)((global::System.Int32)((global::System.Int32)this.game[0]) / ((global::System.Int32)2)));
-            global::System.Int32 row = ((global::System.Int32)0);
+            global::System.Int32 columnCount = this.game[0] / 2;
+            global::System.Int32 row = 0;
             for (; row < 2; row++)
             {
-                global::System.Int32 column = ((global::System.Int32)0);
+                global::System.Int32 column = 0;
                 for (; column < columnCount; column++)
                 {
                     global::UnityEngine.GameObject card = this.cards[order[row * columnCount + column]];
-                    global::System.Single temp2 = ((global::System.Single)firstWidthPos + ((global::System.Int32)column) * tempWidth);
-                    card.transform.position = new global::UnityEngine.Vector3(temp2, card.transform.position.y, card.transform.position.z);
-                    global::System.Single temp3 = ((global::System.Single)((global::System.Single)firstHeightPos + ((global::System.Int32)row) * tempHeight));
-                    card.transform.position = new global::UnityEngine.Vector3(card.transform.position.x, temp3, card.transform.position.z);
+                    card.transform.position = new global::UnityEngine.Vector3(firstWidthPos + column * columnStep, card.transform.position.y, card.transform.position.z);
+                    card.transform.position = new global::UnityEngine.Vector3(card.transform.position.x, firstHeightPos + row * rowStep, card.transform.position.z);
                     card.transform.parent = this.parentObject.transform;
                 }
             }
         }
-        this.parentObject.transform.localScale = new global::UnityEngine.Vector3(this.gameScales[(global::System.Int32)((global::System.Int32)((global::System.Int32)((global::System.Int32)this.game[0]) / ((global::System.Int32)2)) - ((global::System.Int32)3))], this.gameScales[(global::System.Int32)((global::System.Int32)((global::System.Int32)((global::System.Int32)this.game[0]) / ((global::System.Int32)2)) - ((global::System.Int32)3))], this.gameScales[(global::System.Int32)((global::System.Int32)((global::System.Int32)((global::System.Int32)this.game[0]) / ((global::System.Int32)2)) - ((global::System.Int32)3))]);
+        this.parentObject.transform.localScale = new global::UnityEngine.Vector3(this.gameScales[this.game[0] / 2 - 3], this.gameScales[this.game[0] / 2 - 3], this.gameScales[this.game[0] / 2 - 3]);
         this.gameCount++;
         this.state = "waiting";
     }
     public virtual void destroyGame()
     {
-        foreach (global::UnityEngine.GameObject i in ((global::UnityEngine.GameObject[]) cards))
+        foreach (global::UnityEngine.GameObject card in cards)
         {
-            if (i != null)UnityEngine.Object.Destroy(i);
+            if (card != null)UnityEngine.Object.Destroy(card);
         }
         if (this.selectedCardOne != null)UnityEngine.Object.Destroy(this.selectedCardOne);
         if (this.selectedCardTwo != null)UnityEngine.Object.Destroy(this.selectedCardTwo);
@@ -375,13 +373,13 @@ public class Pairs : global::UnityEngine.MonoBehaviour
             {
                 this.selectedCardOne = hit.transform.parent.gameObject;
                 this.selectedCardOne.GetComponent<Turncard>().animate = true;
-                this.selectedCardOne.GetComponent<Index>().varObjectArr[(global::System.Int32)0].collider.enabled = false;
+                this.selectedCardOne.GetComponent<Index>().varObjectArr[0].collider.enabled = false;
             }
             else 
             {
                 this.selectedCardTwo = hit.transform.parent.gameObject;
                 this.selectedCardTwo.GetComponent<Turncard>().animate = true;
-                this.selectedCardTwo.GetComponent<Index>().varObjectArr[(global::System.Int32)0].collider.enabled = false;
+                this.selectedCardTwo.GetComponent<Index>().varObjectArr[0].collider.enabled = false;
                 this.state = "turning";
             }
         }
@@ -392,7 +390,7 @@ public class Pairs : global::UnityEngine.MonoBehaviour
         {
             this.removeCards();
             this.score++;
-            if (this.score == ((global::System.Int32)this.game[0]) / ((global::System.Int32)2))
+            if (this.score == this.game[0] / 2)
             {
                 global::QualedexAni.setAnimationFlag(this.aniObject, 0);
             }
@@ -421,24 +419,24 @@ public class Pairs : global::UnityEngine.MonoBehaviour
         global::UnityEngine.GameObject correctObjectOne = null;
         global::UnityEngine.GameObject correctObjectTwo = null;
         {
-            global::System.Int32 i = ((global::System.Int32)0);
-            for (; i < ((global::System.Int32)this.cards.Length); i++)
+            global::System.Int32 i = 0;
+            for (; i < this.cards.Length; i++)
             {
-                if (this.cards[(global::System.Int32)i] != null)
+                if (this.cards[i] != null)
                 {
-                    if (this.selectedCardOne != null && this.selectedCardOne == this.cards[(global::System.Int32)i])
+                    if (this.selectedCardOne != null && this.selectedCardOne == this.cards[i])
                     {
                         correctObjectOne = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.correctObject, this.selectedCardOne.transform.position, global::UnityEngine.Quaternion.identity)));
-                        UnityEngine.Object.Destroy(this.cards[(global::System.Int32)i]);
-                        this.cards[(global::System.Int32)i] = null;
+                        UnityEngine.Object.Destroy(this.cards[i]);
+                        this.cards[i] = null;
                         this.selectedCardOne = null;
                         continue;
                     }
-                    if (this.selectedCardTwo != null && this.selectedCardTwo == this.cards[(global::System.Int32)i])
+                    if (this.selectedCardTwo != null && this.selectedCardTwo == this.cards[i])
                     {
                         correctObjectTwo = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.correctObject, this.selectedCardTwo.transform.position, global::UnityEngine.Quaternion.identity)));
-                        UnityEngine.Object.Destroy(this.cards[(global::System.Int32)i]);
-                        this.cards[(global::System.Int32)i] = null;
+                        UnityEngine.Object.Destroy(this.cards[i]);
+                        this.cards[i] = null;
                         this.selectedCardTwo = null;
                     }
                 }
@@ -451,7 +449,7 @@ public class Pairs : global::UnityEngine.MonoBehaviour
     }
     public virtual void evaluateGame()
     {
-        if (this.score == ((global::System.Int32)this.game[0]) / ((global::System.Int32)2))
+        if (this.score == this.game[0] / 2)
         {
             if (this.gameCount == this.games.length)
             {
@@ -481,8 +479,8 @@ public class Pairs : global::UnityEngine.MonoBehaviour
         {
             if (this.starObject == null)
             {
-                this.starObject = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.starObjectFab, new global::UnityEngine.Vector3(((global::System.Single)0), 4.7f, -2), global::UnityEngine.Quaternion.identity)));
-                this.starObject.GetComponent<Stars>().numberOfStars = ((global::Masterfunctions)this.masterObject.GetComponent(typeof(global::Masterfunctions))).setStars(((global::System.Single)this.totalTime), ((global::System.Int32)this.totalWrongClicks));
+                this.starObject = ((global::UnityEngine.GameObject)(global::UnityEngine.Object.Instantiate(this.starObjectFab, new global::UnityEngine.Vector3(0, 4.7f, -2), global::UnityEngine.Quaternion.identity)));
+                this.starObject.GetComponent<Stars>().numberOfStars = ((global::Masterfunctions)this.masterObject.GetComponent(typeof(global::Masterfunctions))).setStars(this.totalTime, this.totalWrongClicks);
             }
             else 
             {
@@ -542,8 +540,8 @@ public class Turncard : global::UnityEngine.MonoBehaviour
                 this.timer += global::UnityEngine.Time.deltaTime * this.speed;
                 if (!this.backFrontSwitch)
                 {
-                    ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)0].transform.localScale = new global::UnityEngine.Vector3(global::UnityEngine.Mathf.Lerp(1.17f, ((global::System.Single)0), this.timer), ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)0].transform.localScale.y, ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)0].transform.localScale.z);
-                    if (!(((global::System.Single)this.timer) < 1))
+                    ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[0].transform.localScale = new global::UnityEngine.Vector3(global::UnityEngine.Mathf.Lerp(1.17f, 0, this.timer), ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[0].transform.localScale.y, ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[0].transform.localScale.z);
+                    if (!(this.timer < 1))
                     {
                         this.timer = 0;
                         this.backFrontSwitch = true;
@@ -551,8 +549,8 @@ public class Turncard : global::UnityEngine.MonoBehaviour
                 }
                 else 
                 {
-                    ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(global::UnityEngine.Mathf.Lerp(((global::System.Single)0), 1.17f, this.timer), ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)1].transform.localScale.y, ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)1].transform.localScale.z);
-                    if (!(((global::System.Single)this.timer) < 1))
+                    ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(global::UnityEngine.Mathf.Lerp(0, 1.17f, this.timer), ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[1].transform.localScale.y, ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[1].transform.localScale.z);
+                    if (!(this.timer < 1))
                     {
                         this.timer = 0;
                         this.direction = false;
@@ -570,8 +568,8 @@ public class Turncard : global::UnityEngine.MonoBehaviour
                 this.timer += global::UnityEngine.Time.deltaTime * this.speed;
                 if (this.backFrontSwitch)
                 {
-                    ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)1].transform.localScale = new global::UnityEngine.Vector3(global::UnityEngine.Mathf.Lerp(1.17f, ((global::System.Single)0), this.timer), ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)1].transform.localScale.y, ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)1].transform.localScale.z);
-                    if (!(((global::System.Single)this.timer) < 1))
+                    ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[1].transform.localScale = new global::UnityEngine.Vector3(global::UnityEngine.Mathf.Lerp(1.17f, 0, this.timer), ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[1].transform.localScale.y, ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[1].transform.localScale.z);
+                    if (!(this.timer < 1))
                     {
                         this.timer = 0;
                         this.backFrontSwitch = false;
@@ -579,13 +577,13 @@ public class Turncard : global::UnityEngine.MonoBehaviour
                 }
                 else 
                 {
-                    ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)0].transform.localScale = new global::UnityEngine.Vector3(global::UnityEngine.Mathf.Lerp(((global::System.Single)0), 1.17f, this.timer), ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)0].transform.localScale.y, ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)0].transform.localScale.z);
-                    if (!(((global::System.Single)this.timer) < 1))
+                    ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[0].transform.localScale = new global::UnityEngine.Vector3(global::UnityEngine.Mathf.Lerp(0, 1.17f, this.timer), ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[0].transform.localScale.y, ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[0].transform.localScale.z);
+                    if (!(this.timer < 1))
                     {
                         this.timer = 0;
                         this.direction = true;
                         this.animate = false;
-                        ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[(global::System.Int32)0].collider.enabled = true;
+                        ((global::Index)this.GetComponent(typeof(global::Index))).varObjectArr[0].collider.enabled = true;
                     }
                 }
                 if (this.audio.clip != this.flipCardBack)
