@@ -123,18 +123,18 @@ public class Labyrinth : MonoBehaviour {
 		{
 			((Masterfunctions)(masterObject.GetComponent(typeof(Masterfunctions)))).setMiniBG();
 			//audio
-			GameObject aO = GameObject.Find("helpAudio");
-			if(aO!=null)
+			GameObject helpAudio = GameObject.Find("helpAudio");
+			if(helpAudio!=null)
 			{
-				aO.audio.clip = Masterfunctions.getAudio(audioIndex);
-				if(aO.audio.clip!=null&&!container.firstEntrance[audioIndex])
+				helpAudio.audio.clip = Masterfunctions.getAudio(audioIndex);
+				if(helpAudio.audio.clip!=null&&!container.firstEntrance[audioIndex])
 				{
 					container.firstEntrance[audioIndex] = true;
-					aO.audio.Play(44100);
+					helpAudio.audio.Play(44100);
 				}
 				else if(container.tens)
 				{
-					aO.audio.Play(44100);
+					helpAudio.audio.Play(44100);
 					GameObject tmp = (GameObject)(Instantiate(audioReminderFab));
 				}
 			}
@@ -175,8 +175,8 @@ public class Labyrinth : MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.Mouse0)&&state=="waiting")
 		{
 			RaycastHit hit;
-			Ray rayg = Camera.main.ScreenPointToRay(Input.mousePosition);
-			if (Physics.Raycast (rayg, out hit)) {
+			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+			if (Physics.Raycast (ray, out hit)) {
 				evaluateClick(hit.transform.gameObject);
 			}			
 		}
@@ -259,8 +259,7 @@ public class Labyrinth : MonoBehaviour {
 		//Für alle Vertices der Mesh die UV-Koordinaten erzeugen
 		for(int i=0; i<vertices.length; i++)
 		{
-			Vector3 t = (Vector3)vertices[i];	
-			tmpVert = t;
+			tmpVert = (Vector3)vertices[i];
 			tmpVert += localCoords;
 			tmpUV = new Vector2(tmpVert.x/scaleCoords.x, tmpVert.y/scaleCoords.y);
 			uvs.Add(tmpUV);
@@ -323,17 +322,17 @@ public class Labyrinth : MonoBehaviour {
 	public void createScene()
 	{
 		//Punkte einlesen
-		Array iArray = new Array();
-		Array nArray = new Array();
-		string[] posArr = (gameArr[currentGame] as string).Split("&"[0])[0].Split("%"[0]);
-		for(int j=0; j<posArr.Length; ++j)
-			iArray.Add(UnityBuiltins.parseInt(posArr[j]));
-		posArr = (gameArr[currentGame] as string).Split("&"[0])[1].Split("%"[0]);
-		for(int j=0; j<posArr.Length; ++j)
-			nArray.Add(UnityBuiltins.parseInt(posArr[j]));
+		Array orderValues = new Array();
+		Array numberValues = new Array();
+		string[] parts = (gameArr[currentGame] as string).Split("&"[0])[0].Split("%"[0]);
+		for(int j=0; j<parts.Length; ++j)
+			orderValues.Add(UnityBuiltins.parseInt(parts[j]));
+		parts = (gameArr[currentGame] as string).Split("&"[0])[1].Split("%"[0]);
+		for(int j=0; j<parts.Length; ++j)
+			numberValues.Add(UnityBuiltins.parseInt(parts[j]));
 		
-		indexOrder = (int[])iArray.ToBuiltin(typeof(int));
-		correctNumber = (int[])nArray.ToBuiltin(typeof(int));
+		indexOrder = (int[])orderValues.ToBuiltin(typeof(int));
+		correctNumber = (int[])numberValues.ToBuiltin(typeof(int));
 		
 		startPos = positions[(indexOrder[0])-1].transform.position;
 		miniQualedex.transform.position = startPos;
@@ -367,17 +366,17 @@ public class Labyrinth : MonoBehaviour {
 		}
 		
 	
-		Array indArray = new Array();
-		Array boolArray = new Array();
+		Array positionIndices = new Array();
+		Array isFree = new Array();
 
 		for(int x=0; x<positions.Length;x++)
 		{
-			indArray.Add(x);
-			boolArray.Add(true);
+			positionIndices.Add(x);
+			isFree.Add(true);
 		}
 		for(int x=0; x<indexOrder.Length; x++)
 		{
-			boolArray[(indexOrder[x])-1] = false;
+			isFree[(indexOrder[x])-1] = false;
 			if(x==0)
 				continue;
 			if(x!=indexOrder.Length-1)
@@ -393,29 +392,29 @@ public class Labyrinth : MonoBehaviour {
 
 		if(correctNumber[1] > 0)
 		{
-			for(int x=0; x<indArray.length; x++)
+			for(int x=0; x<positionIndices.length; x++)
 			{
-				if((bool)boolArray[x]==true)
+				if((bool)isFree[x]==true)
 				{
 					int rand = (int)Mathf.Floor(Random.Range(0.5f,(float)correctNumber[1]));
 					if(rand == correctNumber[0])
 						x--;
 					else
-						((Index)(((positions[(int)indArray[x]]).GetComponent(typeof(Index))))).varObject = (GameObject)(Instantiate(pointPrefabs[rand], positions[(int)indArray[x]].position, (pointPrefabs[rand]).transform.rotation ));
+						((Index)(((positions[(int)positionIndices[x]]).GetComponent(typeof(Index))))).varObject = (GameObject)(Instantiate(pointPrefabs[rand], positions[(int)positionIndices[x]].position, (pointPrefabs[rand]).transform.rotation ));
 				}
 			}
 		}
 		else
 		{
-			for(int x=0; x<indArray.length; x++)
+			for(int x=0; x<positionIndices.length; x++)
 			{
-				if((bool)boolArray[x]==true)
+				if((bool)isFree[x]==true)
 				{
 					if(Mathf.Floor(Random.Range(0.5f,1.5f))==0)
-						((Index)(((positions[(int)indArray[x]]).GetComponent(typeof(Index))))).varObject = (GameObject)(Instantiate(pointPrefabs[14], positions[(int)indArray[x]].position, (pointPrefabs[14]).transform.rotation ));
+						((Index)(((positions[(int)positionIndices[x]]).GetComponent(typeof(Index))))).varObject = (GameObject)(Instantiate(pointPrefabs[14], positions[(int)positionIndices[x]].position, (pointPrefabs[14]).transform.rotation ));
 					else
-						((Index)(((positions[(int)indArray[x]]).GetComponent(typeof(Index))))).varObject = (GameObject)(Instantiate(pointPrefabs[15], positions[(int)indArray[x]].position, (pointPrefabs[15]).transform.rotation ));
-					((Index)(((positions[(int)indArray[x]]).GetComponent(typeof(Index))))).varObject.renderer.material.color=Color.red;
+						((Index)(((positions[(int)positionIndices[x]]).GetComponent(typeof(Index))))).varObject = (GameObject)(Instantiate(pointPrefabs[15], positions[(int)positionIndices[x]].position, (pointPrefabs[15]).transform.rotation ));
+					((Index)(((positions[(int)positionIndices[x]]).GetComponent(typeof(Index))))).varObject.renderer.material.color=Color.red;
 				}
 			}
 		}
