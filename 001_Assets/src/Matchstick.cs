@@ -176,7 +176,7 @@ public class Matchstick : MonoBehaviour
         Vector2 rulerPos = (Vector2)currentRuler.transform.position;
         Vector2 piecePos;
         bool foundPiece = false;
-        float tDist = 1f;
+        float nearestDist = 1f;
         float currentDist;
         Transform currentPiece = null;
         Component[] children = currentFigure.GetComponentsInChildren(typeof(Transform));
@@ -188,9 +188,9 @@ public class Matchstick : MonoBehaviour
             {
                 piecePos = (Vector2)((Transform)children[i]).position;
                 currentDist = Vector2.Distance(rulerPos, piecePos);
-                if(currentDist <= tholdDist && currentDist < tDist)
+                if(currentDist <= tholdDist && currentDist < nearestDist)
                 {
-                    tDist = currentDist;
+                    nearestDist = currentDist;
                     currentPiece = (Transform)children[i];
                     foundPiece = true;
                 }
@@ -201,7 +201,7 @@ public class Matchstick : MonoBehaviour
             if(currentPiece != prevPiece)
             {
                 prevPiece = currentPiece;
-                currentRuler.SendMessage("setRotation", ((Component)prevPiece).transform.rotation);
+                currentRuler.SendMessage("setRotation", prevPiece.transform.rotation);
             }
         }
         else
@@ -250,8 +250,7 @@ public class Matchstick : MonoBehaviour
             UnityEngine.Object.Destroy(currentFigure);
             foreach(object rulerRef in rulers)
             {
-                GameObject ruler = (GameObject)rulerRef;
-                UnityEngine.Object.Destroy(ruler);
+                UnityEngine.Object.Destroy((GameObject)rulerRef);
             }
             rulers.clear();
             createGame();

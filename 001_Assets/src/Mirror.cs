@@ -158,7 +158,7 @@ public class Mirror : MonoBehaviour
         for(i = 1; i < game.Length; i++)
         {
             ((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2] = ((GameObject)UnityEngine.Object.Instantiate(leftsideFabs[game[i]], ((Index)currentGameField.GetComponent(typeof(Index))).varTransforms[(i - 1) * 2].position, leftsideFabs[game[i]].transform.rotation));
-            ((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2].renderer.material.mainTexture = ((Texture)((Index)((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2].GetComponent(typeof(Index))).tex[0]);
+            ((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2].renderer.material.mainTexture = ((Index)((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2].GetComponent(typeof(Index))).tex[0];
             if(game[0] == 0)
             {
                 Vector2 scale = ((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2].renderer.material.mainTextureScale;
@@ -168,7 +168,7 @@ public class Mirror : MonoBehaviour
                 offset.x = 1;
                 ((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2].renderer.material.mainTextureOffset = offset;
                 ((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2 + 1] = ((GameObject)UnityEngine.Object.Instantiate(greyFieldFab, ((Index)currentGameField.GetComponent(typeof(Index))).varTransforms[(i - 1) * 2 + 1].position, Quaternion.identity));
-                ((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2 + 1].renderer.material.mainTexture = ((Texture)((Index)((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2 + 1].GetComponent(typeof(Index))).tex[0]);
+                ((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2 + 1].renderer.material.mainTexture = ((Index)((Index)currentGameField.GetComponent(typeof(Index))).varObjectArr[(i - 1) * 2 + 1].GetComponent(typeof(Index))).tex[0];
             }
             else
             {
@@ -208,7 +208,7 @@ public class Mirror : MonoBehaviour
             for(; t < items.Length; t++)
             {
                 ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[t] = ((GameObject)UnityEngine.Object.Instantiate(rightsideFabs[items[t]], ((Index)currentItemField.GetComponent(typeof(Index))).varTransforms[slots[t]].position, rightsideFabs[items[t]].transform.rotation));
-                ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[t].renderer.material.mainTexture = ((Texture)((Index)((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[t].GetComponent(typeof(Index))).tex[0]);
+                ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[t].renderer.material.mainTexture = ((Index)((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[t].GetComponent(typeof(Index))).tex[0];
                 Vector3 itemPos = ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[t].transform.position;
                 itemPos.z = -0.08f;
                 ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[t].transform.position = itemPos;
@@ -220,7 +220,7 @@ public class Mirror : MonoBehaviour
             for(; u < game.Length; u++)
             {
                 ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[u - 1] = ((GameObject)UnityEngine.Object.Instantiate(rightsideFabs[game[u]], ((Index)currentItemField.GetComponent(typeof(Index))).varTransforms[slots[u - 1]].position, rightsideFabs[game[u]].transform.rotation));
-                ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[u - 1].renderer.material.mainTexture = ((Texture)((Index)((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[u - 1].GetComponent(typeof(Index))).tex[0]);
+                ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[u - 1].renderer.material.mainTexture = ((Index)((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[u - 1].GetComponent(typeof(Index))).tex[0];
                 Vector3 itemPos = ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[u - 1].transform.position;
                 itemPos.z = -0.08f;
                 ((Index)currentItemField.GetComponent(typeof(Index))).varObjectArr[u - 1].transform.position = itemPos;
@@ -240,10 +240,10 @@ public class Mirror : MonoBehaviour
         int n = game.Length;
         for(; j < n; j++)
         {
-            int num = arrayContains(items, game[j]);
-            if(num >= 0)
+            int index = arrayContains(items, game[j]);
+            if(index >= 0)
             {
-                items.RemoveAt(num);
+                items.RemoveAt(index);
             }
         }
     }
@@ -262,20 +262,20 @@ public class Mirror : MonoBehaviour
     public virtual int[] randomArray(int length)
     {
         int[] result = new int[length];
-        int num = 0;
-        int num2 = 0;
-        num = 0;
-        for(; num < length; num++)
+        int i = 0;
+        int last = 0;
+        i = 0;
+        for(; i < length; i++)
         {
-            result[num] = num;
+            result[i] = i;
         }
-        num2 = length - 1;
-        for(; num2 > 0; num2--)
+        last = length - 1;
+        for(; last > 0; last--)
         {
-            int swapIndex = UnityEngine.Random.Range(0, num2 + 1);
-            int num3 = result[num2];
-            result[num2] = result[swapIndex];
-            result[swapIndex] = num3;
+            int swapIndex = UnityEngine.Random.Range(0, last + 1);
+            int tmp = result[last];
+            result[last] = result[swapIndex];
+            result[swapIndex] = tmp;
         }
         return result;
     }
