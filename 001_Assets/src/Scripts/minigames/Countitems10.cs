@@ -42,21 +42,21 @@ public class Countitems10 : MonoBehaviour
 		if (this.masterObject != null)
 		{
 			((Masterfunctions)this.masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
-			GameObject gameObject = GameObject.Find("helpAudio");
-			if (gameObject != null)
+			GameObject helpAudio = GameObject.Find("helpAudio");
+			if (helpAudio != null)
 			{
-				gameObject.audio.clip = Masterfunctions.getAudio(this.audioIndex);
-				if (gameObject.audio.clip != null && !container.firstEntrance[this.audioIndex])
+				helpAudio.audio.clip = Masterfunctions.getAudio(this.audioIndex);
+				if (helpAudio.audio.clip != null && !container.firstEntrance[this.audioIndex])
 				{
 					container.firstEntrance[this.audioIndex] = true;
-					gameObject.audio.Play(44100u);
+					helpAudio.audio.Play(44100u);
 				}
 				else
 				{
 					if (container.tens)
 					{
-						gameObject.audio.Play(44100u);
-						GameObject unityObject = (GameObject)UnityEngine.Object.Instantiate(
+						helpAudio.audio.Play(44100u);
+						GameObject reminder = (GameObject)UnityEngine.Object.Instantiate(
 							this.audioReminderFab);
 					}
 				}
@@ -64,7 +64,7 @@ public class Countitems10 : MonoBehaviour
 			((Masterfunctions)this.masterObject.GetComponent(typeof(Masterfunctions))).setBarType();
 			this.masterstring = ((container)this.masterObject.GetComponent(typeof(container))).masterString;
 		}
-		((Menumaster)((Component)GameObject.Find("Home").GetComponent(typeof(Menumaster))))
+		((Menumaster)GameObject.Find("Home").GetComponent(typeof(Menumaster)))
 			.tutorialSlideFab = this.tutorialSlides;
 		this.stopwatch = GameObject.Find("Stopwatch");
 		this.stopwatch.SendMessage("setTargetVal", container.timeCriteria);
@@ -116,8 +116,8 @@ public class Countitems10 : MonoBehaviour
 		this.game = 0;
 		this.doAnimate = false;
 		this.timer = 0;
-		foreach (GameObject unityObject in this.containerBars)
-			((Index)unityObject.GetComponent(typeof(Index))).varObjectArr = new GameObject[2];
+		foreach (GameObject bar in this.containerBars)
+			((Index)bar.GetComponent(typeof(Index))).varObjectArr = new GameObject[2];
 	}
 
 	public void initGame()
@@ -128,81 +128,78 @@ public class Countitems10 : MonoBehaviour
 
 	public void createGame()
 	{
-		var num = 0;
-		var returnInt = UnityEngine.Mathf.FloorToInt(
+		var itemCount = 0;
+		var itemIndex = UnityEngine.Mathf.FloorToInt(
 			UnityEngine.Random.Range(0.5f, UnityBuiltins.parseFloat(this.itemFabs.Length) - 0.5f)
 		);
-		var num2 = 0;
+		var barIndex = 0;
 		this.activeFrames = new GameObject[this.containerBars.Length];
-		foreach (GameObject unityObject in this.containerBars)
+		foreach (GameObject bar in this.containerBars)
 		{
-			num = Mathf.FloorToInt(UnityEngine
+			itemCount = Mathf.FloorToInt(UnityEngine
 				.Random.Range(15, 95) / 10f);
-			((Index)unityObject.GetComponent(typeof(Index))).varObjectArr[1]
-				= (GameObject)UnityEngine.Object.Instantiate(this.itemFrameFabs[num - 1],
-					unityObject.transform.position + ((Index)unityObject
+			((Index)bar.GetComponent(typeof(Index))).varObjectArr[1]
+				= (GameObject)UnityEngine.Object.Instantiate(this.itemFrameFabs[itemCount - 1],
+					bar.transform.position + ((Index)bar
 						.GetComponent(typeof(Index))).varVec3[1],
-					this.itemFrameFabs[num - 1].transform.rotation
+					this.itemFrameFabs[itemCount - 1].transform.rotation
 				);
-			((Index)unityObject.GetComponent(typeof(Index))).varObjectArr[0]
+			((Index)bar.GetComponent(typeof(Index))).varObjectArr[0]
 				= (GameObject)UnityEngine.Object.Instantiate(this.backsideFab,
-					unityObject.transform.position + ((Index)unityObject
+					bar.transform.position + ((Index)bar
 						.GetComponent(typeof(Index))).varVec3[0],
 					this.backsideFab.transform.rotation
 				);
-			((Index)((Component)((Index)unityObject
+			((Index)((Index)bar
 				.GetComponent(typeof(Index))).varObjectArr[0]
-				.GetComponent(typeof(Index)))).index = 10 - num;
-			((Index)((Component)((Index)unityObject
+				.GetComponent(typeof(Index))).index = 10 - itemCount;
+			((Index)((Index)bar
 					.GetComponent(typeof(Index))).varObjectArr[1]
-				.GetComponent(typeof(Index)))).varObjectArr = new GameObject[num];
-			this.activeFrames[num2]
-				= (GameObject)UnityEngine.Object.Instantiate(this.itemFrameFabs[9 - num],
-					this.randomPosition(), this.itemFrameFabs[9 - num].transform.rotation);
-			var value = -0.02f - num2 * 0.02f;
-			var position = this.activeFrames[num2].transform.position;
-			var single = value;
-			position.z = single;
-			var vector3 = position;
-			this.activeFrames[num2].transform.position = vector3;
-			((Index)((Component)this.activeFrames[num2]
-					.GetComponent(typeof(Index)))).varObjectArr
-				= new GameObject[10 - num];
-			GameObject varObjectArr00 = ((Index)unityObject.GetComponent(typeof(Index))).varObjectArr[1];
-			for (var i = 0; i < ((Index)varObjectArr00.GetComponent(typeof(Index))).varObjectArr.Length; i++)
+				.GetComponent(typeof(Index))).varObjectArr = new GameObject[itemCount];
+			this.activeFrames[barIndex]
+				= (GameObject)UnityEngine.Object.Instantiate(this.itemFrameFabs[9 - itemCount],
+					this.randomPosition(), this.itemFrameFabs[9 - itemCount].transform.rotation);
+			var position = this.activeFrames[barIndex].transform.position;
+			position.z = -0.02f - barIndex * 0.02f;
+			this.activeFrames[barIndex].transform.position = position;
+			((Index)this.activeFrames[barIndex]
+					.GetComponent(typeof(Index))).varObjectArr
+				= new GameObject[10 - itemCount];
+			GameObject barFrame = ((Index)bar.GetComponent(typeof(Index))).varObjectArr[1];
+			for (var i = 0; i < ((Index)barFrame.GetComponent(typeof(Index))).varObjectArr.Length; i++)
 			{
-				((Index)varObjectArr00.GetComponent(typeof(Index))).varObjectArr[i]
-					= (GameObject)UnityEngine.Object.Instantiate(this.itemFabs[returnInt],
-						varObjectArr00.transform.position
-						+ Vector3.Scale(((Index)varObjectArr00.GetComponent(typeof(Index))).varVec3[i],
+				((Index)barFrame.GetComponent(typeof(Index))).varObjectArr[i]
+					= (GameObject)UnityEngine.Object.Instantiate(this.itemFabs[itemIndex],
+						barFrame.transform.position
+						+ Vector3.Scale(((Index)barFrame.GetComponent(typeof(Index))).varVec3[i],
 							new Vector3(0.6f, 0.65f, 1) * 1.1f),
-						this.itemFabs[returnInt].transform.rotation);
-				((Index)varObjectArr00.GetComponent(typeof(Index))).varObjectArr[i].transform
-					.parent = ((Index)unityObject.GetComponent(typeof(Index))).varObjectArr[1].transform;
-				((Index)varObjectArr00.GetComponent(typeof(Index))).varObjectArr[i].transform
-					.localScale = Vector3.Scale(((Index)varObjectArr00.GetComponent(typeof(Index))).varObjectArr[i].transform.localScale,
+						this.itemFabs[itemIndex].transform.rotation);
+				((Index)barFrame.GetComponent(typeof(Index))).varObjectArr[i].transform
+					.parent = ((Index)bar.GetComponent(typeof(Index))).varObjectArr[1].transform;
+				((Index)barFrame.GetComponent(typeof(Index))).varObjectArr[i].transform
+					.localScale = Vector3.Scale(((Index)barFrame.GetComponent(typeof(Index))).varObjectArr[i].transform.localScale,
 						Vector3.one * 0.15f);
 			}
 			for (int j = 0;
-				j < ((Index)this.activeFrames[num2]
+				j < ((Index)this.activeFrames[barIndex]
 					.GetComponent(typeof(Index))).varObjectArr.Length;
 				j++)
 			{
-				((Index)((Component)this.activeFrames[num2]
-						.GetComponent(typeof(Index)))).varObjectArr[j]
-					= (GameObject)UnityEngine.Object.Instantiate(this.itemFabs[returnInt],
-						this.activeFrames[num2].transform.position
-						+ Vector3.Scale(((Index)((Component)this.activeFrames[num2]
-								.GetComponent(typeof(Index)))).varVec3[j],
+				((Index)this.activeFrames[barIndex]
+						.GetComponent(typeof(Index))).varObjectArr[j]
+					= (GameObject)UnityEngine.Object.Instantiate(this.itemFabs[itemIndex],
+						this.activeFrames[barIndex].transform.position
+						+ Vector3.Scale(((Index)this.activeFrames[barIndex]
+								.GetComponent(typeof(Index))).varVec3[j],
 							new Vector3(0.6f, 0.65f, 1) * 1.1f),
-						this.itemFabs[returnInt].transform.rotation);
-				((Index)((Component)this.activeFrames[num2].GetComponent(typeof(Index)))).varObjectArr[j].transform
-					.parent = this.activeFrames[num2].transform;
-				((Index)((Component)this.activeFrames[num2].GetComponent(typeof(Index)))).varObjectArr[j].transform
-					.localScale = Vector3.Scale(((Index)((Component)this.activeFrames[num2].GetComponent(typeof(Index)))).varObjectArr[j].transform.localScale,
+						this.itemFabs[itemIndex].transform.rotation);
+				((Index)this.activeFrames[barIndex].GetComponent(typeof(Index))).varObjectArr[j].transform
+					.parent = this.activeFrames[barIndex].transform;
+				((Index)this.activeFrames[barIndex].GetComponent(typeof(Index))).varObjectArr[j].transform
+					.localScale = Vector3.Scale(((Index)this.activeFrames[barIndex].GetComponent(typeof(Index))).varObjectArr[j].transform.localScale,
 						Vector3.one * 0.15f);
 			}
-			num2++;
+			barIndex++;
 		}
 		this.game++;
 		this.score = 0;
@@ -220,10 +217,10 @@ public class Countitems10 : MonoBehaviour
 
 	public void destroyGame()
 	{
-		foreach (GameObject unityObject in this.containerBars)
+		foreach (GameObject bar in this.containerBars)
 		{
-			UnityEngine.Object.Destroy(((Index)unityObject.GetComponent(typeof(Index))).varObjectArr[0]);
-			UnityEngine.Object.Destroy(((Index)unityObject.GetComponent(typeof(Index))).varObjectArr[1]);
+			UnityEngine.Object.Destroy(((Index)bar.GetComponent(typeof(Index))).varObjectArr[0]);
+			UnityEngine.Object.Destroy(((Index)bar.GetComponent(typeof(Index))).varObjectArr[1]);
 		}
 		this.activeFrames = null;
 	}
@@ -240,14 +237,11 @@ public class Countitems10 : MonoBehaviour
 			this.currentSelected = raycastHit.transform.gameObject;
 			this.returnPos = this.currentSelected.transform.position;
 			var position = this.currentSelected.transform.position;
-			var value = this.currentSelected.transform.position.z - 0.5f;
-			var single = value;
-			position.z = single;
-			var vector3 = position;
-			this.currentSelected.transform.position = vector3;
-			var vector31 = UnityEngine.Camera.main.ScreenToWorldPoint(
+			position.z = this.currentSelected.transform.position.z - 0.5f;
+			this.currentSelected.transform.position = position;
+			var mousePos = UnityEngine.Camera.main.ScreenToWorldPoint(
 				UnityEngine.Input.mousePosition);
-			this.currentSelected.transform.position = new Vector3(vector31.x, vector31.y, this.currentSelected.transform.position.z);
+			this.currentSelected.transform.position = new Vector3(mousePos.x, mousePos.y, this.currentSelected.transform.position.z);
 			this.state = "dragging";
 		}
 	}
@@ -258,43 +252,40 @@ public class Countitems10 : MonoBehaviour
 			this.onRelease();
 		else if (UnityEngine.Input.GetKey(KeyCode.Mouse0))
 		{
-			var vector32 = UnityEngine.Camera.main.ScreenToWorldPoint(
+			var mousePos = UnityEngine.Camera.main.ScreenToWorldPoint(
 				UnityEngine.Input.mousePosition);
-			this.currentSelected.transform.position = new Vector3(vector32.x, vector32.y, this.currentSelected.transform.position.z);
+			this.currentSelected.transform.position = new Vector3(mousePos.x, mousePos.y, this.currentSelected.transform.position.z);
 		}
 	}
 
 	public void onRelease()
 	{
-		Vector3 vector3;
-		Vector2 vector2;
-		Vector2 vector21;
+		Vector3 backside;
+		Vector2 backsidePos;
+		Vector2 selectedPos;
 		if (!this.boundaries.Contains(this.currentSelected.transform.position))
 		{
-			var unityObjectArray = this.containerBars;
-			foreach (var unityObject in unityObjectArray)
+			foreach (var bar in this.containerBars)
 			{
-				vector3 = ((Index)unityObject.GetComponent(typeof(Index))).varObjectArr[0].transform
+				backside = ((Index)bar.GetComponent(typeof(Index))).varObjectArr[0].transform
 					.position;
-				vector2 = new Vector2(vector3.x, vector3.y);
-				var x = this.currentSelected.transform.position.x;
-				var vector31 = this.currentSelected.transform.position;
-				vector21 = new Vector2(x, vector31.y);
-				if (Vector2.Distance(vector2, vector21) > 0.5f)
+				backsidePos = new Vector2(backside.x, backside.y);
+				selectedPos = new Vector2(this.currentSelected.transform.position.x, this.currentSelected.transform.position.y);
+				if (Vector2.Distance(backsidePos, selectedPos) > 0.5f)
 				{
 					continue;
 				}
-				if (((Index)((Component)((Index)unityObject
+				if (((Index)((Index)bar
 							.GetComponent(typeof(Index))).varObjectArr[0]
-						.GetComponent(typeof(Index)))).index == ((Index)((Component)this.currentSelected
-							.GetComponent(typeof(Index)))).index)
+						.GetComponent(typeof(Index))).index == ((Index)this.currentSelected
+							.GetComponent(typeof(Index))).index)
 				{
-					this.currentSelected.transform.position = ((Index)unityObject
+					this.currentSelected.transform.position = ((Index)bar
 						.GetComponent(typeof(Index))).varObjectArr[0].transform
 						.position;
-					UnityEngine.Object.Destroy(((Index)unityObject
+					UnityEngine.Object.Destroy(((Index)bar
 						.GetComponent(typeof(Index))).varObjectArr[0]);
-					((Index)unityObject
+					((Index)bar
 						.GetComponent(typeof(Index))).varObjectArr[0]
 						= this.currentSelected;
 					this.removeFromArray(this.currentSelected);
@@ -322,11 +313,8 @@ public class Countitems10 : MonoBehaviour
 		else
 		{
 			var position = this.currentSelected.transform.position;
-			var value = this.currentSelected.transform.position.z + 0.5f;
-			var single = value;
-			position.z = single;
-			var newPosition = position;
-			this.currentSelected.transform.position = newPosition;
+			position.z = this.currentSelected.transform.position.z + 0.5f;
+			this.currentSelected.transform.position = position;
 			this.currentSelected = null;
 			this.returnPos = Vector3.zero;
 			this.state = "waiting";
@@ -378,7 +366,7 @@ public class Countitems10 : MonoBehaviour
 
 	public void changeGame()
 	{
-		if (((QualedexAni)((Component)this.aniObject.GetComponent(typeof(QualedexAni))))
+		if (((QualedexAni)this.aniObject.GetComponent(typeof(QualedexAni)))
 			.canChange)
 		{
 			this.destroyGame();
@@ -389,30 +377,30 @@ public class Countitems10 : MonoBehaviour
 
 	public void endGame()
 	{
-		if (((QualedexAni)((Component)this.aniObject.GetComponent(typeof(QualedexAni))))
+		if (((QualedexAni)this.aniObject.GetComponent(typeof(QualedexAni)))
 			.canChange)
 		{
 			if (this.starObject == null)
 			{
 				this.starObject = (GameObject)UnityEngine.Object.Instantiate(
 					this.starObjectFab, new Vector3(0, 4.7f, -2), Quaternion.identity);
-				((Stars)((Component)starObject.GetComponent(typeof(Stars))))
-						.numberOfStars = ((Masterfunctions)((Component)this.masterObject
-					.GetComponent(typeof(Masterfunctions))))
+				((Stars)starObject.GetComponent(typeof(Stars)))
+						.numberOfStars = ((Masterfunctions)this.masterObject
+					.GetComponent(typeof(Masterfunctions)))
 						.setStars(this.totalTime, this.totalWrongClicks);
 			}
 			else
 			{
-				if (((Stars)((Component)starObject.GetComponent(typeof(Stars))))
+				if (((Stars)starObject.GetComponent(typeof(Stars)))
 						.canEnd
 					&&
-					!((Fadetoblack)((Component)this.fadeObj.GetComponent(typeof(Fadetoblack))))
+					!((Fadetoblack)this.fadeObj.GetComponent(typeof(Fadetoblack)))
 						.show)
 				{
-					((Stars)((Component)starObject.GetComponent(typeof(Stars))))
+					((Stars)starObject.GetComponent(typeof(Stars)))
 						.canEnd = false;
 					this.fadeObj.renderer.enabled = true;
-					((Fadetoblack)((Component)this.fadeObj.GetComponent(typeof(Fadetoblack))))
+					((Fadetoblack)this.fadeObj.GetComponent(typeof(Fadetoblack)))
 							.show = true;
 				}
 				else
