@@ -42,20 +42,20 @@ public class Countitems : MonoBehaviour
 		if (this.masterObject != null)
 		{
 			((Masterfunctions)this.masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
-			GameObject gameObject = GameObject.Find("helpAudio");
-			if (gameObject != null)
+			GameObject helpAudio = GameObject.Find("helpAudio");
+			if (helpAudio != null)
 			{
-				gameObject.audio.clip = Masterfunctions.getAudio(this.audioIndex);
-				if (gameObject.audio.clip != null && !container.firstEntrance[this.audioIndex])
+				helpAudio.audio.clip = Masterfunctions.getAudio(this.audioIndex);
+				if (helpAudio.audio.clip != null && !container.firstEntrance[this.audioIndex])
 				{
 					container.firstEntrance[this.audioIndex] = true;
-					gameObject.audio.Play(44100u);
+					helpAudio.audio.Play(44100u);
 				}
 			}
 			this.keyboard = ((Masterfunctions)this.masterObject.GetComponent(typeof(Masterfunctions))).setKeyboardType();
 			this.masterstring = ((container)this.masterObject.GetComponent(typeof(container))).masterString;
 		}
-		((Menumaster)((Component)GameObject.Find("Home").GetComponent(typeof(Menumaster))))
+		((Menumaster)GameObject.Find("Home").GetComponent(typeof(Menumaster)))
 			.tutorialSlideFab = this.tutorialSlides;
 		this.stopwatch = GameObject.Find("Stopwatch");
 		this.stopwatch.SendMessage("setTargetVal", container.timeCriteria);
@@ -113,12 +113,9 @@ public class Countitems : MonoBehaviour
 		this.initData();
 		this.star = (GameObject)UnityEngine.Object.Instantiate(this.starFab,
 			positions[2], starFab.transform.rotation);
-		float value = -0.05f;
-		Vector3 position1 = this.star.transform.position;
-		float single = value;
-		position1.z = single;
-		Vector3 vector3 = position1;
-		this.star.transform.position = vector3;
+		Vector3 position = this.star.transform.position;
+		position.z = -0.05f;
+		this.star.transform.position = position;
 		this.cards[2] = this.createCard(this.positions[2]);
 		this.cards[3] = this.createCard(this.positions[3]);
 		this.cards[4] = this.createCard(this.positions[4]);
@@ -126,49 +123,49 @@ public class Countitems : MonoBehaviour
 
 	public GameObject createCard(Vector3 pos)
 	{
-		GameObject gameObject = null;
-		var index = 0;
-		gameObject = (GameObject)UnityEngine.Object.Instantiate(this.cardFab,
+		GameObject card = null;
+		var itemIndex = 0;
+		card = (GameObject)UnityEngine.Object.Instantiate(this.cardFab,
 			pos, cardFab.transform.rotation);
-		((Index)((Component)gameObject.GetComponent(typeof(Index))))
+		((Index)card.GetComponent(typeof(Index)))
 			.index = this.game[this.gameCount];
-		((Index)((Component)gameObject.GetComponent(typeof(Index))))
-			.varObjectArr = new GameObject[((Index)((Component)gameObject
-				.GetComponent(typeof(Index)))).index];
-		index = UnityEngine.Mathf.FloorToInt(
+		((Index)card.GetComponent(typeof(Index)))
+			.varObjectArr = new GameObject[((Index)card
+				.GetComponent(typeof(Index))).index];
+		itemIndex = UnityEngine.Mathf.FloorToInt(
 			UnityEngine.Random.Range(0.5f, UnityBuiltins.parseFloat(this.itemFabs.Length) - 0.5f)
 		);
 		for (var i = 0;
-			i < ((Index)((Component)gameObject.GetComponent(typeof(Index))))
+			i < ((Index)card.GetComponent(typeof(Index)))
 				.index;
 			i++)
 		{
-			((Index)((Component)gameObject.GetComponent(typeof(Index))))
+			((Index)card.GetComponent(typeof(Index)))
 				.varObjectArr[i]
 					= (GameObject)UnityEngine
-						.Object.Instantiate(this.itemFabs[index],
-							((Index)((Component)gameObject.GetComponent(typeof(Index))))
+						.Object.Instantiate(this.itemFabs[itemIndex],
+							((Index)card.GetComponent(typeof(Index)))
 								.varTransforms[i].position,
-							this.itemFabs[index].transform.rotation);
-			((Index)((Component)gameObject.GetComponent(typeof(Index))))
+							this.itemFabs[itemIndex].transform.rotation);
+			((Index)card.GetComponent(typeof(Index)))
 				.varObjectArr[i].transform
 					.localScale = Vector3.Scale(
-						((Index)((Component)gameObject.GetComponent(typeof(Index))))
+						((Index)card.GetComponent(typeof(Index)))
 							.varObjectArr[i]
 							.transform.localScale,
 						Vector3.one * this.itemScale);
-			((Index)((Component)gameObject.GetComponent(typeof(Index))))
+			((Index)card.GetComponent(typeof(Index)))
 				.varObjectArr[i]
-					.transform.parent = gameObject.transform;
+					.transform.parent = card.transform;
 		}
 		if (pos != this.positions[2])
-			gameObject.transform
+			card.transform
 				.localScale = this.scaleModified;
 		else
-			gameObject.transform
+			card.transform
 				.localScale = this.scaleOriginal;
 		this.gameCount++;
-		return gameObject;
+		return card;
 	}
 
 	public void changeCard()
@@ -176,7 +173,7 @@ public class Countitems : MonoBehaviour
 		if (this.cards[0] != null)
 		{
 			UnityEngine.Object.Destroy(this.cards[0]);
-			this.cards[0] = (GameObject)null;
+			this.cards[0] = null;
 		}
 		for (int i = 0; i < this.cards.Length; i++)
 		{
@@ -204,8 +201,8 @@ public class Countitems : MonoBehaviour
 			this.shiftCards();
 			if (this.gameCount < this.game.Length)
 				this.cards[4] = this.createCard(this.positions[4]);
-			((Pulse)((Component)this.star.GetComponent(typeof(Pulse)))).modDir = "up";
-			((Pulse)((Component)this.star.GetComponent(typeof(Pulse)))).timer = 0;
+			((Pulse)this.star.GetComponent(typeof(Pulse))).modDir = "up";
+			((Pulse)this.star.GetComponent(typeof(Pulse))).timer = 0;
 			this.state = "waiting";
 		}
 		else
@@ -221,15 +218,15 @@ public class Countitems : MonoBehaviour
 
 	public void getInput()
 	{
-		if (((Numberboard)((Component)this.keyboard.GetComponent(typeof(Numberboard)))).keyVal != 100)
+		if (((Numberboard)this.keyboard.GetComponent(typeof(Numberboard))).keyVal != 100)
 		{
-			GameObject gameObject = null;
-			Vector3 vector32 = UnityEngine.Camera
+			GameObject feedback = null;
+			Vector3 mousePos = UnityEngine.Camera
 				.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition);
 			if (((Numberboard)this.keyboard.GetComponent(typeof(Numberboard))).keyVal == ((Index)this.cards[2].GetComponent(typeof(Index))).index)
 			{
-				gameObject = (GameObject)UnityEngine.Object.Instantiate(this.correctObject,
-					new Vector3(vector32.x, vector32.y, this.keyboard.transform.position.z - 0.3f),
+				feedback = (GameObject)UnityEngine.Object.Instantiate(this.correctObject,
+					new Vector3(mousePos.x, mousePos.y, this.keyboard.transform.position.z - 0.3f),
 					Quaternion.identity);
 				this.score++;
 				if (this.score == this.gameCount)
@@ -242,8 +239,8 @@ public class Countitems : MonoBehaviour
 			}
 			else
 			{
-				gameObject = (GameObject)UnityEngine.Object.Instantiate(this.wrongObject,
-					new Vector3(vector32.x, vector32.y, this.keyboard.transform.position.z - 0.3f),
+				feedback = (GameObject)UnityEngine.Object.Instantiate(this.wrongObject,
+					new Vector3(mousePos.x, mousePos.y, this.keyboard.transform.position.z - 0.3f),
 					Quaternion.identity);
 				((Numberboard)this.keyboard.GetComponent(typeof(Numberboard))).keyVal = 100;
 				QualedexAni.setAnimationFlag(this.aniObject, 2);
@@ -261,38 +258,38 @@ public class Countitems : MonoBehaviour
 			this.audio.PlayOneShot(this.swooshSound,
 				this.audio.volume * container.Effects);
 			this.state = "changing";
-			((Pulse)((Component)this.star.GetComponent(typeof(Pulse)))).varMod =
-					((Pulse)((Component)this.star.GetComponent(typeof(Pulse)))).modifier;
-			((Pulse)((Component)this.star.GetComponent(typeof(Pulse)))).modDir = "down";
-			((Pulse)((Component)this.star.GetComponent(typeof(Pulse)))).timer = 0;
+			((Pulse)this.star.GetComponent(typeof(Pulse))).varMod =
+					((Pulse)this.star.GetComponent(typeof(Pulse))).modifier;
+			((Pulse)this.star.GetComponent(typeof(Pulse))).modDir = "down";
+			((Pulse)this.star.GetComponent(typeof(Pulse))).timer = 0;
 		}
 	}
 
 	public void endGame()
 	{
-		if (((QualedexAni)((Component)this.aniObject
-			.GetComponent(typeof(QualedexAni)))).canChange)
+		if (((QualedexAni)this.aniObject
+			.GetComponent(typeof(QualedexAni))).canChange)
 		{
 			if (this.starObject == null)
 			{
 				this.starObject
 					= (GameObject)UnityEngine.Object.Instantiate(this.starObjectFab,
 						new Vector3(0, 4.7f, -2), Quaternion.identity);
-				((Stars)((Component)this.starObject
-						.GetComponent(typeof(Stars)))).numberOfStars
-					= ((Masterfunctions)(Component)this.masterObject
+				((Stars)this.starObject
+						.GetComponent(typeof(Stars))).numberOfStars
+					= ((Masterfunctions)this.masterObject
 						.GetComponent(typeof(Masterfunctions)))
 							.setStars(this.totalTime, this.totalWrongClicks);
 				return;
 			}
-			if (((Stars)((Component)this.starObject.GetComponent(typeof(Stars)))).canEnd
+			if (((Stars)this.starObject.GetComponent(typeof(Stars))).canEnd
 				&&
-				!((Fadetoblack)((Component)this.fadeObj.GetComponent(typeof(Fadetoblack)))).show)
+				!((Fadetoblack)this.fadeObj.GetComponent(typeof(Fadetoblack))).show)
 			{
-				((Stars)((Component)starObject.GetComponent(typeof(Stars)))).canEnd = false;
+				((Stars)starObject.GetComponent(typeof(Stars))).canEnd = false;
 				this.fadeObj
 					.renderer.enabled = true;
-				((Fadetoblack)((Component)this.fadeObj.GetComponent(typeof(Fadetoblack))))
+				((Fadetoblack)this.fadeObj.GetComponent(typeof(Fadetoblack)))
 						.show = true;
 				return;
 			}
