@@ -13,9 +13,9 @@ public class DestructibleAudio : MonoBehaviour
 
     }
 
-    public virtual void playSelectedAudio(AudioClip ad, int delay)
+    public virtual void playSelectedAudio(AudioClip clip, int delay)
     {
-        audio.clip = ad;
+        audio.clip = clip;
         audio.Play((UInt32) delay);
     }
 

@@ -48,9 +48,9 @@ public class Falseclick : MonoBehaviour
                 Vector3 t = ((GameObject) currentObjects[i]).transform.localScale;
                 t.y = r;
                 ((GameObject) currentObjects[i]).transform.localScale = t;
-                Quaternion euler = ((GameObject) currentObjects[i]).transform.rotation;
+                Quaternion rotation = ((GameObject) currentObjects[i]).transform.rotation;
                 ((GameObject) currentObjects[i]).transform.rotation =
-                    Quaternion.Euler(euler.eulerAngles.x, euler.eulerAngles.y, Mathf.Lerp(euler.eulerAngles.z, rotations[i].eulerAngles.z + 30f, timers[i]));
+                    Quaternion.Euler(rotation.eulerAngles.x, rotation.eulerAngles.y, Mathf.Lerp(rotation.eulerAngles.z, rotations[i].eulerAngles.z + 30f, timers[i]));
             }
 
         }

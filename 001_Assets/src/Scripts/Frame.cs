@@ -114,7 +114,7 @@ public class Frame : MonoBehaviour
         }
     }
 
-    public virtual GameObject createItem(int pos)
+    public virtual GameObject createItem(int index)
     {
         GameObject obj = null;
         obj = (GameObject) Instantiate(this.gamePrefabs[gameArr[items]],
@@ -122,12 +122,12 @@ public class Frame : MonoBehaviour
             this.gamePrefabs[gameArr[items]].transform.rotation);
         obj.transform.localScale = new Vector3(gameSize, gameSize, 1);
         ((Draw) obj.GetComponent(typeof(Draw))).frameParent = this.gameObject;
-        if (pos != 0)
+        if (index != 0)
         {
             foreach (MeshRenderer t in obj.GetComponentsInChildren(typeof(MeshRenderer)))
                 t.enabled = false;
             GameObject prev = null;
-            prev = objects[pos - 1] as GameObject;
+            prev = objects[index - 1] as GameObject;
             obj.transform.position = new Vector3(prev.transform.position.x + gameSize * 2 + margin,
                 this.transform.position.y, -0.1f);
             obj.transform.localScale = new Vector3(gameSize - (gameSize / 5), gameSize - (gameSize / 5), 1);
@@ -146,8 +146,7 @@ public class Frame : MonoBehaviour
     public virtual void disableObject()
     {
         {
-            var switchTmp = (gameTypeString);
-            if (switchTmp == "draw")
+            if (gameTypeString == "draw")
             {
                 ((Draw) ((GameObject) objects[currentItem]).GetComponent(typeof(Draw))).enabled = false;
             }
@@ -161,8 +160,7 @@ public class Frame : MonoBehaviour
     public virtual void enableObject()
     {
         {
-            var switchTmp = (gameTypeString);
-            if (switchTmp == "draw")
+            if (gameTypeString == "draw")
             {
                 ((Draw) ((GameObject) objects[currentItem]).GetComponent(typeof(Draw))).enabled = true;
             }

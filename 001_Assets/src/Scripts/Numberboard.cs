@@ -163,10 +163,10 @@ public class Numberboard : MonoBehaviour
             this.velocity = 0;
         }
         else this.exponent += Time.deltaTime * this.smooth;
-        var tempOne = this.transform.position.x + this.move * Time.deltaTime;
-        Vector3 tempTwo = this.transform.position;
-        tempTwo.x = tempOne;
-        this.transform.position = tempTwo;
+        var newX = this.transform.position.x + this.move * Time.deltaTime;
+        Vector3 position = this.transform.position;
+        position.x = newX;
+        this.transform.position = position;
     }
 
     public virtual void moveBoard()
