@@ -245,13 +245,13 @@ public partial class Mapcontrol : MonoBehaviour {
 			tweenMap(new Vector3(0, 0, -0.3f), originalPosition, Quaternion.identity, originalRotation, targetScale, originalScale);
 			fadeMap(false);
 			float x1 = Mathf.Lerp(2.5f, 6.5f, timer);
-			Vector3 eMSupport = enterObject.transform.position;
-			eMSupport.x = x1;
-			enterObject.transform.position = eMSupport;
+			Vector3 enterPos = enterObject.transform.position;
+			enterPos.x = x1;
+			enterObject.transform.position = enterPos;
 			float x2 = Mathf.Lerp(-2.5f, -6.5f, timer);
-			Vector3 eMSupport2 = exitObject.transform.position;
-			eMSupport2.x = x2;
-			exitObject.transform.position = eMSupport2;
+			Vector3 exitPos = exitObject.transform.position;
+			exitPos.x = x2;
+			exitObject.transform.position = exitPos;
 			if (enterObject.transform.position.x >= 6.5f)
 				enterObject.renderer.enabled = false;
 			if (exitObject.transform.position.x <= -6.5f)

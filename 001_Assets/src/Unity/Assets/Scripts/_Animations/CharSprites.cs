@@ -13,11 +13,11 @@ public class AnimationType {
 	public float fps;
 	public Texture2D tex;
 	
-	public AnimationType(float xC, float f, Texture2D t) {
-		tex = t;
-		xCount = xC;
+	public AnimationType(float count, float framesPerSecond, Texture2D texture) {
+		tex = texture;
+		xCount = count;
 		tileX = 1 / xCount;
-		fps = f;
+		fps = framesPerSecond;
 	}
 	
 }
