@@ -83,14 +83,14 @@ public class Missingnumbers : UnityEngine.MonoBehaviour
 		if (masterObject != null)
 		{
 			((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
-			UnityEngine.GameObject x = UnityEngine.GameObject.Find("helpAudio");
-			if (x != null)
+			UnityEngine.GameObject audioPlayer = UnityEngine.GameObject.Find("helpAudio");
+			if (audioPlayer != null)
 			{
-				x.audio.clip = Masterfunctions.getAudio(audioIndex);
-				if (x.audio.clip != null && !container.firstEntrance[audioIndex])
+				audioPlayer.audio.clip = Masterfunctions.getAudio(audioIndex);
+				if (audioPlayer.audio.clip != null && !container.firstEntrance[audioIndex])
 				{
 					container.firstEntrance[audioIndex] = true;
-					x.audio.Play(44100u);
+					audioPlayer.audio.Play(44100u);
 				}
 			}
 			slideKeyboard = ((Masterfunctions) masterObject.GetComponent(typeof(Masterfunctions))).setKeyboardType();
@@ -176,27 +176,27 @@ public class Missingnumbers : UnityEngine.MonoBehaviour
 		distanceBetweenY = 0.04f;
 		z = -0.5f;
 		progress = 0;
-		float posY = 0;
+		float startOffsetX = 0;
 		int v = 0;
 		int g = 0;
 		g = 0;
-		posY = (((System.Array)currentLine).Length * cellWidth + (((System.Array)currentLine).Length - 1) * distanceBetweenX - cellWidth) / 2f;
+		startOffsetX = (currentLine.Length * cellWidth + (currentLine.Length - 1) * distanceBetweenX - cellWidth) / 2f;
 		int i2 = v;
-		int l = ((System.Array)currentLine).Length;
-		UnityEngine.GameObject gameObject;
+		int l = currentLine.Length;
+		UnityEngine.GameObject field;
 		while (i2 < l)
 		{
-			gameObject = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(gridFabs[currentLine[g]], new UnityEngine.Vector3(-posY + i2 * (cellWidth + distanceBetweenX), 0f, z), gridFabs[g].transform.rotation);
-			((Index) gameObject.GetComponent(typeof(Index))).varBool = currentFill[g];
-			if (((Index) gameObject.GetComponent(typeof(Index))).varBool)
+			field = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(gridFabs[currentLine[g]], new UnityEngine.Vector3(-startOffsetX + i2 * (cellWidth + distanceBetweenX), 0f, z), gridFabs[g].transform.rotation);
+			((Index) field.GetComponent(typeof(Index))).varBool = currentFill[g];
+			if (((Index) field.GetComponent(typeof(Index))).varBool)
 			{
-				gameObject.renderer.material.mainTexture = ((UnityEngine.Texture) ((Index) gameObject.GetComponent(typeof(Index))).tex[0]);
+				field.renderer.material.mainTexture = ((Index) field.GetComponent(typeof(Index))).tex[0];
 			}
 			else
 			{
-				gameObject.renderer.material.mainTexture = ((UnityEngine.Texture) ((Index) gameObject.GetComponent(typeof(Index))).tex[1]);
+				field.renderer.material.mainTexture = ((Index) field.GetComponent(typeof(Index))).tex[1];
 			}
-			sceneObjects.Add(gameObject);
+			sceneObjects.Add(field);
 			g++;
 			i2++;
 		}
@@ -206,48 +206,41 @@ public class Missingnumbers : UnityEngine.MonoBehaviour
 
 	public virtual void initData()
 	{
-		string w = null;
-		string z = null;
-		w = masterstring.Split(' ')[0];
-		z = masterstring.Split(' ')[1];
-		string[] y = null;
-		y = w.Split('&');
-		string[] ranges = y;
+		string linesText = null;
+		string fillText = null;
+		linesText = masterstring.Split(' ')[0];
+		fillText = masterstring.Split(' ')[1];
+		string[] lineRanges = linesText.Split('&');
 		int i = 0;
-		for (int j = ((System.Array)ranges).Length; i < j; i++)
+		for (int j = lineRanges.Length; i < j; i++)
 		{
-			UnityScript.Lang.Array q;
-			q = new UnityScript.Lang.Array();
-			string[] o = ranges[i].Split('%');
+			UnityScript.Lang.Array numbers;
+			numbers = new UnityScript.Lang.Array();
+			string[] values = lineRanges[i].Split('%');
 			int l = 0;
-			for (int m = ((System.Array)o).Length; l < m; l++)
+			for (int m = values.Length; l < m; l++)
 			{
-				q.Add(UnityScript.Lang.UnityBuiltins.parseInt(o[l]));
+				numbers.Add(UnityScript.Lang.UnityBuiltins.parseInt(values[l]));
 			}
-			lines.Add(q.ToBuiltin(typeof(int)));
-			((System.Collections.CollectionBase) q).Clear();
+			lines.Add(numbers.ToBuiltin(typeof(int)));
+			numbers.Clear();
 		}
-		string[] f;
-		f = null;
-		f = z.Split('&');
-		string[] ranges_ = f;
+		string[] fillRanges = fillText.Split('&');
 		int d;
 		d = 0;
-		for (int a = ((System.Array)ranges_).Length; d < a; d++)
+		for (int a = fillRanges.Length; d < a; d++)
 		{
-			UnityScript.Lang.Array c;
-			c = new UnityScript.Lang.Array();
+			UnityScript.Lang.Array flags;
+			flags = new UnityScript.Lang.Array();
 			int b;
 			b = 0;
-			string[] n;
-			n = ranges_[d].Split('%');
-			for (int v = ((System.Array)n).Length; b < v; b++)
+			string[] values;
+			values = fillRanges[d].Split('%');
+			for (int v = values.Length; b < v; b++)
 			{
-				bool t;
-				t = n[b] == "1";
-				c.Add(t);
+				flags.Add(values[b] == "1");
 			}
-			fill.Add(c.ToBuiltin(typeof(bool)));
+			fill.Add(flags.ToBuiltin(typeof(bool)));
 		}
 	}
 
@@ -283,16 +276,16 @@ public class Missingnumbers : UnityEngine.MonoBehaviour
 
 	public virtual void numberClick()
 	{
-		UnityEngine.GameObject correctClick = null;
+		UnityEngine.GameObject clickMark = null;
 		UnityEngine.Vector3 createPos = UnityEngine.Camera.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition);
 		if (currentActive != null)
 		{
 			if (((Index) currentActive.GetComponent(typeof(Index))).index == ((Numberboard) slideKeyboard.GetComponent(typeof(Numberboard))).keyVal)
 			{
 				((Index) currentActive.GetComponent(typeof(Index))).varBool = true;
-				currentActive.renderer.material.mainTexture = ((UnityEngine.Texture) ((Index) currentActive.GetComponent(typeof(Index))).tex[0]);
+				currentActive.renderer.material.mainTexture = ((Index) currentActive.GetComponent(typeof(Index))).tex[0];
 				activeAura.renderer.enabled = false;
-				correctClick = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(this.correctClick, new UnityEngine.Vector3(createPos.x, createPos.y, -1f), this.correctClick.transform.rotation);
+				clickMark = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(correctClick, new UnityEngine.Vector3(createPos.x, createPos.y, -1f), correctClick.transform.rotation);
 				progress++;
 				if (progress == targetNum)
 				{
@@ -308,7 +301,7 @@ public class Missingnumbers : UnityEngine.MonoBehaviour
 			else if (((Numberboard) slideKeyboard.GetComponent(typeof(Numberboard))).keyVal != 100)
 			{
 				QualedexAni.setAnimationFlag(aniObject, 2);
-				correctClick = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(wrongClick, new UnityEngine.Vector3(createPos.x, createPos.y, -1f), wrongClick.transform.rotation);
+				clickMark = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(wrongClick, new UnityEngine.Vector3(createPos.x, createPos.y, -1f), wrongClick.transform.rotation);
 				totalWrongClicks++;
 			}
 		}
