@@ -69,7 +69,7 @@ public partial class BalloonMaster : MonoBehaviour
 				else if(container.tens)
 				{
 					go.audio.Play(44100);
-					var go3 = Instantiate(audioReminderFab);
+					var reminder = Instantiate(audioReminderFab);
 				}
 			}	
 			
@@ -168,11 +168,11 @@ public partial class BalloonMaster : MonoBehaviour
 		createScene();
 	}
 	
-	public void assignColor(GameObject col)
+	public void assignColor(GameObject balloon)
 	{
 		int index = 0;
 		
-		if(col.GetComponent<Index>().index == currentGame[3] && currentGame[3] > 0 || col.GetComponent<Index>().index == -1)
+		if(balloon.GetComponent<Index>().index == currentGame[3] && currentGame[3] > 0 || balloon.GetComponent<Index>().index == -1)
 			index = currentGame[2];
 		else 
 			index = currentGame[4];
@@ -181,39 +181,39 @@ public partial class BalloonMaster : MonoBehaviour
 			do index = (int)Mathf.Floor(Random.Range(1.5f,6.5f));
 			while(index == currentGame[2] && currentGame[3] == 0);
 
-		col.renderer.material.color = colors[index-1];
+		balloon.renderer.material.color = colors[index-1];
 	}
 	
 	
-	public void assignNumber(GameObject num)
+	public void assignNumber(GameObject balloon)
 	{
 		int index;
 		index = currentGame[3];
 		
 		if(currentGame[3]==0) return;
 			
-		if(num.GetComponent<Index>().index != currentGame[3])
+		if(balloon.GetComponent<Index>().index != currentGame[3])
 			while(index == currentGame[3])
-				index = (int)Mathf.Floor(Random.Range(1.5f,(float)currentGame[5]+0.5f));
+				index = (int)Mathf.Floor(Random.Range(1.5f,currentGame[5]+0.5f));
 		
 		Vector3 pos;
-		pos = num.transform.position;
+		pos = balloon.transform.position;
 
 		if(currentGame[6]==1)
 		{
-			num.GetComponent<Index>().varObject = (GameObject)Instantiate(additionFab,new Vector3(pos.x,pos.y + 0.2f,pos.z-0.1f),additionFab.transform.rotation);
-			num.GetComponent<Index>().varObject.transform.parent = num.transform;
-			num.GetComponent<Index>().varObject.transform.localScale = Vector3.one * (2-num.transform.localScale.x);
-			num.GetComponent<Index>().varObject.GetComponent<Addition>().newAddition(index,
+			balloon.GetComponent<Index>().varObject = (GameObject)Instantiate(additionFab,new Vector3(pos.x,pos.y + 0.2f,pos.z-0.1f),additionFab.transform.rotation);
+			balloon.GetComponent<Index>().varObject.transform.parent = balloon.transform;
+			balloon.GetComponent<Index>().varObject.transform.localScale = Vector3.one * (2-balloon.transform.localScale.x);
+			balloon.GetComponent<Index>().varObject.GetComponent<Addition>().newAddition(index,
 																				"aller",
 																				new Color(1.0f,0.9f,0.9f));	
 		}
 		else
 		{
-			num.GetComponent<Index>().varObject = (GameObject)Instantiate(numberFabs[index],new Vector3(pos.x,pos.y + 0.25f,pos.z-0.1f),numberFabs[index].transform.rotation);
-			num.GetComponent<Index>().varObject.transform.parent = num.transform;
-			num.GetComponent<Index>().varObject.transform.localScale = new Vector3(0.3f,0.3f,0.3f);
-			num.GetComponent<Index>().varObject.renderer.material.color = new Color(1.0f,0.9f,0.9f);
+			balloon.GetComponent<Index>().varObject = (GameObject)Instantiate(numberFabs[index],new Vector3(pos.x,pos.y + 0.25f,pos.z-0.1f),numberFabs[index].transform.rotation);
+			balloon.GetComponent<Index>().varObject.transform.parent = balloon.transform;
+			balloon.GetComponent<Index>().varObject.transform.localScale = new Vector3(0.3f,0.3f,0.3f);
+			balloon.GetComponent<Index>().varObject.renderer.material.color = new Color(1.0f,0.9f,0.9f);
 		}
 		
 	}
@@ -260,28 +260,28 @@ public partial class BalloonMaster : MonoBehaviour
 	}
 	
 	/* Ueberprueft, ob das geklickte Objekt korrekt ist. */
-	public bool evaluateClick(GameObject bln)
+	public bool evaluateClick(GameObject balloon)
 	{
-		bool click = false;
+		bool correct = false;
 		
 		if(currentGame[3] != 0)
 		{
-			if(bln.GetComponent<Index>().index == currentGame[3])
-				click = true;
+			if(balloon.GetComponent<Index>().index == currentGame[3])
+				correct = true;
 		}
-		else if(bln.GetComponent<Index>().index == -1)
-			click = true;
+		else if(balloon.GetComponent<Index>().index == -1)
+			correct = true;
 			
-		if(click)
+		if(correct)
 		{
 			if(currentGame[2]!=0)
 			{
-				if(bln.renderer.material.color!=colors[currentGame[2]-1])
-					click = false;					
+				if(balloon.renderer.material.color!=colors[currentGame[2]-1])
+					correct = false;					
 			}
 				
 		}
-		return click;
+		return correct;
 	}
 	
 	public IEnumerator deleteScene()

@@ -142,8 +142,8 @@ public class Puzzle : MonoBehaviour {
   public virtual void initData() {
     UnityScript.Lang.Array tempArray = new UnityScript.Lang.Array();
     games = new UnityScript.Lang.Array();
-    foreach(string index in masterstring.Split("&"[0])) {
-      foreach(string number in index.Split("%"[0])) {
+    foreach(string row in masterstring.Split("&"[0])) {
+      foreach(string number in row.Split("%"[0])) {
         tempArray.Add(UnityScript.Lang.UnityBuiltins.parseInt(number));
       }
       games.Add(tempArray.ToBuiltin(typeof(int)));
@@ -275,13 +275,13 @@ public class Puzzle : MonoBehaviour {
     Vector3 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
     if (Input.GetKeyUp(KeyCode.Mouse0)) {
-      GameObject retFab;
-      				foreach(GameObject box in currentPieces) {
-				if(box != null && Vector3.Distance(box.transform.position, currentSelected.transform.position) < .8f) {
-					retFab = null;
-					if (game[2] == 0 && box.GetComponent<Index>().index == currentSelected.GetComponent<Index>().index) {
-						retFab = (GameObject)Instantiate(correctFab, currentSelected.transform.position, Quaternion.identity);
-						destroyPieces(box);
+      GameObject feedback;
+      				foreach(GameObject piece in currentPieces) {
+				if(piece != null && Vector3.Distance(piece.transform.position, currentSelected.transform.position) < .8f) {
+					feedback = null;
+					if (game[2] == 0 && piece.GetComponent<Index>().index == currentSelected.GetComponent<Index>().index) {
+						feedback = (GameObject)Instantiate(correctFab, currentSelected.transform.position, Quaternion.identity);
+						destroyPieces(piece);
 						state = "evaluate";
 						score++;
             			if (score == currentBG.GetComponent<Index>().index)
@@ -290,9 +290,9 @@ public class Puzzle : MonoBehaviour {
               				QualedexAni.setAnimationFlag(aniObject,1);
 						
 						return;
-					}else if(game[2] == 1 && box.GetComponent<Index>().index + currentSelected.GetComponent<Index>().index == 10) {
-						retFab = (GameObject)Instantiate(correctFab, currentSelected.transform.position, Quaternion.identity);
-						destroyPieces(box);
+					}else if(game[2] == 1 && piece.GetComponent<Index>().index + currentSelected.GetComponent<Index>().index == 10) {
+						feedback = (GameObject)Instantiate(correctFab, currentSelected.transform.position, Quaternion.identity);
+						destroyPieces(piece);
 						state = "evaluate";
 						score++;
             			if (score == currentBG.GetComponent<Index>().index)
@@ -302,7 +302,7 @@ public class Puzzle : MonoBehaviour {
 						return;
 					}else {
             QualedexAni.setAnimationFlag(aniObject,2);
-						retFab = (GameObject)Instantiate(wrongFab, currentSelected.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
+						feedback = (GameObject)Instantiate(wrongFab, currentSelected.transform.position + new Vector3(0,0,-0.1f), Quaternion.identity);
             totalWrongClicks++;
 					}
 				}
