@@ -38,15 +38,15 @@ public class Coloring : UnityEngine.MonoBehaviour
 	public virtual void Start()
 	{
 		((Menumaster) UnityEngine.GameObject.Find("Home").GetComponent(typeof(Menumaster))).tutorialSlideFab = tutorialSlides;
-		UnityEngine.GameObject gameObject;
-		gameObject = UnityEngine.GameObject.Find("helpAudio");
-		if (gameObject != null)
+		UnityEngine.GameObject audioPlayer;
+		audioPlayer = UnityEngine.GameObject.Find("helpAudio");
+		if (audioPlayer != null)
 		{
-			gameObject.audio.clip = Masterfunctions.getAudio(audioIndex);
-			if (gameObject.audio.clip != null && !container.firstEntrance[audioIndex])
+			audioPlayer.audio.clip = Masterfunctions.getAudio(audioIndex);
+			if (audioPlayer.audio.clip != null && !container.firstEntrance[audioIndex])
 			{
 				container.firstEntrance[audioIndex] = true;
-				gameObject.audio.Play(44100u);
+				audioPlayer.audio.Play(44100u);
 			}
 		}
 		initGame();
@@ -93,24 +93,24 @@ public class Coloring : UnityEngine.MonoBehaviour
 		UnityEngine.GameObject x;
 		x = default(UnityEngine.GameObject);
 		pieces = 0;
-		for (int i = 0; i < ((System.Array)((Index) currentDrawing.GetComponent(typeof(Index))).varObjectArr).Length - ((Index) currentDrawing.GetComponent(typeof(Index))).index; i++)
+		for (int i = 0; i < ((Index) currentDrawing.GetComponent(typeof(Index))).varObjectArr.Length - ((Index) currentDrawing.GetComponent(typeof(Index))).index; i++)
 		{
 			x = ((Index) currentDrawing.GetComponent(typeof(Index))).varObjectArr[i];
 			UnityEngine.Ray ray = new UnityEngine.Ray(x.transform.position, UnityEngine.Vector3.forward);
 			if (UnityEngine.Physics.Raycast(ray, out hit))
 			{
 				((Index) hit.transform.gameObject.GetComponent(typeof(Index))).varObject = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(numberFabs[((Index) x.GetComponent(typeof(Index))).index], x.transform.position, UnityEngine.Quaternion.identity);
-				hit.transform.gameObject.renderer.material.mainTexture = ((UnityEngine.Texture) ((Index) currentDrawing.GetComponent(typeof(Index))).tex[0]);
+				hit.transform.gameObject.renderer.material.mainTexture = ((Index) currentDrawing.GetComponent(typeof(Index))).tex[0];
 			}
 			pieces++;
 		}
-		int indc;
-		indc = 1;
-		for (int j = ((System.Array)((Index) currentDrawing.GetComponent(typeof(Index))).varObjectArr).Length - ((Index) currentDrawing.GetComponent(typeof(Index))).index; j < ((System.Array)((Index) currentDrawing.GetComponent(typeof(Index))).varObjectArr).Length; j++)
+		int bucketNumber;
+		bucketNumber = 1;
+		for (int j = ((Index) currentDrawing.GetComponent(typeof(Index))).varObjectArr.Length - ((Index) currentDrawing.GetComponent(typeof(Index))).index; j < ((Index) currentDrawing.GetComponent(typeof(Index))).varObjectArr.Length; j++)
 		{
 			x = ((Index) currentDrawing.GetComponent(typeof(Index))).varObjectArr[j];
-			((Index) x.GetComponent(typeof(Index))).varObject = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(numberFabs[indc], x.transform.position + new UnityEngine.Vector3(0.02f, 0.1f, -0.01f), UnityEngine.Quaternion.identity);
-			indc++;
+			((Index) x.GetComponent(typeof(Index))).varObject = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(numberFabs[bucketNumber], x.transform.position + new UnityEngine.Vector3(0.02f, 0.1f, -0.01f), UnityEngine.Quaternion.identity);
+			bucketNumber++;
 		}
 		aura = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(auraFab, new UnityEngine.Vector3(0, 0, -0.01f), UnityEngine.Quaternion.identity);
 		aura.renderer.enabled = false;
@@ -125,8 +125,8 @@ public class Coloring : UnityEngine.MonoBehaviour
 		ray = UnityEngine.Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
 		if (UnityEngine.Physics.Raycast(ray, out vHit))
 		{
-			UnityEngine.GameObject a;
-			a = default(UnityEngine.GameObject);
+			UnityEngine.GameObject wrongMark;
+			wrongMark = default(UnityEngine.GameObject);
 			float fx;
 			fx = default(float);
 			float fy;
@@ -166,7 +166,7 @@ public class Coloring : UnityEngine.MonoBehaviour
 			{
 				if (((Index) currentBucket.GetComponent(typeof(Index))).index == ((Index) vHit.transform.gameObject.GetComponent(typeof(Index))).index)
 				{
-					vHit.transform.gameObject.renderer.material.mainTexture = ((UnityEngine.Texture) ((Index) currentDrawing.GetComponent(typeof(Index))).tex[1]);
+					vHit.transform.gameObject.renderer.material.mainTexture = ((Index) currentDrawing.GetComponent(typeof(Index))).tex[1];
 					vHit.transform.collider.enabled = false;
 					score = score + 1;
 					state = "evaluate";
@@ -187,15 +187,13 @@ public class Coloring : UnityEngine.MonoBehaviour
 				}
 				else
 				{
-					a = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(wrongFab, UnityEngine.Camera.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition), UnityEngine.Quaternion.identity);
+					wrongMark = (UnityEngine.GameObject) UnityEngine.Object.Instantiate(wrongFab, UnityEngine.Camera.main.ScreenToWorldPoint(UnityEngine.Input.mousePosition), UnityEngine.Quaternion.identity);
 					((Threeinonemaster) mObject.GetComponent(typeof(Threeinonemaster))).totalWrongClicks = ((Threeinonemaster) mObject.GetComponent(typeof(Threeinonemaster))).totalWrongClicks + 1;
 					QualedexAni.setAnimationFlag(((Threeinonemaster) mObject.GetComponent(typeof(Threeinonemaster))).aniObject, 2);
-					float fw;
-					fw = -0.05f;
 					UnityEngine.Vector3 wi;
-					wi = a.transform.position;
-					wi.z = fw;
-					a.transform.position = wi;
+					wi = wrongMark.transform.position;
+					wi.z = -0.05f;
+					wrongMark.transform.position = wi;
 				}
 			}
 		}

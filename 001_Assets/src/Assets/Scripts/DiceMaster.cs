@@ -45,14 +45,14 @@ public class DiceMaster : MonoBehaviour {
         
         if (masterObject != null) {
             ((Masterfunctions)masterObject.GetComponent(typeof(Masterfunctions))).setMiniBG();
-            GameObject audio = GameObject.Find("helpAudio");
-            if (audio != null) {
-                audio.audio.clip = Masterfunctions.getAudio(audioIndex);
-                if (audio.audio.clip != null && !container.firstEntrance[audioIndex]) {
+            GameObject audioPlayer = GameObject.Find("helpAudio");
+            if (audioPlayer != null) {
+                audioPlayer.audio.clip = Masterfunctions.getAudio(audioIndex);
+                if (audioPlayer.audio.clip != null && !container.firstEntrance[audioIndex]) {
                     container.firstEntrance[audioIndex] = true;
-                    audio.audio.Play(44100);
+                    audioPlayer.audio.Play(44100);
                 } else if (container.tens) {
-                    audio.audio.Play(44100);
+                    audioPlayer.audio.Play(44100);
                     GameObject reminder = (GameObject)GameObject.Instantiate(audioReminderFab);
                 }
             }
@@ -65,11 +65,11 @@ public class DiceMaster : MonoBehaviour {
         stopwatch.SendMessage("setTargetVal", container.timeCriteria);
         
         fps = new Array();
-        float scaleX = (UnityBuiltins.parseFloat(((Texture)((Index)die1.GetComponent(typeof(Index))).tex[0]).width)/UnityBuiltins.parseFloat(((Texture)((Index)die1.GetComponent(typeof(Index))).tex[0]).height))*die1.transform.localScale.y;
+        float scaleX = (UnityBuiltins.parseFloat(((Index)die1.GetComponent(typeof(Index))).tex[0].width)/UnityBuiltins.parseFloat(((Index)die1.GetComponent(typeof(Index))).tex[0].height))*die1.transform.localScale.y;
         Vector3 tempScale = die1.transform.localScale;
         tempScale.x = scaleX;
         die1.transform.localScale = tempScale;
-        scaleX = (UnityBuiltins.parseFloat(((Texture)((Index)die2.GetComponent(typeof(Index))).tex[0]).width)/UnityBuiltins.parseFloat(((Texture)((Index)die2.GetComponent(typeof(Index))).tex[0]).height))*die2.transform.localScale.y;
+        scaleX = (UnityBuiltins.parseFloat(((Index)die2.GetComponent(typeof(Index))).tex[0].width)/UnityBuiltins.parseFloat(((Index)die2.GetComponent(typeof(Index))).tex[0].height))*die2.transform.localScale.y;
         tempScale = die2.transform.localScale;
         tempScale.x = scaleX;
         die2.transform.localScale = tempScale;
@@ -115,14 +115,14 @@ public class DiceMaster : MonoBehaviour {
     }
     
     public virtual void initData() {
-        Array tempdice = new Array();
+        Array diceValues = new Array();
         string[] input = null;
 
         tensBln = masterstring.Split(new Char[]{"&"[0]})[1] == "1";
         input = masterstring.Split(new Char[]{"&"[0]})[0].Split(new Char[]{"%"[0]});
-        foreach(string ua in input){tempdice.Add(UnityBuiltins.parseInt(ua));}
+        foreach(string value in input){diceValues.Add(UnityBuiltins.parseInt(value));}
         
-        dice = (int[])tempdice.ToBuiltin(typeof(int));
+        dice = (int[])diceValues.ToBuiltin(typeof(int));
     }
     
     public virtual void rollDice() {
@@ -180,36 +180,36 @@ public class DiceMaster : MonoBehaviour {
         degrees = UnityEngine.Random.Range(0, 360);
 
         dist= UnityEngine.Random.Range(0f, cupDiameter/2 - dieDiameter);
-        Vector3 tempV;
-        tempV = default(Vector3);
+        Vector3 firstPos;
+        firstPos = default(Vector3);
 
-        tempV = Quaternion.Euler(0, 0, degrees) * Vector3.right * dist + centre;
-        Vector3 secondV;
+        firstPos = Quaternion.Euler(0, 0, degrees) * Vector3.right * dist + centre;
+        Vector3 secondPos;
         if (rollAgain) {
-            secondV = default(Vector3);
-            secondV = placeDice(false, centre);
-            if (!((tempV - secondV).magnitude >= dieDiameter)) { 
-                if (!((tempV - centre).magnitude <= (secondV-centre).magnitude)) {
-                    secondV = (centre - tempV).normalized * dieDiameter + tempV;
+            secondPos = default(Vector3);
+            secondPos = placeDice(false, centre);
+            if (!((firstPos - secondPos).magnitude >= dieDiameter)) { 
+                if (!((firstPos - centre).magnitude <= (secondPos-centre).magnitude)) {
+                    secondPos = (centre - firstPos).normalized * dieDiameter + firstPos;
                 } else { 
-                    tempV = (centre - secondV).normalized * dieDiameter + secondV;
+                    firstPos = (centre - secondPos).normalized * dieDiameter + secondPos;
                 }
             }
-            secondV.z = -0.1f;
-            die2.transform.position = secondV;
+            secondPos.z = -0.1f;
+            die2.transform.position = secondPos;
         }
-        tempV.z = -0.1f;
-        return tempV;
+        firstPos.z = -0.1f;
+        return firstPos;
     }
     
     public virtual void pickNumber() {
         ((Index)die1.GetComponent(typeof(Index))).index = UnityEngine.Random.Range(0, 6);
-        die1.renderer.material.mainTexture = (Texture)((Index)die1.GetComponent(typeof(Index))).tex[((Index)die1.GetComponent(typeof(Index))).index];
+        die1.renderer.material.mainTexture = ((Index)die1.GetComponent(typeof(Index))).tex[((Index)die1.GetComponent(typeof(Index))).index];
         die1.renderer.enabled = true;
 
         if (dice[rolls] == 2) {
             ((Index)die2.GetComponent(typeof(Index))).index = UnityEngine.Random.Range(0, 6);
-            die2.renderer.material.mainTexture = (Texture)((Index)die2.GetComponent(typeof(Index))).tex[((Index)die2.GetComponent(typeof(Index))).index];
+            die2.renderer.material.mainTexture = ((Index)die2.GetComponent(typeof(Index))).tex[((Index)die2.GetComponent(typeof(Index))).index];
             die2.renderer.enabled = true;
 
         } else { 
@@ -237,11 +237,9 @@ public class DiceMaster : MonoBehaviour {
         if (correct) {
             ((Numberboard)slideKeyboard.GetComponent(typeof(Numberboard))).keyVal = 100;
         	GameObject go = (GameObject)GameObject.Instantiate(correctObj, Camera.main.ScreenToWorldPoint(Input.mousePosition), correctObj.transform.rotation);
-            float tempFloat;
-            tempFloat = -1.5f;
             Vector3 tempVect;
             tempVect = go.transform.position;
-            tempVect.z = tempFloat;
+            tempVect.z = -1.5f;
             
             go.transform.position = tempVect;
             if (rolls < dice.Length) {
@@ -257,11 +255,9 @@ public class DiceMaster : MonoBehaviour {
             }
         } else if (((Numberboard)slideKeyboard.GetComponent(typeof(Numberboard))).keyVal != 100) {
             GameObject go = (GameObject)GameObject.Instantiate(wrongObj, Camera.main.ScreenToWorldPoint(Input.mousePosition), wrongObj.transform.rotation);
-            float tempFloat;
-            tempFloat = -1.5f;
             Vector3 tempVect;
             tempVect = go.transform.position;
-            tempVect.z = tempFloat;
+            tempVect.z = -1.5f;
             go.transform.position = tempVect;
             
             ((Numberboard)slideKeyboard.GetComponent(typeof(Numberboard))).keyVal = 100;

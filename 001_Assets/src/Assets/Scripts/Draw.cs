@@ -42,15 +42,11 @@ public class Draw : MonoBehaviour {
     public new virtual void Update() {
         if (!container.menuOpen) {
             if (Input.GetKey(KeyCode.Mouse0) && !change) {
-                float tempFloat;
-                tempFloat = dots[currentPoint].transform.position.x;
                 Vector2 p1;
-                p1 = new Vector2(tempFloat, dots[currentPoint].transform.position.y);
-                float tempFloat2;
-                tempFloat2 = Camera.main.ScreenToWorldPoint(Input.mousePosition).x;
+                p1 = new Vector2(dots[currentPoint].transform.position.x, dots[currentPoint].transform.position.y);
                 
                 Vector2 p2;
-                p2 = new Vector2(tempFloat2, Camera.main.ScreenToWorldPoint(Input.mousePosition).y);
+                p2 = new Vector2(Camera.main.ScreenToWorldPoint(Input.mousePosition).x, Camera.main.ScreenToWorldPoint(Input.mousePosition).y);
                 if (!(((p2-p1).magnitude > (dots[currentPoint].transform.localScale.x*2)))) {
                     dots[currentPoint].renderer.enabled = true;
                     dots[currentPoint].renderer.material = full;
@@ -94,11 +90,9 @@ public class Draw : MonoBehaviour {
         int j;
         if (!((Frame)frameParent.GetComponent(typeof(Frame))).changing) {
             if (overlayAlpha == 0) {overlayNumber.renderer.enabled = true;}
-            float tempFloat;
-            tempFloat = overlayAlpha;
             Color tempColor;
             tempColor = overlayNumber.renderer.material.color;
-            tempColor.a = tempFloat;
+            tempColor.a = overlayAlpha;
             overlayNumber.renderer.material.color = tempColor;
             overlayAlpha += Time.deltaTime;    
         }

@@ -65,7 +65,7 @@ public class PointToPoint : MonoBehaviour {
         
         h = 0.03f;
         newObj = new GameObject("DrawLine");
-        GameObject audio;
+        GameObject audioPlayer;
         Vector3 tempPos = newObj.transform.position;
         tempPos.z = -0.025f;
         newObj.transform.position = tempPos;
@@ -84,21 +84,19 @@ public class PointToPoint : MonoBehaviour {
         
         currentImage = (GameObject)GameObject.Instantiate(imageFabs[game], imageFabs[game].transform.position, Quaternion.identity);
         currentFront = ((Index)currentImage.GetComponent(typeof(Index))).varObject;
-        currentFront.renderer.material.mainTexture = (Texture)((Index)currentFront.GetComponent(typeof(Index))).tex[0];
-        int tempInt;
-        tempInt = 0;
+        currentFront.renderer.material.mainTexture = ((Index)currentFront.GetComponent(typeof(Index))).tex[0];
         
         Color tempColor;
         tempColor = currentFront.renderer.material.color;
-        tempColor.a = tempInt;
+        tempColor.a = 0;
         currentFront.renderer.material.color = tempColor;
 
-        audio = GameObject.Find("helpAudio");
-        if (audio != null) {
-            audio.audio.clip = Masterfunctions.getAudio(audioIndex);
-            if (audio.audio.clip != null && !container.firstEntrance[audioIndex]) {
+        audioPlayer = GameObject.Find("helpAudio");
+        if (audioPlayer != null) {
+            audioPlayer.audio.clip = Masterfunctions.getAudio(audioIndex);
+            if (audioPlayer.audio.clip != null && !container.firstEntrance[audioIndex]) {
                 container.firstEntrance[audioIndex] = true;
-                audio.audio.Play(44100);
+                audioPlayer.audio.Play(44100);
                
             }
         }
@@ -110,7 +108,6 @@ public class PointToPoint : MonoBehaviour {
             Ray ray;
             int i;
             int j;
-            float tempFloat;
             Color tempColor;
             if (state == "active") {
                 if (activeNumber == ((Index)currentImage.GetComponent(typeof(Index))).index) {
@@ -221,9 +218,8 @@ public class PointToPoint : MonoBehaviour {
                 }
             } else if (state == "animate") {
                 if (!(timer >= 1)) {
-                    tempFloat = Mathf.Lerp(0, 1, timer);
                     tempColor = currentFront.renderer.material.color;
-                    tempColor.a = tempFloat;
+                    tempColor.a = Mathf.Lerp(0, 1, timer);
                     currentFront.renderer.material.color = tempColor;
                 } else if (Input.GetKeyDown(KeyCode.Mouse0) || !(timer <= 2)) {
                     state = "end";
@@ -264,11 +260,11 @@ public class PointToPoint : MonoBehaviour {
     }
     
     public virtual void calculateUV() {
-        Vector3 tempVect;
+        Vector3 vertex;
         uvs.Clear();
         for (int m =  0; m < vertices.length; m++) {
-            tempVect = (Vector3) vertices[m];
-            uvs.Add(new Vector2(tempVect.x,tempVect.y));
+            vertex = (Vector3) vertices[m];
+            uvs.Add(new Vector2(vertex.x,vertex.y));
         }    
     }
     
