@@ -63,32 +63,32 @@ public class Threeinonemaster : MonoBehaviour
 
 	public virtual void initGameArrays()
 	{
-		string[] dataTwo = null;
-		string[] dataThree = null;
+		string[] gameDataTexts = null;
+		string[] valueTexts = null;
 		string[] masterSplit = masterstring.Split(" "[0]);
-		dataTwo = masterSplit[1].Split("&"[0]);
-		Array dataThreears = new Array();
+		gameDataTexts = masterSplit[1].Split("&"[0]);
+		Array values = new Array();
 		
 		gamesData = new Array();
 
 		int index = 0;
-		while (index < dataTwo.Length)
+		while (index < gameDataTexts.Length)
 		{
-			dataThree = (dataTwo[index] as string).Split("%"[0]);
+			valueTexts = gameDataTexts[index].Split("%"[0]);
 			
 			string item;
 			int itemIndex = 0;
-			string[] items = dataThree;
+			string[] items = valueTexts;
 			for (int itemCount = items.Length; itemIndex < itemCount; itemIndex++)
 			{
 				item = items[itemIndex];
 				
-				dataThreears.Add(UnityBuiltins.parseInt(item));
+				values.Add(UnityBuiltins.parseInt(item));
 			}
 			
-			gamesData.Add(dataThreears.ToBuiltin(typeof(int)));
+			gamesData.Add(values.ToBuiltin(typeof(int)));
 			
-			dataThreears.Clear();
+			values.Clear();
 			
 			index++;
 		}
