@@ -4,9 +4,9 @@ using System.Collections.Generic;
 public struct ClothesItem{
 	public GameObject item;
 	public int itemIndex;
-	public ClothesItem(GameObject i, int ii){
-		item = i;
-		itemIndex = ii;
+	public ClothesItem(GameObject itemObject, int index){
+		item = itemObject;
+		itemIndex = index;
 	}
 }
 
@@ -20,7 +20,7 @@ public class ClothesModule : MonoBehaviour {
 	public GameObject[] dresses;
 	public GameObject[] swagPieces;
 	
-	private GameObject[] tmpItemArr;
+	private GameObject[] categoryItems;
 	
 	private GameObject storePivot;
 	
@@ -35,7 +35,7 @@ public class ClothesModule : MonoBehaviour {
 	public GameObject itemContainerFab;
 	public GameObject[] priceTagFabs;
 	private GameObject tempClothes;
-	private GameObject tempStoreItem;
+	private GameObject selectedStoreItem;
 	private GameObject tempBuyObject;
 	
 	public float margin;
@@ -117,40 +117,40 @@ public class ClothesModule : MonoBehaviour {
 		}
 	}
 	
-	public void rebuildStoreSelection(bool[] unlockedItems, int c){
+	public void rebuildStoreSelection(bool[] unlockedItems, int category){
 		deleteCurrentSelection();
 
 		storePivot.transform.position = new Vector3(storePivot.transform.position.x, 0, storePivot.transform.position.z);
 		float offsetY = -Camera.main.orthographicSize + itemContainerFab.transform.localScale.y*0.5f + margin;
-		switch(c){
+		switch(category){
 		case 0:
-			tmpItemArr = accessories;
+			categoryItems = accessories;
 			break;
 		case 1:
-			tmpItemArr = headPieces;
+			categoryItems = headPieces;
 			break;
 		case 2:
-			tmpItemArr = bodyPieces;
+			categoryItems = bodyPieces;
 			break;
 		case 3:
-			tmpItemArr = legPieces;
+			categoryItems = legPieces;
 			break;
 		case 4:
-			tmpItemArr = dresses;
+			categoryItems = dresses;
 			break;
 		case 5:
-			tmpItemArr = swagPieces;
+			categoryItems = swagPieces;
 			break;
 		default:
-			tmpItemArr = accessories;
+			categoryItems = accessories;
 			break;
 		}
 		
-		for(int i=0; i < tmpItemArr.Length; i++){
+		for(int i=0; i < categoryItems.Length; i++){
 			GameObject itemContainer = (GameObject)Instantiate(itemContainerFab);
 			itemContainer.transform.position = new Vector3(transform.position.x, offsetY, transform.position.z - 0.05f);
 				
-			GameObject item = (GameObject) Instantiate(tmpItemArr[i]);
+			GameObject item = (GameObject) Instantiate(categoryItems[i]);
 			if(item.GetComponent<PackedSprite>() != null){
 				item.GetComponent<PackedSprite>().anchor = SpriteRoot.ANCHOR_METHOD.MIDDLE_CENTER;	
 				item.transform.localScale = item.GetComponent<ItemContainer>().itemScale;
@@ -171,10 +171,10 @@ public class ClothesModule : MonoBehaviour {
 			offsetY += margin + itemContainerFab.transform.localScale.y;
 			
 			if(i==0){
-				tempStoreItem = itemContainer;
+				selectedStoreItem = itemContainer;
 			}
 		}
-		setButtonToCharacterOutfit(c);
+		setButtonToCharacterOutfit(category);
 		offsetY -= (itemContainerFab.transform.localScale.y*0.5f);
 		minPivot = Camera.main.orthographicSize - offsetY;
 		
@@ -193,11 +193,11 @@ public class ClothesModule : MonoBehaviour {
 	}
 	
 	private void setButtonToCharacterOutfit(int cat){
-		if(tempStoreItem != null && tempStoreItem.GetComponent<StoreFrame>().buttonState == 2){
-			tempStoreItem.SendMessage("changeState", 1);			
+		if(selectedStoreItem != null && selectedStoreItem.GetComponent<StoreFrame>().buttonState == 2){
+			selectedStoreItem.SendMessage("changeState", 1);			
 		}
-		tempStoreItem = currentShopLayout[controller.GetComponent<StoreGameController>().getCurrentCharacterOutfits()[cat]];
-		tempStoreItem.SendMessage("changeState",2);
+		selectedStoreItem = currentShopLayout[controller.GetComponent<StoreGameController>().getCurrentCharacterOutfits()[cat]];
+		selectedStoreItem.SendMessage("changeState",2);
 	}
 	
 	public void outfitCharacter(GameObject character, int[] outfit){
@@ -287,9 +287,9 @@ public class ClothesModule : MonoBehaviour {
 			state = "waiting";
 			if(timer < timeTHold){
 				if(StoreGameController.mouseUpObject.tag == "storeItem"){
-					if(tempStoreItem != null){
+					if(selectedStoreItem != null){
 						print("setting State");
-						tempStoreItem.SendMessage("changeState", 1);
+						selectedStoreItem.SendMessage("changeState", 1);
 					}
 					if(StoreGameController.mouseUpObject.GetComponent<StoreFrame>().buttonState == 0){
 						bool playAudio = false;
@@ -312,7 +312,7 @@ public class ClothesModule : MonoBehaviour {
 							yesNoObject = (GameObject)Instantiate(cantBuyFab);
 						}
 						
-						GameObject item = (GameObject) Instantiate(tmpItemArr[StoreGameController.mouseUpObject.GetComponent<StoreFrame>().index]);
+						GameObject item = (GameObject) Instantiate(categoryItems[StoreGameController.mouseUpObject.GetComponent<StoreFrame>().index]);
 						
 						item.renderer.material.color = new Color(1f, 1f, 1f, 0.5f);
 						ClothesItem tempClothesItem = new ClothesItem(item, StoreGameController.mouseUpObject.GetComponent<StoreFrame>().index);
@@ -329,17 +329,17 @@ public class ClothesModule : MonoBehaviour {
 						
 					}else if(StoreGameController.mouseUpObject.GetComponent<StoreFrame>().buttonState == 1){
 						//Switching Clothes
-						tempStoreItem = StoreGameController.mouseUpObject;
+						selectedStoreItem = StoreGameController.mouseUpObject;
 						
-						GameObject item = (GameObject) Instantiate(tmpItemArr[tempStoreItem.GetComponent<StoreFrame>().index]);
+						GameObject item = (GameObject) Instantiate(categoryItems[selectedStoreItem.GetComponent<StoreFrame>().index]);
 						
-						ClothesItem tempClothesItem = new ClothesItem(item, tempStoreItem.GetComponent<StoreFrame>().index);
+						ClothesItem tempClothesItem = new ClothesItem(item, selectedStoreItem.GetComponent<StoreFrame>().index);
 						
 						Destroy(controller.GetComponent<StoreGameController>().getCurrentClothesItem());
 						
 						controller.SendMessage("itemSelected", tempClothesItem);
 						
-						tempStoreItem.SendMessage("changeState", 2);
+						selectedStoreItem.SendMessage("changeState", 2);
 						
 						audio.PlayOneShot(clickButtonAudio);
 					}
@@ -360,18 +360,18 @@ public class ClothesModule : MonoBehaviour {
 				tempClothes = null;
 				yesNoObject = null;
 				
-				tempStoreItem = tempBuyObject;
+				selectedStoreItem = tempBuyObject;
 				tempBuyObject = null;
 				
-				GameObject item = (GameObject) Instantiate(tmpItemArr[tempStoreItem.GetComponent<StoreFrame>().index]);
+				GameObject item = (GameObject) Instantiate(categoryItems[selectedStoreItem.GetComponent<StoreFrame>().index]);
 						
-				ClothesItem tempClothesItem = new ClothesItem(item, tempStoreItem.GetComponent<StoreFrame>().index);
+				ClothesItem tempClothesItem = new ClothesItem(item, selectedStoreItem.GetComponent<StoreFrame>().index);
 				
 				Destroy(controller.GetComponent<StoreGameController>().getCurrentClothesItem());
 				
 				controller.SendMessage("itemBought", tempClothesItem);
 				
-				tempStoreItem.SendMessage("changeState",2);
+				selectedStoreItem.SendMessage("changeState",2);
 				
 				state = "waiting";
 				audio.PlayOneShot(confirmBuyItemAudio);
@@ -389,8 +389,8 @@ public class ClothesModule : MonoBehaviour {
 				
 				tempClothes = null;
 				tempBuyObject = null;
-				if(tempStoreItem != null){
-					tempStoreItem.SendMessage("changeState", 2);
+				if(selectedStoreItem != null){
+					selectedStoreItem.SendMessage("changeState", 2);
 				}
 				
 				state = "waiting";
