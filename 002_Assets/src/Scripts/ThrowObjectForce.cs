@@ -31,8 +31,8 @@ public class ThrowObjectForce : MonoBehaviour {
 		if(!turnedOff && col.gameObject.tag == "qualedex"){
 			//collisionCheck is slope ledge platform collisions
 			bool collisionCheck = true;
-			foreach(ContactPoint ctPonts in col.contacts){
-				if(Vector3.Angle(ctPonts.normal,Vector3.up)>25){
+			foreach(ContactPoint contact in col.contacts){
+				if(Vector3.Angle(contact.normal,Vector3.up)>25){
 					collisionCheck = false;
 				}
 			}
