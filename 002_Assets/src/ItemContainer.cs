@@ -14,8 +14,8 @@ public class ItemContainer : MonoBehaviour {
 	
 	}
 	
-	void setPriceTag(GameObject tag){
-		priceTag = tag;
+	void setPriceTag(GameObject priceTagObject){
+		priceTag = priceTagObject;
 		priceTag.transform.parent = this.transform;
 		priceTag.transform.position = this.transform.position + new Vector3(0f, 0f, -0.02f);
 	}

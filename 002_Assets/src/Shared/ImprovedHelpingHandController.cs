@@ -102,8 +102,8 @@ public class ImprovedHelpingHandController : MonoBehaviour {
 			//if its not playing, dont do that
 		}
 
-		Vector3 tempo = Qualedex.transform.localPosition;
-		tempo.x = QualedexStartPos.x;
-		Qualedex.transform.localPosition = tempo;
+		Vector3 pos = Qualedex.transform.localPosition;
+		pos.x = QualedexStartPos.x;
+		Qualedex.transform.localPosition = pos;
 	}
 }

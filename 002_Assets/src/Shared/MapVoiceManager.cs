@@ -28,7 +28,7 @@ public class MapVoiceManager : MonoBehaviour {
 	}
 
 	bool INIT = false;
-	bool soundStore = false;
+	bool savedAudioOn = false;
 	bool pauseThis = false;
 
 	void init()
@@ -102,14 +102,14 @@ public class MapVoiceManager : MonoBehaviour {
 	{
 		pauseThis = true;
 
-		soundStore = container.audioOn;
+		savedAudioOn = container.audioOn;
 		container.audioOn = false;
 		audio.Pause();
 
 		Handheld.PlayFullScreenMovie("outro_wSpeak.mp4", Color.black, FullScreenMovieControlMode.Full);
 		yield return new WaitForSeconds(0.1f);
 
-		container.audioOn = soundStore;
+		container.audioOn = savedAudioOn;
 		audio.Play();
 
 		pauseThis = false;

@@ -133,24 +133,24 @@ public class MiddleSceneCameraMovement : MonoBehaviour
 				
 				transform.position = pos;
 				
-				float f = (this.transform.position.x - originalpos);
+				float movedX = (this.transform.position.x - originalpos);
 				
 				Vector3 tmp = MiddlegroundOne.transform.position;
-				tmp.x += (f * BackgroundSpeed);
+				tmp.x += (movedX * BackgroundSpeed);
 				MiddlegroundOne.transform.position = tmp;
 				
 				Vector3 tmp2 = MiddlegroundTwo.transform.position;
-				tmp2.x += (f * BackgroundSpeed);
+				tmp2.x += (movedX * BackgroundSpeed);
 				MiddlegroundTwo.transform.position = tmp2;
 								
 				if(!movedOnce)
 				{
 					Vector3 tmp3 = ChangeBackgroundOne.transform.position;
-					tmp3.x += (f * BackgroundSpeed);
+					tmp3.x += (movedX * BackgroundSpeed);
 					ChangeBackgroundOne.transform.position = tmp3;
 					
 					Vector3 tmp4 = ChangeBackgroundTwo.transform.position;
-					tmp4.x += (f * BackgroundSpeed);
+					tmp4.x += (movedX * BackgroundSpeed);
 					ChangeBackgroundTwo.transform.position = tmp4;
 					
 					if(this.transform.position.x > CaveBackgroundChangePos && Level == 3)
@@ -195,7 +195,7 @@ public class MiddleSceneCameraMovement : MonoBehaviour
 					
 				}
 				
-				accumulatedDistance += f;
+				accumulatedDistance += movedX;
 				
 				float width = (Mathf.Abs(MiddlegroundOne.transform.position.x - MiddlegroundTwo.transform.position.x)) * 2;
 				

@@ -34,11 +34,11 @@ public class CharSelectionModule : MonoBehaviour {
 		controller = ctrl;
 	}
 	
-	void initButtons(bool[] buttonIndex){
+	void initButtons(bool[] characterUnlocks){
 		currentCharIndex = 0;
 		charSelectionButtons[0].SendMessage("setButtonState", 2);
-		for(int i = 1; i < buttonIndex.Length; i++){
-			charSelectionButtons[i].SendMessage("setButtonState", (buttonIndex[i]==true ? 1 : 0));
+		for(int i = 1; i < characterUnlocks.Length; i++){
+			charSelectionButtons[i].SendMessage("setButtonState", (characterUnlocks[i]==true ? 1 : 0));
 		}
 	}
 }
