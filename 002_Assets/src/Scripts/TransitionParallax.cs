@@ -61,9 +61,8 @@ public class TransitionParallax : MonoBehaviour {
 		
 		transform.position = new Vector3(transform.position.x+(player.position.x-transform.position.x)*.2f, transform.position.y+(player.position.y+1-transform.position.y)*.2f, camZ);
 	
-		Vector3 temptest = transform.position-player.transform.position;
 			//stick to player if close, avoids weird parallaxing effect
-		if(temptest.sqrMagnitude < 0.1){
+		if((transform.position-player.transform.position).sqrMagnitude < 0.1){
 			Vector3 temp = this.transform.position;
 			temp.x = player.position.x;
 			temp.y = player.position.y;
