@@ -343,7 +343,7 @@ public class Missingnumbers : UnityEngine.MonoBehaviour
 				UnityEngine.Object.Destroy((UnityEngine.Object) x);
 			}
 		}
-		((System.Collections.CollectionBase) sceneObjects).Clear();
+		sceneObjects.Clear();
 	}
 
 	public virtual void endGame()
