@@ -335,7 +335,7 @@ public class MiddleSceneSpriteManager : MonoBehaviour
 					if(BlackDude)
 					{
 						ChangeState(state.hunting);
-						currentAnimation.fps *= 1.7f;
+						currentAnimation.fps = 30f * 1.7f;
 					}
 					else
 					{
